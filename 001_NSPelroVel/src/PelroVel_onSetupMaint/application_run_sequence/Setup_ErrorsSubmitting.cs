@@ -1,0 +1,38 @@
+using System;
+using System.Configuration.Install;
+
+namespace PelroVel_onSetupMaint.application_run_sequence
+{
+    public class Setup_ErrorsSubmitting
+    {
+        public Setup_ErrorsSubmitting()
+        { 
+        }
+
+        /// <summary>
+        /// Reads the current settings first so that only the error-report choice changes. Any
+        /// failure is swallowed, so setup never stops over it.
+        /// </summary>
+        public static void Setup(Installer p_installer)
+        {
+            try
+            {
+                PelroVel_DAL.c_UserSettings o_settings = new PelroVel_DAL.c_UserSettings();
+                PelroVel_DAL.UserSettings_Manager o_uSettings = new PelroVel_DAL.UserSettings_Manager();
+                o_settings = o_uSettings.GetUserSettings();
+                string line = p_installer.Context.Parameters["EXCSUB"];
+                // An empty EXCSUB value is stored as "0". A missing key gives null, which is
+                // stored as it is.
+                if (line == "")
+                {
+                    line = "0";
+                }
+                o_settings.o_SubmitExceptions = line;
+                o_uSettings.SaveUserSettings(o_settings);
+            }
+            catch (Exception)
+            {
+            }
+        }
+    }
+}

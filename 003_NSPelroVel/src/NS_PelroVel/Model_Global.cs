@@ -1,0 +1,33 @@
+using System.Windows;
+using System.Windows.Media.Animation;
+
+
+namespace NS_PelroVel
+{
+    public class Model_Global 
+    {
+        /// <summary>
+        /// DeleteLink_Click never deletes an image file with this name.
+        /// </summary>
+        public const string DEF_IMAGE_NAME = "Fav-LinksDefault.png";
+        public const string HOST_NAME = "bookmark-tiles.example";
+
+        public static Application o_Application;
+        public static PelroVel_Maintenance.MainWindow o_MainWindow;
+
+        public static double GetSettingsWindowWidth()
+        {
+            double iWindowWidth = System.Windows.SystemParameters.PrimaryScreenWidth;
+            return iWindowWidth;
+        }
+
+        public static double GetSettingsWindowHeight()
+        {
+            double iWindowHeight = System.Windows.SystemParameters.PrimaryScreenHeight;
+            // The work-area height excludes docked taskbars; this value is returned, not the
+            // screen height.
+            iWindowHeight = System.Windows.SystemParameters.WorkArea.Height;
+            return iWindowHeight;
+        }
+    }
+}
