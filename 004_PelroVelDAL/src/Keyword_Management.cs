@@ -20,7 +20,7 @@ namespace PelroVel_DAL
             // file must already exist under PelroVel\data, because nothing here creates it. With
             // Encrypt set, the password must match the one the file was created with, or Open
             // throws.
-            connString = @"Data Source='" + System.Environment.GetFolderPath(Environment.SpecialFolder.Personal) + @"\PelroVel\data\pelrovel.sdf'; LCID=1033;  Password=pelrovel; Encrypt = TRUE;";
+            connString = @"Data Source='" + System.Environment.GetFolderPath(Environment.SpecialFolder.Personal) + @"\PelroVel\data\pelrovel.sdf'; LCID=1033;  Password=DB_PASSWORD_PLACEHOLDER; Encrypt = TRUE;";
         }
 
         /// <summary>

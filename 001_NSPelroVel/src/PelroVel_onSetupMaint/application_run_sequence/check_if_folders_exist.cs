@@ -98,7 +98,7 @@ namespace PelroVel_onSetupMaint.application_run_sequence
                     // The same connection string is built again on the upgrade path. Any change to
                     // the password, LCID or encryption must be made in both places, or the upgrade
                     // will fail to open a file created here.
-                    connString = "Data Source='" + _sdf_file + "'; LCID=1033;  Password=YOUR_DB_PASSWORD; Encrypt = TRUE;";
+                    connString = "Data Source='" + _sdf_file + "'; LCID=1033;  Password=DB_PASSWORD_PLACEHOLDER; Encrypt = TRUE;";
 
                     SqlCeEngine en = new SqlCeEngine(connString);
                     // CreateDatabase throws if the file already exists. The File.Exists check
@@ -649,7 +649,7 @@ namespace PelroVel_onSetupMaint.application_run_sequence
                 // --------------------------------------------------------
                 // Updata database data.
                 // --------------------------------------------------------
-                connString = "Data Source='" + _sdf_file + "'; LCID=1033;  Password=YOUR_DB_PASSWORD; Encrypt = TRUE;";
+                connString = "Data Source='" + _sdf_file + "'; LCID=1033;  Password=DB_PASSWORD_PLACEHOLDER; Encrypt = TRUE;";
 
                 // The upgrade steps run in separate try blocks with their own open and close. A
                 // step that fails because its change is already present does not stop the steps

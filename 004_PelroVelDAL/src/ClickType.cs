@@ -1,0 +1,9 @@
+namespace PelroVel_DAL
+{
+    public enum ClickType
+    {
+        None = 0,
+        Link = 1,
+        Category = 2
+    }
+}
