@@ -43,7 +43,7 @@ namespace System.Data.SqlServerCe
                 SQLitePCL.raw.SetProvider(new SQLitePCL.SQLite3Provider_sqlite3());
                 o_providerSet = true;
             }
-            SqliteConnection conn = new SqliteConnection(new SqliteConnectionStringBuilder { DataSource = p_path, Mode = p_mode }.ToString());
+            SqliteConnection conn = new SqliteConnection(new SqliteConnectionStringBuilder { DataSource = p_path, Mode = p_mode, Pooling = false }.ToString());
             conn.Open();
             return conn;
         }
