@@ -4,10 +4,8 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using Microsoft.Win32;
-using Microsoft.Windows.Controls;
 using PelroVel_DAL;
 using System.Windows.Interop;
-using PelroVel_Video.Properties;
 
 namespace PelroVel_Video
 {
