@@ -162,8 +162,8 @@ namespace PelroVel_onSetupMaint
             base.Commit(savedState);
         }
         /// <summary>
-        /// Deletes the whole PelroVel folder in Documents, with profiles, settings and database. If
-        /// the report request fails first, the folder is not deleted.
+        /// Deletes the whole PelroVel folder in Documents, with profiles, settings and database. The
+        /// report is best effort, as on install, so a failed request does not keep the folder.
         /// </summary>
         public override void Uninstall(System.Collections.IDictionary savedState)
         {
@@ -174,7 +174,11 @@ namespace PelroVel_onSetupMaint
                 string uri = "http://installs.example/Acct/Interface/InsUnins.aspx?ActionType=UNINSTALL";
                 System.Net.WebRequest req = System.Net.WebRequest.CreateDefault(new Uri(uri));
                 System.Net.WebResponse resp = req.GetResponse();
+            }
+            catch { }
 
+            try
+            {
                 string getPelroVelData = Environment.GetFolderPath(Environment.SpecialFolder.Personal) + @"\PelroVel";
                 DirectoryInfo dirInfo = new DirectoryInfo(getPelroVelData);
                 if (dirInfo.Exists)
