@@ -43,7 +43,7 @@ namespace NS_PelroVel
 
 
         /*
-         * downloads a default image for each link and updates the link with it
+         * downloads a default image for each link that has none and updates the link with it
          */
         public void Download_Default_Image(object p_params)
         {
@@ -68,7 +68,7 @@ namespace NS_PelroVel
                     // query.
                     String _urlHost = o_Uri.Host;
 
-                    if (_urlHost != "")
+                    if (_urlHost != "" && o_link.o_img == Model_Global.DEF_IMAGE_NAME)
                     {
                         // scrape host for logo/favicon if no logo
                         String _url = @"http://bookmarks.example/Acct/Interface/GetDefaultThumbnail.aspx?DomainName=" + Uri.EscapeDataString(_urlHost);

@@ -300,6 +300,8 @@ namespace PelroVel_Maintenance
             #region Get Categories and Links List
             Category_Manager o_catsManager = new Category_Manager();
             List<c_Category> o_catsList = o_catsManager.Get_AllCategoriesList("NewToOld");
+            // The data layer heads the list with "All Links" (id 0); its links are listed last.
+            o_catsList.RemoveAt(0);
             Link_Manager o_linkManager = new Link_Manager();
             SolidColorBrush o_solidColorBrush = new SolidColorBrush();
             o_solidColorBrush.Color = Color.FromArgb(255, 63, 78, 84);
