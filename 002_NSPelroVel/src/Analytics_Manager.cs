@@ -3,6 +3,7 @@ using System.Xml;
 using System.IO;
 using System.Collections.Generic;
 using System.Runtime.Caching;
+using PelroVel_DAL;
 
 namespace NS_PelroVel
 {

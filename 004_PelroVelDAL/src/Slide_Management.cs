@@ -91,6 +91,43 @@ namespace PelroVel_DAL
         }
 
         /// <summary>
+        /// Stores a moved slide's X and Y, and its sync date, which marks it for a sync update.
+        /// </summary>
+        public bool UpdateSlidePosition(c_Slide p_slide)
+        {
+            o_db.Execute("Slide_Management:UpdateSlidePosition", " UPDATE SLIDES SET [X] = @p_X, [Y] = @p_Y, [dateSynced] = @p_dateSynced WHERE id = @p_id ", cmd =>
+            {
+                cmd.Parameters.Add("@p_id", SqlDbType.Int).Value = p_slide.o_id;
+                cmd.Parameters.Add("@p_X", SqlDbType.Float).Value = p_slide.o_X;
+                cmd.Parameters.Add("@p_Y", SqlDbType.Float).Value = p_slide.o_Y;
+                cmd.Parameters.Add("@p_dateSynced", SqlDbType.DateTime).Value = p_slide.o_dateSynced;
+            });
+            return true;
+        }
+
+        public bool RemoveSlide(int p_slideID)
+        {
+            o_db.Execute("Slide_Management:RemoveSlide", " DELETE FROM SLIDES WHERE id = @p_id ", cmd =>
+            {
+                cmd.Parameters.Add("@p_id", SqlDbType.Int).Value = p_slideID;
+            });
+            return true;
+        }
+
+        /// <summary>
+        /// Stores p_slide.o_rank + 1; p_slide itself is not changed.
+        /// </summary>
+        public bool SlideRankPlusOne(c_Slide p_slide)
+        {
+            o_db.Execute("Slide_Management:SlideRankPlusOne", " UPDATE SLIDES SET [rank] = @p_rank WHERE id = @p_id ", cmd =>
+            {
+                cmd.Parameters.Add("@p_id", SqlDbType.Int).Value = p_slide.o_id;
+                cmd.Parameters.Add("@p_rank", SqlDbType.Int).Value = p_slide.o_rank + 1;
+            });
+            return true;
+        }
+
+        /// <summary>
         /// Moves every slide on a page other than 0 one page on, for example page 2 becomes 3.
         /// </summary>
         public bool ShiftSlidesPageToNextPage()

@@ -86,7 +86,7 @@ namespace NS_PelroVel.Controls
                 {
                     Analytics_Manager analytics_manager = new Analytics_Manager(DateTime.Now);
                     c_Analytics analytics_record = new c_Analytics();
-                    analytics_record.o_clickType = ClickType.link;
+                    analytics_record.o_clickType = ClickType.Link;
                     analytics_record.o_visitTime = DateTime.Now;
                     analytics_record.o_Link_ID = o_link.o_id;
                     analytics_record.o_Category_ID = o_link.o_category;

@@ -190,7 +190,7 @@ namespace NS_PelroVel.Controls
                         //Add new analytics record
                         Analytics_Manager oAnalyticsManager = new Analytics_Manager(DateTime.Now);
                         c_Analytics oAnalytics = new c_Analytics();
-                        oAnalytics.o_clickType = ClickType.LinkOpen;
+                        oAnalytics.o_clickType = ClickType.Link;
                         oAnalytics.o_visitTime = DateTime.Now;
                         oAnalytics.o_Link_ID = o_link.o_id;
                         oAnalytics.o_Category_ID = o_link.o_category;

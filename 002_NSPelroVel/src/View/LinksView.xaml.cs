@@ -13,13 +13,10 @@ using PelroVel_DAL;
 using NS_PelroVel;
 using NS_PelroVel.Controls;
 using NS_PelroVel.Controls.Categories;
-using NS_PelroVel.Controls.Links;
-using NS_PelroVel.Controls.Keywords;
 using NS_PelroVel.application_run_sequence;
 
 using System.Diagnostics;
 
-using NS_PelroVel.Controls.EditForm_Controls;
 
 namespace NS_PelroVel.View
 {

@@ -6,6 +6,7 @@ using System.Windows.Media.Animation;
 using System.Windows.Controls;
 using System.Windows;
 using System.Windows.Documents;
+using PelroVel_DAL;
 
 namespace NS_PelroVel.application_run_sequence
 {
