@@ -382,10 +382,10 @@ namespace NS_PelroVel.View
                 sync_object.Add(slidePage_sync);
 
                 // SyncSlidePage runs on its own thread and gets the user GUID and the page as one
-                // list, in that order. The 200 ms Forms timer ticks on the UI thread, so its
+                // array, in that order. The 200 ms Forms timer ticks on the UI thread, so its
                 // handler can update GetPageLinkBtn directly while it polls the thread.
                 this.sync_thread = new System.Threading.Thread(new ParameterizedThreadStart(sync_manager.SyncSlidePage));
-                this.sync_thread.Start(sync_object);
+                this.sync_thread.Start(sync_object.ToArray());
 
 
                 GetPageLinkBtn.IsEnabled = false;
