@@ -27,6 +27,8 @@ namespace NS_PelroVel.application_run_sequence
             o_window.ResizeMode = ResizeMode.NoResize;
             o_window.Topmost = (Model_Global.o_currUserSetting.o_WindowPositionTopMost == "1");
             o_window.o_appPosition = new Point(o_window.Top, o_window.Left);
+            // The full-screen content starts on the links view alone.
+            o_window.o_LinksView.ShowContent();
             OpenWindowSmallScreen();
         }
 
