@@ -738,7 +738,7 @@ namespace NS_PelroVel
             // come before the pointer leaves the label.
             if (isEdit && temp_OriginalKeyLabel.Content.ToString().Contains(" - DELETE?"))
             {
-                o_KeywordManager.RemoveLinkKeyword(i_KeyID);
+                o_KeywordManager.RemoveLinkKeyword(i_KeyID, o_currLink.o_id);
                 KeywordsGrid.Children.Remove(temp_OriginalKeyLabel);
             }
             else

@@ -665,6 +665,7 @@ namespace NS_PelroVel.View
         {
             Model_Global.o_MainWindow.Clean_All_WindowContent();
             this.Visibility = Visibility.Visible;
+            Model_Global.o_ACTIVE_VIEW = ActiveView.BOOKMARKS;
         }
 
         public void HideContent()

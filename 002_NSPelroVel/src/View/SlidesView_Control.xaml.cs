@@ -495,6 +495,7 @@ namespace NS_PelroVel.View
         {
             Model_Global.o_MainWindow.Clean_All_WindowContent();
             this.Visibility = System.Windows.Visibility.Visible;
+            Model_Global.o_ACTIVE_VIEW = ActiveView.SLIDES;
         }
 
         /// <summary>

@@ -45,6 +45,9 @@ namespace NS_PelroVel.application_run_sequence
             if (o_window._check_onTop_Timer != null)
                 o_window._check_onTop_Timer.Stop();
 
+            // The logo's place is kept for the way back to the small form.
+            if (o_window.WINDOW_STATE == "NORMAL")
+                o_window.o_appPosition = new Point(o_window.Top, o_window.Left);
             o_window.MainLogoHolder.Visibility = Visibility.Collapsed;
             o_window.MainContentHolder.Visibility = Visibility.Visible;
             o_window.Top = 0;
