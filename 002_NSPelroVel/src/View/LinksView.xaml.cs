@@ -330,9 +330,17 @@ namespace NS_PelroVel.View
         {
             try
             {
-                // Only one filter is active at a time. Precedence is category, then search text,
-                // then keyword, then the full list. The range fields are not read here.
-                if (CURR_STATE_categoryID != 0)
+                // Only one filter is active at a time. Precedence is a value range (with its
+                // search text, if any), then category, then search text, then keyword, then the
+                // full list.
+                if (CURR_RANGE_FROM != -1 || CURR_RANGE_TO != -1)
+                {
+                    if (CURR_STATE_searchString != "")
+                        Place_Links_on_Grid(o_linkManager.GetLinksListByRangeSS(CURR_STATE_searchString, CURR_RANGE_FROM, CURR_RANGE_TO, Model_Global.o_currUserSetting.o_Order));
+                    else
+                        Place_Links_on_Grid(o_linkManager.GetLinksListByRange(CURR_RANGE_FROM, CURR_RANGE_TO, Model_Global.o_currUserSetting.o_Order));
+                }
+                else if (CURR_STATE_categoryID != 0)
                 {
                     FillOutList_Category(CURR_STATE_categoryID);
                 }
