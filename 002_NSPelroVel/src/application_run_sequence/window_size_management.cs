@@ -63,6 +63,10 @@ namespace NS_PelroVel.application_run_sequence
         public static void OpenWindowSmallScreen()
         {
             MainWindow o_window = Model_Global.o_MainWindow;
+            // Already small (as when the top-most logo loses focus): the logo stays where it was
+            // dragged.
+            if (o_window.WINDOW_STATE == "NORMAL")
+                o_window.o_appPosition = new Point(o_window.Top, o_window.Left);
             o_window.MainContentHolder.Visibility = Visibility.Collapsed;
             o_window.MainLogoHolder.Visibility = Visibility.Visible;
             // The window takes the logo's size; o_appPosition holds Top in X and Left in Y.
