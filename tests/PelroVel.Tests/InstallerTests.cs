@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Configuration.Install;
+using System.Data.SqlServerCe;
 using System.IO;
 using System.Linq;
 using Microsoft.Win32;
@@ -67,6 +68,12 @@ namespace PelroVel.Tests
         public void An_install_over_a_database_upgrades_it_and_files_slides_by_month()
         {
             Test_Db.Fresh();
+            // An older database: LINKS without the expiry and value columns, and no keywords.
+            SqlCeConnection conn = new SqlCeConnection(check_if_folders_exist.connString);
+            conn.Open();
+            foreach (string sql in new[] { "ALTER TABLE LINKS DROP COLUMN [dateExipred]", "ALTER TABLE LINKS DROP COLUMN [value]", "DROP TABLE KEYWORDS" })
+                new SqlCeCommand(sql, conn).ExecuteNonQuery();
+            conn.Close();
             string slide = Path.Combine(Test_Db.PelroVelDir, "slides", "s.png");
             File.WriteAllText(slide, "");
             File.SetLastWriteTime(slide, new DateTime(2014, 3, 5));
@@ -75,6 +82,7 @@ namespace PelroVel.Tests
 
             Assert.True(File.Exists(Path.Combine(Test_Db.PelroVelDir, "slides", "3_2014", "s.png")));
             Assert.False(File.Exists(slide));
+            Assert.Equal(1, new Link_Manager().GetLinkByID(1).o_id);
             Assert.True(new Keyword_Management().AddNewKeyword(new c_Keyword { keyword_name = "kept" }) > 0);
         }
 
@@ -94,7 +102,7 @@ namespace PelroVel.Tests
         [Fact]
         public void The_browser_search_stores_what_it_finds_and_none_is_valid()
         {
-            Test_Db.Fresh();
+            Test_Db.Fresh("SETTINGS.xml", "<SETTINGS><Browsers chrome='chrome.exe' /></SETTINGS>");
 
             Search_For_Available_Browsers.Setup(Installer());
 
