@@ -717,6 +717,8 @@ namespace NS_PelroVel
                 //set default state
                 Model_Global.o_MainWindow.o_LinksView.CURR_STATE_searchString = "";
                 Model_Global.o_MainWindow.o_LinksView.CURR_STATE_categoryID = 0;
+                Model_Global.o_MainWindow.o_LinksView.CURR_RANGE_FROM = -1;
+                Model_Global.o_MainWindow.o_LinksView.CURR_RANGE_TO = -1;
                 Model_Global.o_MainWindow.o_LinksView.CURR_PAGE = 1;
 
 

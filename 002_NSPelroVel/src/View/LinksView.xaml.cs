@@ -649,8 +649,8 @@ namespace NS_PelroVel.View
 
         #region ** MessagesHolder **
         /// <summary>
-        /// The "No Links" message resets to page 1 with no filter, which falls through to the full
-        /// list. FillOutList_Category then clears the range too.
+        /// The "No Links" message resets to page 1 with no filter, range included, which falls
+        /// through to the full list.
         /// </summary>
         private void o_alert_MessageClick(object sender)
         {
@@ -659,6 +659,8 @@ namespace NS_PelroVel.View
             CURR_STATE_categoryID = 0;
             CURR_STATE_searchString = "";
             CURR_STATE_keywordID = 0;
+            CURR_RANGE_FROM = -1;
+            CURR_RANGE_TO = -1;
 
             FillOutList_Manager();
         }

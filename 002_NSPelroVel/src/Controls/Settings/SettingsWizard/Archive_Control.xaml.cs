@@ -32,6 +32,8 @@ namespace NS_PelroVel.Controls.Settings.SettingsWizard
             // link in the chosen profile is listed.
             Model_Global.o_MainWindow.o_LinksView.CURR_STATE_searchString = "";
             Model_Global.o_MainWindow.o_LinksView.CURR_STATE_categoryID = 0;
+            Model_Global.o_MainWindow.o_LinksView.CURR_RANGE_FROM = -1;
+            Model_Global.o_MainWindow.o_LinksView.CURR_RANGE_TO = -1;
             Model_Global.o_MainWindow.o_LinksView.CURR_PAGE = 1;
             Model_Global.o_MainWindow.o_LinksView.FillOutList_Manager();
 
@@ -51,6 +53,8 @@ namespace NS_PelroVel.Controls.Settings.SettingsWizard
             Model_Global.o_MainWindow.o_CategoriesView.FillOutCategories_Manager();
             Model_Global.o_MainWindow.o_LinksView.CURR_STATE_searchString = "";
             Model_Global.o_MainWindow.o_LinksView.CURR_STATE_categoryID = 0;
+            Model_Global.o_MainWindow.o_LinksView.CURR_RANGE_FROM = -1;
+            Model_Global.o_MainWindow.o_LinksView.CURR_RANGE_TO = -1;
             Model_Global.o_MainWindow.o_LinksView.CURR_PAGE = 1;
             Model_Global.o_MainWindow.o_LinksView.FillOutList_Manager();
 
