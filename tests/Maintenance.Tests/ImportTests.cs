@@ -1,3 +1,4 @@
+using System;
 using System.IO;
 using System.Linq;
 using PelroVel.Tests;
@@ -63,6 +64,27 @@ namespace Maintenance.Tests
             Assert.Equal(new[] { "News=http://news.example/?a=1&b=2", "Mail=http://mail.example/" }, Links(cats[0].o_id));
             Assert.Equal(new[] { "Deep=http://sub.example/" }, Links(cats[1].o_id));
             Assert.Equal(new[] { "Top=http://top.example/" }, Links(0));
+        }
+
+        [Fact]
+        public void Imported_links_get_the_thumbnail_the_service_has_for_their_domain()
+        {
+            // The web services' stand-in holds a thumbnail for thumbs.example only.
+            string thumbs = Path.Combine(Environment.GetEnvironmentVariable("WEB_SERVICES_DATA"), "DOMAIN_LINK");
+            Directory.CreateDirectory(thumbs);
+            File.WriteAllBytes(Path.Combine(thumbs, "thumbs.example.png"), new byte[] { 1, 2, 3 });
+            Directory.CreateDirectory(Path.Combine(Test_Db.PelroVelDir, "Import", "imgs"));
+            new BookmarkImportManagement().Import_Bookmarks(Export("<DL><p>\n<DT><A HREF=\"http://thumbs.example/a\">A</A>\n<DT><A HREF=\"http://thumbs.example/b\">B</A>\n<DT><A HREF=\"http://none.example/\">C</A>\n</DL><p>\n"));
+            // A link with an image of its own keeps it.
+            c_Link own = o_links.GetLinksListByCategory(0, "OldToNew")[1];
+            own.o_img = "own.png";
+            o_links.UpdateLink(own);
+
+            new NS_PelroVel.BookmarkImport_Helper().Download_Default_Image(null);
+
+            string[] imgs = o_links.GetLinksListByCategory(0, "OldToNew").Select(l => l.o_img).ToArray();
+            Assert.Equal(new byte[] { 1, 2, 3 }, File.ReadAllBytes(Path.Combine(Test_Db.PelroVelDir, "Import", "imgs", imgs[0])));
+            Assert.Equal(new[] { "own.png", "Fav-LinksDefault.png" }, imgs.Skip(1));
         }
 
         [Fact]
