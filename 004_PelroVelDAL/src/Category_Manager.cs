@@ -54,11 +54,10 @@ namespace PelroVel_DAL
         }
 
         /// <summary>
-        /// The parameters of a category's columns
+        /// The parameters of a category's columns, but its id
         /// </summary>
         private void Set_Parameters(SqlCeCommand cmd, c_Category p_category)
         {
-            cmd.Parameters.Add("@p_id", SqlDbType.Int).Value = p_category.o_id;
             cmd.Parameters.Add("@p_name", SqlDbType.NVarChar).Value = p_category.o_name;
             cmd.Parameters.Add("@p_img", SqlDbType.NVarChar).Value = p_category.o_img;
             cmd.Parameters.Add("@p_dateCreated", SqlDbType.DateTime).Value = p_category.o_dateCreated;
@@ -78,7 +77,11 @@ namespace PelroVel_DAL
             selectSQL = selectSQL + " [profile] = @p_profile_id, [order] = @p_order, [rank] = @p_rank ";
             selectSQL = selectSQL + " WHERE id = @p_id ";
 
-            o_db.Execute("Category_Manager:UpdateCategory", selectSQL, cmd => Set_Parameters(cmd, p_category));
+            o_db.Execute("Category_Manager:UpdateCategory", selectSQL, cmd =>
+            {
+                cmd.Parameters.Add("@p_id", SqlDbType.Int).Value = p_category.o_id;
+                Set_Parameters(cmd, p_category);
+            });
             return true;
         }
 

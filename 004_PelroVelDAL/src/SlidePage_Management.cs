@@ -37,11 +37,10 @@ namespace PelroVel_DAL
         }
 
         /// <summary>
-        /// The parameters of a slides page's columns
+        /// The parameters of a slides page's columns, but its id
         /// </summary>
         private void Set_Parameters(SqlCeCommand cmd, c_SlidePage p_slidePage)
         {
-            cmd.Parameters.Add("@p_id", SqlDbType.Int).Value = p_slidePage.o_id;
             cmd.Parameters.Add("@p_href", SqlDbType.NVarChar).Value = p_slidePage.o_href;
             cmd.Parameters.Add("@p_pageGuid", SqlDbType.NVarChar).Value = p_slidePage.o_pageGuid;
             cmd.Parameters.Add("@p_pageID", SqlDbType.Int).Value = p_slidePage.o_pageID;
@@ -71,7 +70,11 @@ namespace PelroVel_DAL
             selectSQL = selectSQL + " [dateCreated] = @p_dateCreated, [dateSynced] = @p_dateSynced ";
             selectSQL = selectSQL + " WHERE id = @p_id ";
 
-            o_db.Execute("SlidePage_Management:UpdateSlidePage", selectSQL, cmd => Set_Parameters(cmd, p_slidePage));
+            o_db.Execute("SlidePage_Management:UpdateSlidePage", selectSQL, cmd =>
+            {
+                cmd.Parameters.Add("@p_id", SqlDbType.Int).Value = p_slidePage.o_id;
+                Set_Parameters(cmd, p_slidePage);
+            });
             return true;
         }
 

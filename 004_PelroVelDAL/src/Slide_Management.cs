@@ -45,11 +45,10 @@ namespace PelroVel_DAL
         }
 
         /// <summary>
-        /// The parameters of a slide's columns
+        /// The parameters of a slide's columns, but its id
         /// </summary>
         private void Set_Parameters(SqlCeCommand cmd, c_Slide p_slide)
         {
-            cmd.Parameters.Add("@p_id", SqlDbType.Int).Value = p_slide.o_id;
             cmd.Parameters.Add("@p_href", SqlDbType.NVarChar).Value = p_slide.o_href;
             cmd.Parameters.Add("@p_text", SqlDbType.NVarChar).Value = p_slide.o_text;
             cmd.Parameters.Add("@p_img", SqlDbType.NVarChar).Value = p_slide.o_img;
@@ -86,7 +85,11 @@ namespace PelroVel_DAL
             selectSQL = selectSQL + " [dateCreated] = @p_dateCreated, [dateSynced] = @p_dateSynced, [X] = @p_X, [Y] = @p_Y ";
             selectSQL = selectSQL + " WHERE id = @p_id ";
 
-            o_db.Execute("Slide_Management:UpdateSlide", selectSQL, cmd => Set_Parameters(cmd, p_slide));
+            o_db.Execute("Slide_Management:UpdateSlide", selectSQL, cmd =>
+            {
+                cmd.Parameters.Add("@p_id", SqlDbType.Int).Value = p_slide.o_id;
+                Set_Parameters(cmd, p_slide);
+            });
             return true;
         }
 
