@@ -16,7 +16,7 @@ namespace PelroVel_DAL
         }
 
         /// <summary>
-        /// Draws the p_width x p_height part of the image that starts at (p_left, p_top) onto a
+        /// Draws the p_source part of the image (the whole image when p_source is empty) onto a
         /// p_width x p_height image, and writes it over the file.
         /// </summary>
         private bool Redraw_Image(string p_path, int p_width, int p_height, ImageFormat p_format, Rectangle p_source)
