@@ -316,16 +316,15 @@ namespace PelroVel_DAL
                     String selectSQL1 = "";
                     selectSQL1 = selectSQL1 + " UPDATE LINKS ";
                     selectSQL1 = selectSQL1 + " SET ";
-                    // This shifts down by one every link whose id is less than or equal to the old
-                    // link's id, whatever their current order value. The comparison is on id, not
-                    // on order.
+                    // This shifts down by one every link whose order is at or after the place the
+                    // moved link takes, so that place is free.
                     selectSQL1 = selectSQL1 + " [order] = ([order] + 1) ";
-                    selectSQL1 = selectSQL1 + " WHERE id <= @p_id ";
+                    selectSQL1 = selectSQL1 + " WHERE [order] >= @p_order ";
 
                     SqlCeCommand selectCMD1 = new SqlCeCommand(selectSQL1, myConnection);
                     // This parameter is added without an explicit type, so its type is inferred
                     // from the int value.
-                    selectCMD1.Parameters.Add("@p_id", p_Old_Link.o_id);
+                    selectCMD1.Parameters.Add("@p_order", p_link.o_order);
 
                     selectCMD1.ExecuteNonQuery();
                 }

@@ -51,7 +51,7 @@ namespace Maintenance.Tests
             <DT><A HREF=""http://sub.example/"">Deep</A>
         </DL><p>
         <DD>A note that is no bookmark
-        <DT><A HREF=""http://mail.example/"">Mail</A>
+        <DT><A HREF=""http://mail.example/"">Shop &amp; Save</A>
     </DL><p>
     <HR>
     <DT><A HREF=""http://top.example/"">Top</A>
@@ -61,7 +61,7 @@ namespace Maintenance.Tests
 
             c_Category[] cats = new Category_Manager().Get_AllCategoriesList("OldToNew").Where(c => c.o_id != 0).ToArray();
             Assert.Equal(new[] { "News", "Sub" }, cats.Select(c => c.o_name));
-            Assert.Equal(new[] { "News=http://news.example/?a=1&b=2", "Mail=http://mail.example/" }, Links(cats[0].o_id));
+            Assert.Equal(new[] { "News=http://news.example/?a=1&b=2", "Shop & Save=http://mail.example/" }, Links(cats[0].o_id));
             Assert.Equal(new[] { "Deep=http://sub.example/" }, Links(cats[1].o_id));
             Assert.Equal(new[] { "Top=http://top.example/" }, Links(0));
         }

@@ -78,6 +78,12 @@ namespace PelroVel.Tests
             o_links.CleanupLinkOrder();
             Assert.Equal(new[] { third, first, second }, Ids(o_links.GetLinksList("CustomOrder", "0")));
             Assert.Equal(new[] { 1, 2, 3 }, o_links.GetLinksList("CustomOrder", "0").Select(l => l.o_order));
+
+            // Now that orders no longer follow ids, a link dropped on the last one takes its place.
+            moved.o_order = 3;
+            o_links.UpdateLinkOrder(moved, o_links.GetLinkByID(second));
+            Assert.Equal(new[] { first, third, second }, Ids(o_links.GetLinksList("CustomOrder", "0")));
+            Assert.Equal(new[] { 2, 3, 4 }, o_links.GetLinksList("CustomOrder", "0").Select(l => l.o_order));
         }
 
         [Fact]

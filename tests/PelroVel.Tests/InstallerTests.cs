@@ -31,7 +31,7 @@ namespace PelroVel.Tests
         public void A_first_install_migrates_the_old_xml_data_with_its_ids()
         {
             Test_Db.Fresh(
-                "LINKS.xml", "<LINKS LID='7'><link id='5' href='http://a.example/' text='A' img='a.png' category='3' rank='2' dateCreated='2012-01-02' profile='4' order='1' archived='0' openPopup='1' /></LINKS>",
+                "LINKS.xml", "<LINKS LID='7'><link id='5' href='http://a.example/' text='A' img='a.png' category='3' rank='2' dateCreated='2012-01-02' profile='4' order='1' archived='0' openPopup='1' /><link id='8' href='http://b.example/' text='B' archived='1' /></LINKS>",
                 "CATS.xml", "<CATEGORIES LID='3'><category id='3' name='News' img='n.png' dateCreated='2012-01-02' profile='4' order='1' rank='6' /></CATEGORIES>",
                 "PROFILES.xml", "<PROFILES LID='4'><profile id='4' name='Work' /></PROFILES>",
                 "SLIDES.xml", "<SLIDES LID='9'><slide id='9' href='http://s.example/' text='S' img='s.png' page='2' rank='1' X='10.5' Y='20' /></SLIDES>",
@@ -43,13 +43,15 @@ namespace PelroVel.Tests
             Assert.Equal(new object[] { "A", 3, 4, "1" }, new object[] { link.o_text, link.o_category, link.o_profile_id, link.o_openPopup });
             Assert.Equal("News", new Category_Manager().GetCategoryByID(3).o_name);
             Assert.Equal("Work", new Profile_Management().GetProfileByID(4).o_Profile_Name);
-            Assert.Equal(10.5, new Slide_Management().Get_SlidesList_ForPage(2, "NewToOld").Single(s => s.o_id == 9).o_X);
+            Assert.Equal("1", new Link_Manager().GetLinkByID(8).o_archived);
+            c_Slide slide = new Slide_Management().Get_SlidesList_ForPage(2, "NewToOld").Single(s => s.o_id == 9);
+            Assert.Equal(new object[] { 10.5, "S" }, new object[] { slide.o_X, slide.o_text });
             Assert.Equal("p.png", new SlidePage_Management().GetSlidePageBy_PageID(2).o_href);
             c_UserSettings settings = new UserSettings_Manager().GetUserSettings();
             Assert.Equal(new[] { "Q+B", "list", "TopVisited" }, new[] { settings.o_KeysCombination, settings.o_CategoriesLayout, settings.o_Order });
 
             // New rows are numbered after the old ids.
-            Assert.Equal(105, new Link_Manager().AddNewLink(new c_Link()));
+            Assert.Equal(108, new Link_Manager().AddNewLink(new c_Link()));
             Assert.True(File.Exists(Path.Combine(Test_Db.PelroVelDir, "imgs", "Fav-LinksDefault.png")));
         }
 

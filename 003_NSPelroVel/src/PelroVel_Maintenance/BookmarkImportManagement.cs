@@ -63,10 +63,11 @@ namespace PelroVel_Maintenance
                                 _line = _line.Replace("<p>", "");
                                 // Strips tags that have no closing form in the export so the
                                 // joined text loads as XML; a bare & becomes &amp;, so "a & b"
-                                // loads back as "a & b".
+                                // loads back as "a & b", while the entities and character
+                                // references the export already writes stay as they are.
                                 _line = _line.Replace("<DT>", "");
                                 _line = _line.Replace("<HR>", "");
-                                _line = _line.Replace("&", "&amp;");
+                                _line = System.Text.RegularExpressions.Regex.Replace(_line, "&(?!(amp|lt|gt|quot|apos|#[0-9]+|#x[0-9A-Fa-f]+);)", "&amp;");
                                 // FOLDED is an attribute without a value, which XML rejects: <H3
                                 // FOLDED ADD_DATE="1"> becomes <H3 ADD_DATE="1">.
                                 _line = _line.Replace(" FOLDED ", " ");

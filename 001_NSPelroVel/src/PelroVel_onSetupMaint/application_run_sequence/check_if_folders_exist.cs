@@ -218,7 +218,9 @@ namespace PelroVel_onSetupMaint.application_run_sequence
                             // Their ids are carried over unchanged by AddNewLink, so references
                             // held elsewhere, such as SETTINGS_PL.LINK_ID and the keyword tables,
                             // keep pointing at the right row.
+                            // The archived links, which only GetLinksList's "-1" gives, are copied too.
                             System.Collections.Generic.List<NS_PelroVel.c_Link> _Links = _manager.Get_AllLinksList("NewToOld");
+                            _Links.AddRange(_manager.GetLinksList("NewToOld", "-1"));
                             // The identity seed is set to the highest copied id plus 100, so rows
                             // added later never collide with a copied id. For example, ids 3, 57
                             // and 12 give a seed of 157. An empty list gives a seed of 101.
@@ -981,8 +983,7 @@ namespace PelroVel_onSetupMaint.application_run_sequence
         }
 
         /// <summary>
-        /// Copies one slide into SLIDES with its original id. The text column is not copied, so it
-        /// is left NULL. It always returns 0.
+        /// Copies one slide into SLIDES with its original id. It always returns 0.
         /// </summary>
         public static int AddNewSlide(c_Slide p_slide, SqlCeConnection conn)
         {
@@ -1000,6 +1001,7 @@ namespace PelroVel_onSetupMaint.application_run_sequence
                 strSql += " ( ";
                 strSql += " [id], ";
                 strSql += " [href], ";
+                strSql += " [text], ";
                 strSql += " [img], ";
                 strSql += " [page], ";
                 strSql += " [rank], ";
@@ -1012,6 +1014,7 @@ namespace PelroVel_onSetupMaint.application_run_sequence
                 strSql += " ( ";
                 strSql += " @p_id, ";
                 strSql += " @p_href, ";
+                strSql += " @p_text, ";
                 strSql += " @p_img, ";
                 strSql += " @p_page, ";
                 strSql += " @p_rank, ";
@@ -1024,6 +1027,7 @@ namespace PelroVel_onSetupMaint.application_run_sequence
 
                 _cmd.Parameters.Add("@p_id", System.Data.SqlDbType.Int).Value = p_slide.o_id;
                 _cmd.Parameters.Add("@p_href", System.Data.SqlDbType.NVarChar).Value = p_slide.o_href;
+                _cmd.Parameters.Add("@p_text", System.Data.SqlDbType.NVarChar).Value = p_slide.o_text;
                 _cmd.Parameters.Add("@p_img", System.Data.SqlDbType.NVarChar).Value = p_slide.o_img;
                 // page and rank are bound as NVarChar although the columns are int. The engine
                 // converts the value on insert, and a value that cannot be converted makes the row
