@@ -444,6 +444,8 @@ namespace NS_PelroVel
                 if (Model_Global.o_currUserSetting.o_CurrentProfile == 0)
                 {
 
+                    // The index the next item added takes: it advances only when an item is added,
+                    // after "All Links" at 0.
                     int cat_Index = 1;
 
 
@@ -464,8 +466,8 @@ namespace NS_PelroVel
                             if (curProf.o_Profile_Name.ToLower().Contains(cat_text_filter))
                             {
                                 comboBox1.Items.Add(cbi_Prof_curProf);
+                                cat_Index = cat_Index + 1;
                             }
-                            cat_Index = cat_Index + 1;
 
 
                             foreach (c_Category curCat in allCategories)
@@ -484,10 +486,8 @@ namespace NS_PelroVel
                                         // Every matching category sets SelectedIndex again, so the
                                         // last match in list order ends up selected.
                                         comboBox1.SelectedIndex = cat_Index;
-
+                                        cat_Index = cat_Index + 1;
                                     }
-
-                                    cat_Index = cat_Index + 1;
                                 }
 
 
@@ -513,9 +513,8 @@ namespace NS_PelroVel
                                 // Unassigned categories are checked after the profile blocks, so a
                                 // match here overrides any selection made above.
                                 comboBox1.SelectedIndex = cat_Index;
+                                cat_Index = cat_Index + 1;
                             }
-
-                            cat_Index = cat_Index + 1;
                         }
                     }
 
@@ -525,6 +524,8 @@ namespace NS_PelroVel
                 {
 
                     //1. Assign the categories from the current PROFILE
+                    // The index the next item added takes: it advances only when an item is added,
+                    // after "All Links" at 0.
                     int cat_Index = 1;
 
 
@@ -546,8 +547,8 @@ namespace NS_PelroVel
                             if (curProf.o_Profile_Name.ToLower().Contains(cat_text_filter))
                             {
                                 comboBox1.Items.Add(cbi_Prof_curProf);
+                                cat_Index = cat_Index + 1;
                             }
-                            cat_Index = cat_Index + 1;
 
 
                             foreach (c_Category curCat in allCategories)
@@ -564,8 +565,8 @@ namespace NS_PelroVel
                                     {
                                         comboBox1.Items.Add(cbi_Cat_curCat);
                                         comboBox1.SelectedIndex = cat_Index;
+                                        cat_Index = cat_Index + 1;
                                     }
-                                    cat_Index = cat_Index + 1;
                                 }
 
 
