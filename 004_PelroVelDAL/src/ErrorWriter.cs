@@ -46,6 +46,7 @@ namespace PelroVel_DAL
                 oEventLog.Source = "PelroVel";
 
                 oEventLog.WriteEntry(msg);
+                oEventLog.Dispose();
             }
             catch
             {   

@@ -533,7 +533,7 @@ namespace PelroVel_DAL
         /// </summary>
         public List<c_SlideKeyword> getSlideKeywords(int p_linkID)
         {
-            // The argument is bound to @p_slideID and matched against slide_id. Errors are not
+            // The argument is bound to @p_slideID and matched against slide_id. Errors are
             // logged, and the rows read so far are returned.
             List<c_SlideKeyword> links_list = new List<c_SlideKeyword>();
 
@@ -563,8 +563,9 @@ namespace PelroVel_DAL
                     }
 
                 }
-                catch (Exception)
+                catch (Exception e)
                 {
+                    PelroVel_DAL.ErrorWriter.WriteError("Keyword_Manager:getSlideKeywords", e.Message.ToString());
                 }
                 finally
                 {

@@ -86,6 +86,7 @@ namespace PelroVel_DAL
                 StreamReader reader = new StreamReader(dataStream);                
                 string responseFromServer = "";                
                 responseFromServer = reader.ReadToEnd();
+                reader.Close();
 
 
                 if (responseFromServer == "SUCCESS" || responseFromServer == "RECORD ALREADY EXIST")
@@ -318,6 +319,7 @@ namespace PelroVel_DAL
                 StreamReader reader = new StreamReader(dataStream);
                 string responseFromServer = "";
                 responseFromServer = reader.ReadToEnd();
+                reader.Close();
                 
 
 
@@ -355,6 +357,7 @@ namespace PelroVel_DAL
                 StreamReader reader = new StreamReader(dataStream);
                 string responseFromServer = "";
                 responseFromServer = reader.ReadToEnd();
+                reader.Close();
             }
 
             catch (Exception ex)
@@ -514,6 +517,7 @@ namespace PelroVel_DAL
                 StreamReader reader = new StreamReader(dataStream);
                 string responseFromServer = "";
                 responseFromServer = reader.ReadToEnd();
+                reader.Close();
 
 
                 if (responseFromServer.Contains("SUCCESS") == true)
@@ -576,6 +580,7 @@ namespace PelroVel_DAL
 
                 // Read the content fully up to the end.
                 Result = reader.ReadToEnd();
+                reader.Close();
             }
             catch (Exception)
             {
@@ -607,6 +612,7 @@ namespace PelroVel_DAL
 
                 // Read the content fully up to the end.
                 Result = reader.ReadToEnd();
+                reader.Close();
             }
             catch (Exception)
             {

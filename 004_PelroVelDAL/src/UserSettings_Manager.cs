@@ -181,6 +181,7 @@ namespace PelroVel_DAL
             catch (Exception ex)
             {
                 ErrorWriter.WriteError("Profile_Manangement:UpdateProfile", ex.Message.ToString(), "");
+                result = false;
             }
             finally
             {

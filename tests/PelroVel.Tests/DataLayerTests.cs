@@ -197,6 +197,9 @@ namespace PelroVel.Tests
             c_UserSettings read = manager.GetUserSettings();
             Assert.Equal("TopVisited", read.o_Order);
             Assert.Equal(3, read.o_CurrentProfile);
+
+            File.Delete(Path.Combine(Test_Db.PelroVelDir, "data", "pelrovel.sdf"));
+            Assert.False(manager.SaveUserSettings(read));
         }
 
         [Fact]
