@@ -32,6 +32,7 @@ namespace NS_PelroVel
 
                 // Write an informational entry to the event log.    
                 myLog.WriteEntry(str);
+                myLog.Dispose();
 
             }
             catch

@@ -154,6 +154,7 @@ namespace NS_PelroVel
             catch (Exception ex)
             {
                 ErrorWriter.WriteError("Link_Manager:UpdateLink", ex.Message.ToString(),"");
+                RV = false;
             }
 
             return RV;
@@ -244,6 +245,7 @@ namespace NS_PelroVel
             catch (Exception ex)
             {
                 ErrorWriter.WriteError("Link_Manager:UpdateLink", ex.Message.ToString(), "");
+                RV = false;
             }
 
             return RV;
@@ -300,6 +302,7 @@ namespace NS_PelroVel
             catch (Exception ex)
             {
                 ErrorWriter.WriteError("Link_Manager:UpdateLink", ex.Message.ToString(), "");
+                RV = false;
             }
 
             return RV;
@@ -346,6 +349,7 @@ namespace NS_PelroVel
             catch (Exception ex)
             {
                 ErrorWriter.WriteError("Link_Manager:RemoveLink", ex.Message.ToString(), "");
+                RV = false;
             }
 
             return RV;
@@ -380,6 +384,7 @@ namespace NS_PelroVel
             catch (Exception ex)
             {
                 ErrorWriter.WriteError("Link_Manager:LinkRankPlusOne", ex.Message.ToString(),"");
+                RV = false;
             }
 
             return RV;

@@ -25,6 +25,7 @@ namespace PelroVel_Video
                 System.Diagnostics.EventLog log = new System.Diagnostics.EventLog();
                 log.Source = "PelroVel";
                 log.WriteEntry(err);
+                log.Dispose();
             }
             catch
             {

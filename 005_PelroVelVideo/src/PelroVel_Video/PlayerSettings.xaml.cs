@@ -15,7 +15,7 @@ namespace PelroVel_Video
         /// Every step acts on this window's scroll, zoom and size fields and its webBrowser.
         /// Replacing the reference sends all effects and the final save to the new window.
         /// </summary>
-        public MainWindow o_parentWindow = new MainWindow();
+        public MainWindow o_parentWindow;
         
         System.Windows.Forms.Timer o_effect_Timer = new System.Windows.Forms.Timer();
         

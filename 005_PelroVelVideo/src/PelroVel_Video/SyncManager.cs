@@ -32,6 +32,7 @@ namespace PelroVel_Video
                 System.IO.Stream stream1 = responseObjGet.GetResponseStream();
                 System.IO.StreamReader sr = new System.IO.StreamReader(stream1);
                 output = sr.ReadToEnd();
+                sr.Close();
 
             }
             catch (Exception )
@@ -54,6 +55,7 @@ namespace PelroVel_Video
                 System.IO.Stream stream1 = responseObjGet.GetResponseStream();
                 System.IO.StreamReader sr = new System.IO.StreamReader(stream1);
                 output = sr.ReadToEnd();
+                sr.Close();
 
             }
             catch (Exception)
