@@ -24,6 +24,7 @@ namespace NS_PelroVel
                 Bitmap printScreen = new Bitmap((int)System.Windows.Forms.Screen.PrimaryScreen.Bounds.Width, (int)System.Windows.Forms.Screen.PrimaryScreen.Bounds.Height);
                 System.Drawing.Graphics graphics = System.Drawing.Graphics.FromImage(printScreen as System.Drawing.Image);
                 graphics.CopyFromScreen(0, 0, 0, 0, printScreen.Size);
+                graphics.Dispose();
 
                 // save to .png and dispose
                 String _importPathPng = Environment.GetFolderPath(Environment.SpecialFolder.Personal) + @"\PelroVel\Import\";

@@ -39,6 +39,7 @@ namespace NS_PelroVel
                 EventLog o_eventLog = new EventLog();
                 o_eventLog.Source = "PelroVel";
                 o_eventLog.WriteEntry(str_entireExceptionString);
+                o_eventLog.Dispose();
                 #endregion
             }
             catch { }

@@ -47,8 +47,7 @@ namespace NS_PelroVel
             {
 
                 // The counter is saved before the link is written, so an id is used up even when
-                // this insert fails. returnValue is never set to false, so failures show only
-                // through ErrorWriter.
+                // this insert fails. A failure returns false and goes to ErrorWriter.
                 int nextID = GetNextID();
 
                 XmlDocument newXMLDoc = new XmlDocument();
@@ -107,6 +106,7 @@ namespace NS_PelroVel
             catch (Exception ex)
             {
                 ErrorWriter.WriteError("FLM:Link_Manager:AddNewLink", ex.Message.ToString(),"");
+                returnValue = false;
             }
 
             return returnValue;
@@ -153,6 +153,7 @@ namespace NS_PelroVel
             catch (Exception ex)
             {
                 ErrorWriter.WriteError("FLM:Link_Manager:UpdateLink", ex.Message.ToString(),"");
+                returnValue = false;
             }
 
             return returnValue;
@@ -189,6 +190,7 @@ namespace NS_PelroVel
             catch (Exception ex)
             {
                 ErrorWriter.WriteError("FLM:Link_Manager:RemoveLink", ex.Message.ToString(),"");
+                returnValue = false;
             }
 
 
@@ -496,6 +498,7 @@ namespace NS_PelroVel
             catch (Exception ex)
             {
                 ErrorWriter.WriteError("FLM:Link_Manager:Transfer_AddNewLink", ex.Message.ToString(),"");
+                returnValue = false;
             }
 
             return returnValue;

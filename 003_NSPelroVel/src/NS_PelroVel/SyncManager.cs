@@ -36,6 +36,7 @@ namespace NS_PelroVel
                 StreamReader wsr = new StreamReader(ers);
                 // creat string from stream
                 returnValue = wsr.ReadToEnd();
+                wsr.Close();
 
             }
             catch (Exception)

@@ -451,8 +451,8 @@ namespace PelroVel_Maintenance
 
         /// <summary>
         /// Copies every non-default category and link image from Import\imgs to PelroVel\imgs under
-        /// the same name, skipping files that are missing. CopyTo does not overwrite, so an
-        /// existing target file throws out of this handler before the success message appears.
+        /// the same name, skipping files that are missing. An existing target file is overwritten,
+        /// so a second Finish copies them again.
         /// </summary>
         private void Step3_FinishImport_Click(object sender, RoutedEventArgs e)
         {
@@ -474,7 +474,7 @@ namespace PelroVel_Maintenance
                     FileInfo o_FileInfo_Step1 = new FileInfo(_sourcePath + @"imgs\" + o_category.o_img);
                     if (o_FileInfo_Step1.Exists == true)
                     {
-                        o_FileInfo_Step1.CopyTo(Environment.GetFolderPath(Environment.SpecialFolder.Personal) + @"\PelroVel\imgs\" + o_category.o_img);
+                        o_FileInfo_Step1.CopyTo(Environment.GetFolderPath(Environment.SpecialFolder.Personal) + @"\PelroVel\imgs\" + o_category.o_img, true);
                     }
                 }
             }
@@ -491,7 +491,7 @@ namespace PelroVel_Maintenance
                     FileInfo o_FileInfo_Step1 = new FileInfo(_sourcePath + @"imgs\" + o_link.o_img);
                     if (o_FileInfo_Step1.Exists == true)
                     {
-                        o_FileInfo_Step1.CopyTo(Environment.GetFolderPath(Environment.SpecialFolder.Personal) + @"\PelroVel\imgs\" + o_link.o_img);
+                        o_FileInfo_Step1.CopyTo(Environment.GetFolderPath(Environment.SpecialFolder.Personal) + @"\PelroVel\imgs\" + o_link.o_img, true);
                     }
                 }
             }

@@ -196,6 +196,12 @@ namespace NS_PelroVel.Controls
             string guid = string.Empty;
             guid = System.Guid.NewGuid().ToString();
             FileInfo printScreen = new FileInfo(tempPath + "printscreen.png");
+            // Without a capture there is nothing to crop; the view goes back as on Cancel.
+            if (printScreen.Exists == false)
+            {
+                CancelScreenshot_Click(sender, e);
+                return;
+            }
             // A fresh GUID name keeps the copy apart from existing images, because CopyTo does not
             // overwrite.
             printScreen.CopyTo(tempPath + "imgs\\" + guid + ".png");
