@@ -128,16 +128,19 @@ namespace PelroVel.Tests
         [Fact]
         public void Install_runs_every_step_and_uninstall_deletes_the_data()
         {
-            // A Windows machine with Internet Explorer holds its version here.
+            // A Windows machine with Internet Explorer 11 holds its version here.
             using (RegistryKey key = Registry.LocalMachine.CreateSubKey(@"SOFTWARE\Microsoft\Internet Explorer"))
-                key.SetValue("Version", "9.0");
+            {
+                key.SetValue("Version", "9.11.9600.19036");
+                key.SetValue("svcVersion", "11.0.9600.19036");
+            }
             Test_Db.Fresh();
             onSetupMaint installer = Installer("EXCSUB", "0", "AUTOSTARTUP", "1", "IMPORTBOOKMARKS", "0");
 
             installer.Install(new Hashtable());
 
             c_UserSettings settings = new UserSettings_Manager().GetUserSettings();
-            Assert.Equal(new[] { "0", "1", "9" }, new[] { settings.o_SubmitExceptions, settings.o_AutoStartUp, settings.o_PlayBrowserVersion });
+            Assert.Equal(new[] { "0", "1", "1" }, new[] { settings.o_SubmitExceptions, settings.o_AutoStartUp, settings.o_PlayBrowserVersion });
 
             installer.Uninstall(new Hashtable());
             Assert.False(Directory.Exists(Test_Db.PelroVelDir));

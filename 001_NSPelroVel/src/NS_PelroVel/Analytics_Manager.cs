@@ -31,7 +31,7 @@ namespace NS_PelroVel
             }
         }
         /// <summary>
-        /// Always returns true, even when the write fails. Failures are only logged.
+        /// Returns false when the write fails; the failure is logged.
         /// </summary>
         public bool AddNewAnalyticsRecord(c_Analytics p_analytics)
         {
@@ -75,6 +75,7 @@ namespace NS_PelroVel
             catch (Exception ex)
             {
                 ErrorWriter.WriteError("Link_Manager:AddNewCategory", ex.Message.ToString(), "");
+                l_response = false;
             }
 
             return l_response;
@@ -127,6 +128,9 @@ namespace NS_PelroVel
             try
             {
                 l_response.o_id = int.Parse(p_elem.GetAttribute("id"));
+                ClickType l_clickType = ClickType.None;
+                Enum.TryParse(p_elem.GetAttribute("clickType"), out l_clickType);
+                l_response.o_clickType = l_clickType;
                 DateTime l_visitTime = new DateTime();
                 DateTime.TryParse(p_elem.GetAttribute("visitTime"), out l_visitTime);
                 l_response.o_visitTime = l_visitTime;
@@ -194,9 +198,8 @@ namespace NS_PelroVel
                     l_analytics = Get_Data_SingleObj(elem);
                     if(l_analytics != null)
                     {
-                        // The cutoff is 23 hours, not 24. A record at exactly the cutoff is
-                        // excluded.
-                        if(l_analytics.o_visitTime > DateTime.Now.AddHours(-23))
+                        // A record at exactly the 24-hour cutoff is excluded.
+                        if(l_analytics.o_visitTime > DateTime.Now.AddHours(-24))
                         {
                             l_response.Add(l_analytics);
                         }

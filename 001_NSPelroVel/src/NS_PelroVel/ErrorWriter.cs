@@ -24,6 +24,7 @@ namespace NS_PelroVel
                 EventLog eventLog = new EventLog();
                 eventLog.Source = "PelroVel";
                 eventLog.WriteEntry(_erMessage);
+                eventLog.Dispose();
             }
             catch
             {

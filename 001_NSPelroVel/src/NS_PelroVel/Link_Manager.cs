@@ -128,6 +128,7 @@ namespace NS_PelroVel
             catch (Exception _ex)
             {
                 ErrorWriter.WriteError("Link_Manager:UpdateLink", _ex.Message.ToString(), "");
+                _res = false;
             }
 
             return _res;
@@ -191,6 +192,7 @@ namespace NS_PelroVel
             catch (Exception _ex)
             {
                 ErrorWriter.WriteError("Link_Manager:UpdateLink", _ex.Message.ToString(), "");
+                _res = false;
             }
 
             return _res;
@@ -230,6 +232,7 @@ namespace NS_PelroVel
             catch (Exception _ex)
             {
                 ErrorWriter.WriteError("Link_Manager:UpdateLink", _ex.Message.ToString(), "");
+                _res = false;
             }
 
             return _res;
@@ -247,8 +250,7 @@ namespace NS_PelroVel
                 XmlElement _root_links_Node = _links.SelectSingleNode("//LINKS") as XmlElement;
 
                 // If no link has this id, _link_Node is null and RemoveChild throws. The catch
-                // only logs, so the file and NOE stay unchanged, and the method still returns
-                // true.
+                // logs it, so the file and NOE stay unchanged, and the method returns false.
                 XmlNode _link_Node = _links.SelectSingleNode("//LINKS/link[@id='" + p_linkID.ToString() + "']");
                 _root_links_Node.RemoveChild(_link_Node);
 
@@ -267,6 +269,7 @@ namespace NS_PelroVel
             catch (Exception _ex)
             {
                 ErrorWriter.WriteError("Link_Manager:RemoveLink", _ex.Message.ToString(), "");
+                _res = false;
             }
 
             return _res;
@@ -297,6 +300,7 @@ namespace NS_PelroVel
             catch (Exception _ex)
             {
                 ErrorWriter.WriteError("Link_Manager:LinkRankPlusOne", _ex.Message.ToString(), "");
+                _res = false;
             }
 
             return _res;
@@ -647,7 +651,7 @@ namespace NS_PelroVel
                 foreach (XmlElement _node in _nodeList)
                 {
                     c_Link _link = new c_Link();
-                    _link = Get_Data(_node);
+                    _link = Get_Data_SingleObj(_node);
                     if (_link != null)
                     {
                         _linksList.Add(_link);

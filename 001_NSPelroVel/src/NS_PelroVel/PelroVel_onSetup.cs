@@ -200,6 +200,7 @@ namespace NS_PelroVel
             catch (Exception l_ex)
             {
                 NS_PelroVel.ErrorWriter.WriteError("Link_Manager:UpdateCategory", l_ex.Message.ToString(), "");
+                l_success = false;
             }
 
             return l_success;
@@ -277,6 +278,7 @@ namespace NS_PelroVel
             catch (Exception l_ex)
             {
                 NS_PelroVel.ErrorWriter.WriteError("Link_Manager:UpdateLink", l_ex.Message.ToString(), "");
+                l_success = false;
             }
 
             return l_success;
@@ -321,6 +323,7 @@ namespace NS_PelroVel
             catch (Exception l_ex)
             {
                 NS_PelroVel.ErrorWriter.WriteError("Link_Manager:UpdateLink", l_ex.Message.ToString(), "");
+                l_success = false;
             }
 
             return l_success;
@@ -343,7 +346,7 @@ namespace NS_PelroVel
                 System.Xml.XmlElement l_root = l_doc.SelectSingleNode("//CATEGORIES") as System.Xml.XmlElement;
                 System.Xml.XmlNode l_elem = l_doc.SelectSingleNode("//CATEGORIES/category[@id='" + p_categoryID.ToString() + "']");
                 // If no category has this id, l_elem is null and RemoveChild throws. The exception
-                // is logged and the file is not saved.
+                // is logged, the file is not saved and false is returned.
                 l_root.RemoveChild(l_elem);
 
                 // NOE is kept as a count of categories: GetNextID raises it by one, and here it
@@ -365,6 +368,7 @@ namespace NS_PelroVel
             catch (Exception l_ex)
             {
                 NS_PelroVel.ErrorWriter.WriteError("Link_Manager:RemoveCategory", l_ex.Message.ToString(), "");
+                l_success = false;
             }
 
             return l_success;

@@ -75,13 +75,14 @@ namespace NS_PelroVel
                     element.SetAttribute("name", p_profile.o_Profile_Name);
                     element.SetAttribute("dateCreated", p_profile.o_Date_Created.ToString());
                 }
-                // Saves even when no profile matched, and the method returns true either way.
+                // Saves even when no profile matched, and the method returns true then too.
                 doc.Save(APP_PATH);
                 RefillCache(doc);
             }
             catch (Exception ex)
             {
                 ErrorWriter.WriteError("Profile_Manangement:UpdateProfile", ex.Message.ToString(), "");
+                state = false;
             }
             return state;
         }
@@ -113,6 +114,7 @@ namespace NS_PelroVel
             catch (Exception ex)
             {
                 ErrorWriter.WriteError("Profile_Manangement:RemoveProfile", ex.Message.ToString(), "");
+                state = false;
             }
             return state;
         }

@@ -36,6 +36,8 @@ namespace NS_PelroVel
             try
             {
                 int senechalID = GetNextID();
+                if (senechalID == 0)
+                    return ret;
                 XmlDocument newXmlslideDoc = new XmlDocument();
                 newXmlslideDoc.XmlResolver = null;
                 newXmlslideDoc.Load(this.APP_PATH);
@@ -94,7 +96,8 @@ namespace NS_PelroVel
         #region Update Funcitions
 
         /// <summary>
-        /// Always returns true. An unknown id leaves the file content unchanged but still saves it.
+        /// Returns false when the load or save throws. An unknown id leaves the file content
+        /// unchanged but still saves it.
         /// </summary>
         public bool UpdateSlidePage(c_SlidePage p_slidePage)
         {
@@ -123,6 +126,7 @@ namespace NS_PelroVel
             catch (Exception e)
             {
                 ErrorWriter.WriteError("SlidePage_Management:UpdateSlidePage", e.Message.ToString(), "");
+                ret = false;
             }
             return ret;
         }

@@ -127,7 +127,7 @@ namespace NS_PelroVel
         #region Update Funcitions
 
         /// <summary>
-        /// Always returns true, even when nothing matches the id or the save throws. An unknown id
+        /// Returns true even when nothing matches the id, and false when the save throws. An unknown id
         /// still rewrites the file unchanged.
         /// </summary>
         public bool UpdateSlide(c_Slide p_slide)
@@ -162,6 +162,7 @@ namespace NS_PelroVel
             catch (Exception e)
             {
                 ErrorWriter.WriteError("Slide_Management:UpdateSlide", e.Message.ToString(), "");
+                ret = false;
             }
             return ret;
         }
@@ -194,6 +195,7 @@ namespace NS_PelroVel
             catch (Exception e)
             {
                 ErrorWriter.WriteError("Slide_Management:UpdateSlide", e.Message.ToString(), "");
+                ret = false;
             }
             return ret;
         }
@@ -203,7 +205,7 @@ namespace NS_PelroVel
 
         /// <summary>
         /// If no slide has this id, RemoveChild gets null and throws, the catch logs it, and
-        /// nothing is saved, so NOE stays the same. The method still returns true.
+        /// nothing is saved, so NOE stays the same. The method returns false.
         /// </summary>
         public bool RemoveSlide(int p_slideID)
         {
@@ -231,6 +233,7 @@ namespace NS_PelroVel
             catch (Exception e)
             {
                 ErrorWriter.WriteError("Slide_Management:RemoveSlide", e.Message.ToString(), "");
+                ret = false;
             }
             return ret;
         }
@@ -240,9 +243,8 @@ namespace NS_PelroVel
         #region Other_Functions
 
         /// <summary>
-        /// The new rank comes from the caller's o_rank, not from the file. For example, if o_rank
-        /// is 4 but the file holds 7, the file is set to 5. A caller that keeps a stale object can
-        /// therefore lose visits.
+        /// The new rank is the file's rank plus one, so a caller that keeps a stale object loses no
+        /// visits. For example, if o_rank is 4 but the file holds 7, the file is set to 8.
         /// </summary>
         public bool SlideRankPlusOne(c_Slide p_slide)
         {
@@ -256,7 +258,9 @@ namespace NS_PelroVel
                 XmlElement element = xmlslideDoc.SelectSingleNode("//SLIDES/slide[@id='" + p_slide.o_id + "']") as XmlElement;
                 if (element != null)
                 {
-                    int rankVal = p_slide.o_rank + 1;
+                    int rankVal = 0;
+                    int.TryParse(element.GetAttribute("rank"), out rankVal);
+                    rankVal += 1;
                     element.SetAttribute("rank", rankVal.ToString());
                 }
 

@@ -41,51 +41,51 @@ namespace PelroVel_Video
                     if (elemPS.GetAttribute("LINK_ID") != null)
                     {
                         int LINK_ID = -1;
-                        // A failed parse sets the value to 0, not -1, so a missing or bad
-                        // attribute puts 0 in place of the class default.
-                        int.TryParse(elemPS.GetAttribute("LINK_ID"), out LINK_ID);
+                        // A failed parse gives -1, so a missing or bad attribute keeps the class
+                        // default.
+                        if (!int.TryParse(elemPS.GetAttribute("LINK_ID"), out LINK_ID)) LINK_ID = -1;
                         if (LINK_ID != -1)
                             PS.o_link_id = LINK_ID;
                     }
                     if (elemPS.GetAttribute("WX") != null)
                     {
                         int WX = -1;
-                        int.TryParse(elemPS.GetAttribute("WX"), out WX);
+                        if (!int.TryParse(elemPS.GetAttribute("WX"), out WX)) WX = -1;
                         if (WX != -1)
                             PS.o_windowX = WX;
                     }
                     if (elemPS.GetAttribute("WY") != null)
                     {
                         int WY = -1;
-                        int.TryParse(elemPS.GetAttribute("WY"), out WY);
+                        if (!int.TryParse(elemPS.GetAttribute("WY"), out WY)) WY = -1;
                         if (WY != -1)
                             PS.o_windowY = WY;
                     }
                     if (elemPS.GetAttribute("TO") != null)
                     {
                         int TO = -1;
-                        int.TryParse(elemPS.GetAttribute("TO"), out TO);
+                        if (!int.TryParse(elemPS.GetAttribute("TO"), out TO)) TO = -1;
                         if (TO != -1)
                             PS.o_topOffset = TO;
                     }
                     if (elemPS.GetAttribute("LO") != null)
                     {
                         int LO = -1;
-                        int.TryParse(elemPS.GetAttribute("LO"), out LO);
+                        if (!int.TryParse(elemPS.GetAttribute("LO"), out LO)) LO = -1;
                         if (LO != -1)
                             PS.o_leftOffeset = LO;
                     }
                     if (elemPS.GetAttribute("BW") != null)
                     {
                         int BW = -1;
-                        int.TryParse(elemPS.GetAttribute("BW"), out BW);
+                        if (!int.TryParse(elemPS.GetAttribute("BW"), out BW)) BW = -1;
                         if (BW != -1)
                             PS.o_browserWidth = BW;
                     }
                     if (elemPS.GetAttribute("BH") != null)
                     {
                         int BH = -1;
-                        int.TryParse(elemPS.GetAttribute("BH"), out BH);
+                        if (!int.TryParse(elemPS.GetAttribute("BH"), out BH)) BH = -1;
                         if (BH != -1)
                             PS.o_browserHeight = BH;
                     }
@@ -94,14 +94,14 @@ namespace PelroVel_Video
                         double Z = -1;
                         // Parsed with the current culture, the same culture ToString uses when
                         // saving.
-                        double.TryParse(elemPS.GetAttribute("Z"), out Z);
+                        if (!double.TryParse(elemPS.GetAttribute("Z"), out Z)) Z = -1;
                         if (Z != -1)
                             PS.o_zoom = Z;
                     }
                     if (elemPS.GetAttribute("PSize") != null)
                     {
                         int size = -1;
-                        int.TryParse(elemPS.GetAttribute("PSize"), out size);
+                        if (!int.TryParse(elemPS.GetAttribute("PSize"), out size)) size = -1;
                         if (size != -1)
                             PS.o_playerSize = (PlayerSize)size;
                     }
@@ -129,7 +129,7 @@ namespace PelroVel_Video
                 if (elemPS.GetAttribute("LINK_ID") != null)
                 {
                     int LINK_ID = -1;
-                    int.TryParse(elemPS.GetAttribute("LINK_ID"), out LINK_ID);
+                    if (!int.TryParse(elemPS.GetAttribute("LINK_ID"), out LINK_ID)) LINK_ID = -1;
                     if (LINK_ID != -1)
                         PS.o_link_id = LINK_ID;
                 }
@@ -137,7 +137,7 @@ namespace PelroVel_Video
                 if (elemPS.GetAttribute("WX") != null)
                 {
                     int WX = -1;
-                    int.TryParse(elemPS.GetAttribute("WX"), out WX);
+                    if (!int.TryParse(elemPS.GetAttribute("WX"), out WX)) WX = -1;
 
                     if (WX != -1)
                         PS.o_windowX = WX;
@@ -145,42 +145,42 @@ namespace PelroVel_Video
                 if (elemPS.GetAttribute("WY") != null)
                 {
                     int WY = -1;
-                    int.TryParse(elemPS.GetAttribute("WY"), out WY);
+                    if (!int.TryParse(elemPS.GetAttribute("WY"), out WY)) WY = -1;
                     if (WY != -1)
                         PS.o_windowY = WY;
                 }
                 if (elemPS.GetAttribute("TO") != null)
                 {
                     int TO = -1;
-                    int.TryParse(elemPS.GetAttribute("TO"), out TO);
+                    if (!int.TryParse(elemPS.GetAttribute("TO"), out TO)) TO = -1;
                     if (TO != -1)
                         PS.o_topOffset = TO;
                 }
                 if (elemPS.GetAttribute("LO") != null)
                 {
                     int LO = -1;
-                    int.TryParse(elemPS.GetAttribute("LO"), out LO);
+                    if (!int.TryParse(elemPS.GetAttribute("LO"), out LO)) LO = -1;
                     if (LO != -1)
                         PS.o_leftOffeset = LO;
                 }
                 if (elemPS.GetAttribute("BW") != null)
                 {
                     int BW = -1;
-                    int.TryParse(elemPS.GetAttribute("BW"), out BW);
+                    if (!int.TryParse(elemPS.GetAttribute("BW"), out BW)) BW = -1;
                     if (BW != -1)
                         PS.o_browserWidth = BW;
                 }
                 if (elemPS.GetAttribute("BH") != null)
                 {
                     int BH = -1;
-                    int.TryParse(elemPS.GetAttribute("BH"), out BH);
+                    if (!int.TryParse(elemPS.GetAttribute("BH"), out BH)) BH = -1;
                     if (BH != -1)
                         PS.o_browserHeight = BH;
                 }
                 if (elemPS.GetAttribute("Z") != null)
                 {
                     double Z = -1;
-                    double.TryParse(elemPS.GetAttribute("Z"), out Z);
+                    if (!double.TryParse(elemPS.GetAttribute("Z"), out Z)) Z = -1;
                     if (Z != -1)
                         PS.o_zoom = Z;
                 }
@@ -189,7 +189,7 @@ namespace PelroVel_Video
                 if (elemPS.GetAttribute("PSize") != null)
                 {
                     int size = -1;
-                    int.TryParse(elemPS.GetAttribute("PSize"), out size);
+                    if (!int.TryParse(elemPS.GetAttribute("PSize"), out size)) size = -1;
                     if (size != -1)
                         PS.o_playerSize = (PlayerSize)size;
                 }
@@ -240,7 +240,7 @@ namespace PelroVel_Video
         }
 
         /// <summary>
-        /// Always returns 0 and hides every error. It does not check for a PS element with the same
+        /// Returns 0, or -1 when an error is logged. It does not check for a PS element with the same
         /// LINK_ID, and GetPlayerSettings only finds the first one.
         /// </summary>
         public int AddNewPlayerSettings(c_PlayerSettings p_playerSettings)
@@ -294,7 +294,10 @@ namespace PelroVel_Video
                 doc.Save(APP_PATH);
             }
             catch (Exception ex)
-            { }
+            {
+                retVal = -1;
+                NS_PelroVel.ErrorWriter.WriteError("PlayerSettings_Manager:AddNewPlayerSettings", ex.Message.ToString(), "");
+            }
 
             return retVal;
         }

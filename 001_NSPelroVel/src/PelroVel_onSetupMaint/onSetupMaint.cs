@@ -31,8 +31,9 @@ namespace PelroVel_onSetupMaint
             // fav link video settings *******************************################**********************
             //check if IE 
             RegistryKey rk = Registry.LocalMachine.OpenSubKey(@"SOFTWARE\Microsoft\Internet Explorer", true);
-            // Throws if the key or the Version value is missing, which stops the install.
-            string IEVersion = rk.GetValue("Version").ToString();
+            // Versions 10 and up keep "9.1x..." in Version and the real one in svcVersion. Throws if
+            // the key or both values are missing, which stops the install.
+            string IEVersion = (rk.GetValue("svcVersion") ?? rk.GetValue("Version")).ToString();
 
             
 
@@ -143,7 +144,10 @@ namespace PelroVel_onSetupMaint
                             connection.Close();
                         }
                     }
-                    catch { }
+                    catch (Exception ex)
+                    {
+                        PelroVel_DAL.ErrorWriter.WriteError("onSetupMaint:Install", ex.Message.ToString(), "");
+                    }
                 }
             }
 

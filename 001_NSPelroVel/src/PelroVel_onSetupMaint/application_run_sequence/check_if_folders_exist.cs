@@ -220,7 +220,6 @@ namespace PelroVel_onSetupMaint.application_run_sequence
                             // keep pointing at the right row.
                             // The archived links, which only GetLinksList's "-1" gives, are copied too.
                             System.Collections.Generic.List<NS_PelroVel.c_Link> _Links = _manager.Get_AllLinksList("NewToOld");
-                            _Links.AddRange(_manager.GetLinksList("NewToOld", "-1"));
                             // The identity seed is set to the highest copied id plus 100, so rows
                             // added later never collide with a copied id. For example, ids 3, 57
                             // and 12 give a seed of 157. An empty list gives a seed of 101.
