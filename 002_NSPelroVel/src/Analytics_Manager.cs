@@ -81,6 +81,7 @@ namespace NS_PelroVel
             catch (Exception ex)
             {
                 ErrorWriter.WriteError("Link_Manager:AddNewCategory", ex.Message.ToString(), "");
+                b = false;
             }
             return b;
         }
@@ -132,6 +133,10 @@ namespace NS_PelroVel
             try
             {
                 analyticsObj.o_id = int.Parse(p_elem.GetAttribute("id"));
+
+                ClickType v_clickType = ClickType.None;
+                Enum.TryParse(p_elem.GetAttribute("clickType"), out v_clickType);
+                analyticsObj.o_clickType = v_clickType;
 
                 DateTime d;
                 d = new DateTime();
@@ -248,11 +253,11 @@ namespace NS_PelroVel
             try
             {
                 ObjectCache cache = MemoryCache.Default;
-                if (cache["AnalyticsXML"] != null)
+                if (cache["AnalyticsXML" + APP_PATH] != null)
                 {
-                    cache.Remove("AnalyticsXML");
+                    cache.Remove("AnalyticsXML" + APP_PATH);
                 }
-                cache.Add("AnalyticsXML", p_doc, DateTime.Now.AddDays(1));
+                cache.Add("AnalyticsXML" + APP_PATH, p_doc, DateTime.Now.AddDays(1));
             }
             catch (Exception ex)
             {
@@ -268,9 +273,9 @@ namespace NS_PelroVel
             {
                 ObjectCache cache = MemoryCache.Default;
 
-                if (cache["AnalyticsXML"] != null)
+                if (cache["AnalyticsXML" + APP_PATH] != null)
                 {                    
-                    document = (XmlDocument)cache["AnalyticsXML"];
+                    document = (XmlDocument)cache["AnalyticsXML" + APP_PATH];
                 }
                 else
                 {                    

@@ -377,6 +377,13 @@ namespace NS_PelroVel
                         // The image is copied, not moved, so the link keeps its own image file.
                         if (fInfo.Exists)
                             fInfo.CopyTo(p_Path + "\\PelroVel\\imgs\\" + o_catTemp.o_img);
+                        else
+                            o_catTemp.o_img = "Fav-LinksDefault.png";
+                    }
+                    else
+                    {
+                        // A link without its own image gives the category the shared default.
+                        o_catTemp.o_img = "Fav-LinksDefault.png";
                     }
 
 
@@ -423,21 +430,21 @@ namespace NS_PelroVel
                 ComboBoxItem selExp = new ComboBoxItem();
                 selExp = (ComboBoxItem)expCont.SelectedItem;
 
-                // An empty selection falls to the else branch and stores the 1900 "never" marker,
-                // the same as choosing "Never".
+                // An empty selection (an expiry already past, or 30 or more days away) keeps the
+                // stored expiry; "Never" stores the 1900 marker.
                 if (selExp != null && (int)selExp.Tag >= 0)
                 {
 
                     // The expiry is rewritten only when the chosen day count differs from the
-                    // whole days still left. This way, saving without touching the box keeps the
-                    // original time instead of restarting it from now.
-                    if (t_Span.Days != (int)selExp.Tag)
+                    // whole days still left, or the link is stored as never expiring. This way, saving without
+                    // touching the box keeps the original time instead of restarting it from now.
+                    if (o_currLink.o_dateExipred.Year == 1900 || t_Span.Days != (int)selExp.Tag)
                     {
                         dt = DateTime.Now.AddDays((int)selExp.Tag);
                         o_currLink.o_dateExipred = dt;
                     }
                 }
-                else
+                else if (selExp != null)
                 {
                     o_currLink.o_dateExipred = dt;
                 }

@@ -26,7 +26,7 @@ namespace NS_PelroVel
         /// </summary>
         /// <param name="Message">Encrypted string</param>
         /// <param name="Passphrase">Encryption key</param>
-        /// <returns>Decrypted string</returns>
+        /// <returns>Decrypted string, or null when the message cannot be decrypted</returns>
         public static string DecryptString(string Message, string Passphrase)
         {
             string Results = "";
@@ -70,6 +70,7 @@ namespace NS_PelroVel
             }
             catch (Exception)
             {
+                Results = null;
                 try
                 {
                     Message.ToString();

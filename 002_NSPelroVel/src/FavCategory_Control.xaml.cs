@@ -193,10 +193,10 @@ namespace NS_PelroVel
                 isLeftMouseDown = true;
                 Control_Top = this.Margin.Top;
                 Control_Left = this.Margin.Left;
-                // Pointer and start margin are recorded in LinksHolder coordinates; MouseMove
-                // measures from the same element, so the offsets match.
-                Control_X = (int)e.GetPosition(Model_Global.o_MainWindow.o_LinksView.LinksHolder).X;
-                Control_Y = (int)e.GetPosition(Model_Global.o_MainWindow.o_LinksView.LinksHolder).Y;
+                // Pointer and start margin are recorded in MainCategoriesHolder coordinates, where
+                // the tiles' margins are; MouseMove measures from the same element.
+                Control_X = (int)e.GetPosition(Model_Global.o_MainWindow.o_CategoriesView.MainCategoriesHolder).X;
+                Control_Y = (int)e.GetPosition(Model_Global.o_MainWindow.o_CategoriesView.MainCategoriesHolder).Y;
                 thisZindex = Panel.GetZIndex(this);
                 // Raising the Z-index by 2 draws the dragged tile above its neighbours; mouse-up
                 // and mouse-leave restore thisZindex.
@@ -220,8 +220,8 @@ namespace NS_PelroVel
                     // Any move while the button is down counts as a drag, so a slight jitter turns
                     // a click into a reorder attempt.
                     isMoving = true;
-                    double Move_X = e.GetPosition(Model_Global.o_MainWindow.o_LinksView.LinksHolder).X - Control_X;
-                    double Move_Y = e.GetPosition(Model_Global.o_MainWindow.o_LinksView.LinksHolder).Y - Control_Y;
+                    double Move_X = e.GetPosition(Model_Global.o_MainWindow.o_CategoriesView.MainCategoriesHolder).X - Control_X;
+                    double Move_Y = e.GetPosition(Model_Global.o_MainWindow.o_CategoriesView.MainCategoriesHolder).Y - Control_Y;
                     // Example: pressed at (100,50) with margin (200,90), pointer now at (130,70):
                     // the new margin is (230,110).
                     this.Margin = new Thickness(Control_Left + Move_X, Control_Top + Move_Y, 0, 0);
@@ -266,8 +266,8 @@ namespace NS_PelroVel
                     if (isLeftMouseDown)
                     {
                         Check_If_User_Changed_Order(
-                            e.GetPosition(Model_Global.o_MainWindow.o_LinksView.LinksHolder).X, 
-                            e.GetPosition(Model_Global.o_MainWindow.o_LinksView.LinksHolder).Y);
+                            e.GetPosition(Model_Global.o_MainWindow.o_CategoriesView.MainCategoriesHolder).X, 
+                            e.GetPosition(Model_Global.o_MainWindow.o_CategoriesView.MainCategoriesHolder).Y);
                     }
                     isLeftMouseDown = false;
 

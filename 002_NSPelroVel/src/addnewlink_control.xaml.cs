@@ -742,6 +742,11 @@ namespace NS_PelroVel
             catch (Exception ex)
             {
                 ErrorWriter.WriteError("AddNewLink_Control:AddnewLink_Click", ex.Message.ToString(), "");
+
+                // The link was not saved: the wait state is lifted so the user can try again.
+                this.AddnewLinkBtn.Content = "Add new Link";
+                this.AddNewLinkMainCont.Opacity = 1;
+                this.Loader.Visibility = Visibility.Hidden;
             }
             
         }

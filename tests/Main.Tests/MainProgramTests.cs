@@ -41,6 +41,7 @@ namespace Main.Tests
             c_Analytics visit = new Analytics_Manager(DateTime.Now).links_usage_for_last_24_hours().Single();
             Assert.Equal(7, visit.o_Link_ID);
             Assert.Equal(2, visit.o_Category_ID);
+            Assert.Equal(ClickType.Link, visit.o_clickType);
             Assert.True(File.Exists(Path.Combine(Test_Db.PelroVelDir, "data", "ANALYTICS_" + DateTime.Now.Month + "_" + DateTime.Now.Year + ".xml")));
         }
 
@@ -66,6 +67,7 @@ namespace Main.Tests
             Assert.NotEqual("user@example", sent);
             Assert.Equal("user@example", EncryptionManager.DecryptString(sent, "secret"));
             Assert.NotEqual("user@example", EncryptionManager.DecryptString(sent, "other"));
+            Assert.Null(EncryptionManager.DecryptString("not base64", "secret"));
         }
 
         [Fact]

@@ -442,11 +442,14 @@ namespace NS_PelroVel.View
         }
 
         /// <summary>
-        /// After a delete the grid is refilled on the current page.
+        /// After a delete the grid is refilled on the current page, or on the page before when
+        /// the delete emptied the last page.
         /// </summary>
         private void DeleteCategory_Click(object sender)
         {
             FillOutCategories_Manager();
+            if (CURR_PAGE > 1 && CURR_PAGE > NUM_OF_ACTIVE_PAGES)
+                Paging_ActivatePage(CURR_PAGE - 1);
         }
 
         private void ChooseCategory_Click(object sender)

@@ -134,8 +134,8 @@ namespace NS_PelroVel.View
 
                 update = GetAllSettingsForSaving();
 
-                // False means a page returned a message. The view then stays open and nothing is
-                // applied or reloaded.
+                // False means a page returned a message or storing failed. The view then stays
+                // open and nothing is applied or reloaded.
                 if (update == true)
                 {
                     // A changed always-on-top option starts a new process from this assembly's
@@ -237,7 +237,10 @@ namespace NS_PelroVel.View
                 // After storing, the settings are loaded back from the manager. Both Model_Global
                 // and Root_Settings are pointed at that same loaded object, so the two globals
                 // agree.
-                userSetting_mng.SaveUserSettings(UserSetting_class);
+                if (userSetting_mng.SaveUserSettings(UserSetting_class) == false)
+                {
+                    return false;
+                }
 
                 Model_Global.o_currUserSetting = userSetting_mng.GetUserSettings();
                 Root_Settings.o_currUserSetting = Model_Global.o_currUserSetting;
@@ -245,6 +248,7 @@ namespace NS_PelroVel.View
             catch (Exception ex)
             {
                 ErrorWriter.WriteError("SettingsView:GetAllSettingsForSaving()", ex.Message.ToString(), "");
+                return false;
             }
 
             return true;

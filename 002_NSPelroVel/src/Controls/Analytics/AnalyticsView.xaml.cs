@@ -27,8 +27,8 @@ namespace NS_PelroVel.Controls.Analytics
 
 
         /// <summary>
-        /// All three reports are set up on every call, so paging only switches visibility. Other
-        /// reports are not hidden here; they rely on starting Hidden in XAML.
+        /// All three reports are set up on every call, so paging only switches visibility. Every
+        /// report is hidden first, so one shown before the view was closed does not stay.
         /// </summary>
         public void SetupAnalytics(int p_reportNumber = 1)
         {
@@ -39,6 +39,7 @@ namespace NS_PelroVel.Controls.Analytics
 
             activeReport = p_reportNumber;
 
+            TurnOffAllReports();
             switch(activeReport){
                 case 1:
                     this.Report1.Visibility = Visibility.Visible;

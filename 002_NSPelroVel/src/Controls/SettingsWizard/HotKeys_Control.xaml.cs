@@ -52,7 +52,8 @@ namespace NS_PelroVel.Controls.SettingsWizard
             // Each change upper-cases the letter and moves focus to the other box, so typing
             // alternates between the two fields.
             key1.Text = key1.Text.ToUpper();
-            Keys_MsgBox.Content = "Key " + key1.Text + " already exist in this set. Please choose another key.";
+            if (key1.Text == key2.Text)
+                Keys_MsgBox.Content = "Key " + key1.Text + " already exist in this set. Please choose another key.";
             key2.SelectAll();
             key2.Focus();
         }

@@ -119,8 +119,9 @@ namespace NS_PelroVel.Controls.SettingsWizard
 
         /// <summary>
         /// Writes the sync choice into the caller's settings and always returns an empty string. If
-        /// sync is ticked but the user name or password is blank, the box is unticked and both
-        /// panels are hidden, while o_SyncEnabled stays "1" and o_User_GUID is left unchanged.
+        /// sync is ticked but the user name or password is blank, a stored o_User_GUID is kept with
+        /// the Sync All panel shown; without one, the box is unticked and both panels are hidden,
+        /// while o_SyncEnabled stays "1".
         /// </summary>
         public String GetForSave(ref c_UserSettings p_settingsFotSave)
         {
@@ -144,6 +145,11 @@ namespace NS_PelroVel.Controls.SettingsWizard
 
                         this.LoginGrid.Visibility = Visibility.Hidden;
                         this.SyncAllCont.Visibility = Visibility.Visible;
+                    }
+                    else if (p_settingsFotSave.o_User_GUID != "")
+                    {
+                        // Already signed in: the login fields are hidden and blank.
+                        this.SyncWorking();
                     }
                     else
                     {
@@ -224,6 +230,8 @@ namespace NS_PelroVel.Controls.SettingsWizard
                 catch (WebException Wex)
                 {
                     ErrorWriter.WriteError("TestConnection_Click", Wex.Message.ToString(), "");
+                    this.MessTxt.Content = Wex.Message;
+                    this.TestConnection.Content = "Test Connection";
                 }
             }
             finally

@@ -97,6 +97,9 @@ namespace NS_PelroVel.Controls.Categories.Childs
 
         private void cb_Search_For_SelectionChanged(object sender, System.Windows.Controls.SelectionChangedEventArgs e)
         {
+            // Clearing the items when the bar loads again leaves nothing selected.
+            if (cb_Search_For.SelectedItem == null)
+                return;
             startSearch("");
         }
 

@@ -144,6 +144,8 @@ namespace NS_PelroVel.Controls.Categories.Childs
             else
             {
                 btn_AddNewProfile.Content = "Add New";
+                // A row right-clicked earlier is no longer the one Delete acts on.
+                edit_cb_itm = new ComboBoxItem();
 
                 cb_Profile.Visibility = Visibility.Hidden;
                 tb_ProfileTxt.Visibility = Visibility.Visible;
@@ -280,8 +282,9 @@ namespace NS_PelroVel.Controls.Categories.Childs
             itm = (ComboBoxItem)(cb_Profile.SelectedItem);
 
             // Restore the current profile from the combo selection, then reload categories and
-            // links for it.
-            NS_PelroVel.Model_Global.o_currUserSetting.o_CurrentProfile = (int)itm.Tag;
+            // links for it. With no row selected the current profile stays.
+            if (itm != null)
+                NS_PelroVel.Model_Global.o_currUserSetting.o_CurrentProfile = (int)itm.Tag;
 
             NS_PelroVel.Model_Global.o_MainWindow.o_CategoriesView.CURR_PAGE = 1;
             NS_PelroVel.Model_Global.o_MainWindow.o_CategoriesView.FillOutCategories_Manager();
