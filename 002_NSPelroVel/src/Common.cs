@@ -44,6 +44,7 @@ namespace NS_PelroVel
                 // This copies from the top-left of the primary screen at the bitmap's size, so
                 // other monitors are not captured.
                 g.CopyFromScreen(0, 0, 0, 0, p.Size);
+                g.Dispose();
 
                 // The file goes to Documents\PelroVel\imgs and is overwritten on each call. If
                 // the folder does not exist, Save throws and the error is logged below.

@@ -602,9 +602,9 @@ namespace NS_PelroVel
             }
             catch (Exception err)
             {
-                // The result is true in every case, including a logged exception, so it does not
-                // show whether the slide was updated.
+                // A logged exception gives false; an unknown id still gives true.
                 ErrorWriter.WriteError("Slide_Management:UpdateSlide", err.Message.ToString(), "");
+                isDeleted = false;
             }
             //-----
             return isDeleted;

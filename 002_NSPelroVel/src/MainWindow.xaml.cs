@@ -49,8 +49,8 @@ namespace NS_PelroVel
             MyNotifyIcon.Click += new EventHandler(MyNotifyIcon_Click);
             MyNotifyIcon.BalloonTipTitle = "PelroVel";
             MyNotifyIcon.BalloonTipText = "PelroVel";
-            MyNotifyIcon.ShowBalloonTip(400);
             MyNotifyIcon.Visible = true;
+            MyNotifyIcon.ShowBalloonTip(400);
         }
 
         protected void MyNotifyIcon_Click(object sender, EventArgs e)
@@ -145,6 +145,8 @@ namespace NS_PelroVel
             linkManager.CleanupLinkOrder();
             PelroVel_DAL.Category_Manager categoryManager = new PelroVel_DAL.Category_Manager();
             categoryManager.CleanupCategoriesOrder();
+            // The tray icon goes with the window, so none is left in the notification area.
+            MyNotifyIcon.Dispose();
         }
 
         private void Window_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)

@@ -97,6 +97,7 @@ namespace NS_PelroVel
             catch (Exception ex)
             {
                 ErrorWriter.WriteError("SlidePage_Management:UpdateSlidePage", ex.Message.ToString(), "");
+                b = false;
             }
 
             return b;
@@ -133,6 +134,7 @@ namespace NS_PelroVel
             catch (Exception ex)
             {
                 ErrorWriter.WriteError("SlidePage_Management:RemoveSlidePage", ex.Message.ToString(), "");
+                b = false;
             }
 
             return b;

@@ -255,6 +255,8 @@ namespace NS_PelroVel
                     this.RefImage.Height = height_new;
 
                     //now we need to setup slider for image resize
+                    // Detached first, so setting up again does not attach it twice.
+                    this.ZoomSlider1.ValueChanged -= new RoutedPropertyChangedEventHandler<double>(ZoomSlider_ValueChanged);
                     this.ZoomSlider1.ValueChanged += new RoutedPropertyChangedEventHandler<double>(ZoomSlider_ValueChanged);
 
                 }

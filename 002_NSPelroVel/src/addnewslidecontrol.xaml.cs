@@ -123,6 +123,8 @@ namespace NS_PelroVel
 
                     this.ZoomSlider1.Height = border2.Height;
 
+                    // Detached first, so setting up again does not attach it twice.
+                    this.ZoomSlider1.ValueChanged -= new System.Windows.RoutedPropertyChangedEventHandler<double>(ZoomSlider_ValueChanged);
                     this.ZoomSlider1.ValueChanged += new System.Windows.RoutedPropertyChangedEventHandler<double>(ZoomSlider_ValueChanged);
 
                     // The sync controls sit 10 and 15 units below the frame's bottom edge. They

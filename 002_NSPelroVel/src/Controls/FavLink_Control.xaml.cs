@@ -28,6 +28,8 @@ namespace NS_PelroVel.Controls
         public Point o_thisOriginalPosition = new Point(0, 0);
         System.Windows.Forms.Timer _effect_Timer = new System.Windows.Forms.Timer();
         System.Windows.Forms.Timer _load_Timer = new System.Windows.Forms.Timer();
+        // One generator for all tiles: generators made in the same tick give the same delays.
+        static Random o_loadDelay = new Random();
         static Thread check_thread = null;
         public FavLink_Control()
         {
@@ -48,7 +50,7 @@ namespace NS_PelroVel.Controls
 
             // Next's upper bound is exclusive, so each tile waits 10 to 99 ms. This staggers image
             // loading, and the tile stays hidden until its tick.
-            int timeinterval = new Random().Next(10, 100);
+            int timeinterval = o_loadDelay.Next(10, 100);
             _load_Timer = new System.Windows.Forms.Timer();
             _load_Timer.Interval = timeinterval;
             _load_Timer.Enabled = true;

@@ -60,6 +60,7 @@ namespace NS_PelroVel.application_run_sequence
                 System.IO.StreamReader _sr = new System.IO.StreamReader(resD);
 
                 string output = _sr.ReadToEnd();
+                _sr.Close();
 
                 if (output == "TRUE NEW VERSION")
                 {

@@ -114,8 +114,8 @@ namespace NS_PelroVel.Controls.SettingsWizard
         /// </summary>
         private void ApplyStartUp_Settings(string p_AutoStartUp_str)
         {
-            // Registry errors are swallowed, so the stored flag is not rolled back if writing the
-            // Run entry fails.
+            // The stored flag is not rolled back if writing the Run entry fails; that error is
+            // logged.
             try
             {
                 if (p_AutoStartUp_str == "1")
@@ -129,6 +129,7 @@ namespace NS_PelroVel.Controls.SettingsWizard
                     RegistryKey reg = Registry.CurrentUser.OpenSubKey
                                            ("SOFTWARE\\Microsoft\\Windows\\CurrentVersion\\Run", true);
                     reg.SetValue("PelroVel", cur_location);
+                    reg.Close();
                 }
                 else
                 {
@@ -138,13 +139,16 @@ namespace NS_PelroVel.Controls.SettingsWizard
                     // DeleteValue without a flag throws when the value does not exist. The catch
                     // below absorbs that when autostart was never on.
                     reg.DeleteValue("PelroVel");
+                    reg.Close();
 
 
 
                 }
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                if (p_AutoStartUp_str == "1")
+                    ErrorWriter.WriteError("GeneralSettings_Control:ApplyStartUp_Settings", ex.Message.ToString(), "");
             }
         }
 

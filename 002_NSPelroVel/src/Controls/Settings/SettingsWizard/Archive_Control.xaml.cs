@@ -58,7 +58,8 @@ namespace NS_PelroVel.Controls.Settings.SettingsWizard
             Model_Global.o_MainWindow.o_LinksView.CURR_PAGE = 1;
             Model_Global.o_MainWindow.o_LinksView.FillOutList_Manager();
 
-            Model_Global.o_MainWindow.o_CategoriesView.MainSearchHolder.ShowArchivedItems();
+            Model_Global.o_MainWindow.o_CategoriesView.MainSearchHolder.ArchiveHolder.Visibility = System.Windows.Visibility.Hidden;
+            Model_Global.o_MainWindow.o_CategoriesView.MainSearchHolder.ProfilesHolder.Visibility = System.Windows.Visibility.Visible;
 
             this.grid_archive.Visibility = System.Windows.Visibility.Visible;
             this.grid_links.Visibility = System.Windows.Visibility.Hidden;
