@@ -436,8 +436,9 @@ namespace NS_PelroVel
                 {
 
                     // The expiry is rewritten only when the chosen day count differs from the
-                    // whole days still left, or the link is stored as never expiring. This way, saving without
-                    // touching the box keeps the original time instead of restarting it from now.
+                    // whole days still left, or the link is stored as never expiring. This way,
+                    // saving without touching the box keeps the original time instead of
+                    // restarting it from now.
                     if (o_currLink.o_dateExipred.Year == 1900 || t_Span.Days != (int)selExp.Tag)
                     {
                         dt = DateTime.Now.AddDays((int)selExp.Tag);
