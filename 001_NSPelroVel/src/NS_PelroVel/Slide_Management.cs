@@ -127,8 +127,8 @@ namespace NS_PelroVel
         #region Update Funcitions
 
         /// <summary>
-        /// Returns true even when nothing matches the id, and false when the save throws. An unknown id
-        /// still rewrites the file unchanged.
+        /// Returns true even when nothing matches the id, and false when the save throws. An
+        /// unknown id still rewrites the file unchanged.
         /// </summary>
         public bool UpdateSlide(c_Slide p_slide)
         {

@@ -391,8 +391,7 @@ namespace NS_PelroVel.View
                 GetPageLinkBtn.IsEnabled = false;
                 GetPageLinkBtn.Content = "Syncing...";
                 // A timer still polling an earlier sync is stopped before the new one starts.
-                if (_thread_Timer != null)
-                    _thread_Timer.Dispose();
+                _thread_Timer.Dispose();
                 _thread_Timer = new System.Windows.Forms.Timer();
                 _thread_Timer.Interval = 200;
                 _thread_Timer.Enabled = true;
