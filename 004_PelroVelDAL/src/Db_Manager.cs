@@ -53,7 +53,7 @@ namespace PelroVel_DAL
             }
             catch (Exception e)
             {
-                ErrorWriter.WriteError(p_method, e.Message.ToString(), "");
+                ErrorWriter.WriteError(p_method, e.Message, "");
             }
             finally
             {
@@ -87,7 +87,7 @@ namespace PelroVel_DAL
             }
             catch (Exception e)
             {
-                ErrorWriter.WriteError(p_method, e.Message.ToString(), "");
+                ErrorWriter.WriteError(p_method, e.Message, "");
             }
             finally
             {

@@ -37,7 +37,7 @@ namespace PelroVel_DAL
             }
             catch (Exception e)
             {
-                ErrorWriter.WriteError("Image_Resize_Manager:Redraw_Image", e.Message.ToString(), p_path);
+                ErrorWriter.WriteError("Image_Resize_Manager:Redraw_Image", e.Message, p_path);
                 return false;
             }
         }

@@ -177,7 +177,7 @@ namespace PelroVel_DAL
                 {
                     // Only the message is logged. exId is still 0 at this point, so the caller
                     // gets 0.
-                    PelroVel_DAL.ErrorWriter.WriteError("Keyword_Manager:AddNewKeyword", e.Message.ToString());
+                    PelroVel_DAL.ErrorWriter.WriteError("Keyword_Manager:AddNewKeyword", e.Message);
                 }
                 finally
                 {
@@ -220,7 +220,7 @@ namespace PelroVel_DAL
                 }
                 catch (Exception e)
                 {
-                    PelroVel_DAL.ErrorWriter.WriteError("Link_Manager:RemoveKeyword", e.Message.ToString());
+                    PelroVel_DAL.ErrorWriter.WriteError("Link_Manager:RemoveKeyword", e.Message);
                 }
                 finally
                 {
@@ -263,7 +263,7 @@ namespace PelroVel_DAL
                 }
                 catch (Exception e)
                 {
-                    PelroVel_DAL.ErrorWriter.WriteError("Link_Manager:RemoveLinkKeyword", e.Message.ToString());
+                    PelroVel_DAL.ErrorWriter.WriteError("Link_Manager:RemoveLinkKeyword", e.Message);
                 }
                 finally
                 {
@@ -317,7 +317,7 @@ namespace PelroVel_DAL
                 }
                 catch (Exception e)
                 {
-                    PelroVel_DAL.ErrorWriter.WriteError("Keyword_Manager:AddNewLinkKeyword", e.Message.ToString());
+                    PelroVel_DAL.ErrorWriter.WriteError("Keyword_Manager:AddNewLinkKeyword", e.Message);
                 }
                 finally
                 {
@@ -361,7 +361,7 @@ namespace PelroVel_DAL
                 }
                 catch (Exception e)
                 {
-                    PelroVel_DAL.ErrorWriter.WriteError("Link_Manager:RemoveCategory", e.Message.ToString());
+                    PelroVel_DAL.ErrorWriter.WriteError("Link_Manager:RemoveCategory", e.Message);
                 }
                 finally
                 {
@@ -412,7 +412,7 @@ namespace PelroVel_DAL
                 }
                 catch (Exception e)
                 {
-                    PelroVel_DAL.ErrorWriter.WriteError("Keyword_Manager:getLinkKeywords", e.Message.ToString());
+                    PelroVel_DAL.ErrorWriter.WriteError("Keyword_Manager:getLinkKeywords", e.Message);
                 }
                 finally
                 {
@@ -565,7 +565,7 @@ namespace PelroVel_DAL
                 }
                 catch (Exception e)
                 {
-                    PelroVel_DAL.ErrorWriter.WriteError("Keyword_Manager:getSlideKeywords", e.Message.ToString());
+                    PelroVel_DAL.ErrorWriter.WriteError("Keyword_Manager:getSlideKeywords", e.Message);
                 }
                 finally
                 {
@@ -618,7 +618,7 @@ namespace PelroVel_DAL
                 }
                 catch (Exception e)
                 {
-                    PelroVel_DAL.ErrorWriter.WriteError("Keyword_Manager:getTopKeywords", e.Message.ToString());
+                    PelroVel_DAL.ErrorWriter.WriteError("Keyword_Manager:getTopKeywords", e.Message);
                 }
                 finally
                 {
@@ -673,7 +673,7 @@ namespace PelroVel_DAL
                 }
                 catch (Exception e)
                 {
-                    PelroVel_DAL.ErrorWriter.WriteError("Keyword_Manager:getSearchKeywords", e.Message.ToString());
+                    PelroVel_DAL.ErrorWriter.WriteError("Keyword_Manager:getSearchKeywords", e.Message);
                 }
                 finally
                 {
@@ -726,7 +726,7 @@ namespace PelroVel_DAL
                 }
                 catch (Exception e)
                 {
-                    PelroVel_DAL.ErrorWriter.WriteError("Keyword_Manager:getSearchKeywordsByName", e.Message.ToString());
+                    PelroVel_DAL.ErrorWriter.WriteError("Keyword_Manager:getSearchKeywordsByName", e.Message);
                 }
                 finally
                 {

@@ -172,7 +172,7 @@ namespace PelroVel_DAL
             }
             catch (Exception e)
             {
-                ErrorWriter.WriteError("Link_Manager:AddNewLink", e.Message.ToString(), "");
+                ErrorWriter.WriteError("Link_Manager:AddNewLink", e.Message, "");
                 
             }
             finally
@@ -246,7 +246,7 @@ namespace PelroVel_DAL
             }
             catch (Exception e)
             {
-                ErrorWriter.WriteError("Link_Manager:UpdateLink", e.Message.ToString(), "");
+                ErrorWriter.WriteError("Link_Manager:UpdateLink", e.Message, "");
             }
             finally
             {
@@ -282,7 +282,7 @@ namespace PelroVel_DAL
             }
             catch (Exception e)
             {
-                ErrorWriter.WriteError("Link_Manager:RemoveLink", e.Message.ToString(), "");
+                ErrorWriter.WriteError("Link_Manager:RemoveLink", e.Message, "");
             }
             finally
             {
@@ -350,7 +350,7 @@ namespace PelroVel_DAL
             }
             catch (Exception e)
             {
-                ErrorWriter.WriteError("Link_Manager:UpdateLink", e.Message.ToString(), "");
+                ErrorWriter.WriteError("Link_Manager:UpdateLink", e.Message, "");
             }
             finally
             {
@@ -389,7 +389,7 @@ namespace PelroVel_DAL
             }
             catch (Exception e)
             {
-                ErrorWriter.WriteError("Link_Manager:UpdateLink", e.Message.ToString(), "");
+                ErrorWriter.WriteError("Link_Manager:UpdateLink", e.Message, "");
             }
             finally
             {
@@ -446,7 +446,7 @@ namespace PelroVel_DAL
             }
             catch (Exception e)
             {
-                ErrorWriter.WriteError("Link_Manager:UpdateLink", e.Message.ToString(), "");
+                ErrorWriter.WriteError("Link_Manager:UpdateLink", e.Message, "");
             }
             finally
             {
@@ -484,7 +484,7 @@ namespace PelroVel_DAL
             }
             catch (Exception e)
             {
-                ErrorWriter.WriteError("Link_Manager:LinkRankPlusOne", e.Message.ToString(), "");
+                ErrorWriter.WriteError("Link_Manager:LinkRankPlusOne", e.Message, "");
             }
             finally
             {
@@ -519,7 +519,7 @@ namespace PelroVel_DAL
             }
             catch (Exception e)
             {
-                ErrorWriter.WriteError("Link_Manager:UpdateLink", e.Message.ToString(), "");
+                ErrorWriter.WriteError("Link_Manager:UpdateLink", e.Message, "");
             }
             finally
             {
@@ -555,7 +555,7 @@ namespace PelroVel_DAL
             }
             catch (Exception e)
             {
-                ErrorWriter.WriteError("Link_Manager:UpdateLinksProfile", e.Message.ToString(), "");
+                ErrorWriter.WriteError("Link_Manager:UpdateLinksProfile", e.Message, "");
             }
             finally
             {
@@ -665,7 +665,7 @@ namespace PelroVel_DAL
             }
             catch (Exception e)
             {
-                ErrorWriter.WriteError("Link_Manager:GetLinksList", e.Message.ToString(), "");
+                ErrorWriter.WriteError("Link_Manager:GetLinksList", e.Message, "");
             }
             finally
             {
@@ -710,7 +710,7 @@ namespace PelroVel_DAL
             }
             catch (Exception e)
             {
-                ErrorWriter.WriteError("Link_Manager:GetLinksList", e.Message.ToString(), "");
+                ErrorWriter.WriteError("Link_Manager:GetLinksList", e.Message, "");
             }
             finally
             {
@@ -757,7 +757,7 @@ namespace PelroVel_DAL
             }
             catch (Exception e)
             {
-                ErrorWriter.WriteError("Link_Manager:GetLinksListByCategory", e.Message.ToString(), "");
+                ErrorWriter.WriteError("Link_Manager:GetLinksListByCategory", e.Message, "");
             }
             finally
             {
@@ -808,7 +808,7 @@ namespace PelroVel_DAL
             }
             catch (Exception e)
             {
-                ErrorWriter.WriteError("Link_Manager:GetLinksListBySearchString", e.Message.ToString(), "");
+                ErrorWriter.WriteError("Link_Manager:GetLinksListBySearchString", e.Message, "");
             }
             finally
             {
@@ -861,7 +861,7 @@ namespace PelroVel_DAL
             }
             catch (Exception e)
             {
-                ErrorWriter.WriteError("Link_Manager:GetLinksListBySearchString", e.Message.ToString(), "");
+                ErrorWriter.WriteError("Link_Manager:GetLinksListBySearchString", e.Message, "");
             }
             finally
             {
@@ -915,7 +915,7 @@ namespace PelroVel_DAL
             }
             catch (Exception e)
             {
-                ErrorWriter.WriteError("Link_Manager:GetLinksListBySearchString", e.Message.ToString(), "");
+                ErrorWriter.WriteError("Link_Manager:GetLinksListBySearchString", e.Message, "");
             }
             finally
             {
@@ -961,7 +961,7 @@ namespace PelroVel_DAL
             }
             catch (Exception e)
             {
-                ErrorWriter.WriteError("Link_Manager:GetLinkListByID", e.Message.ToString(), "");
+                ErrorWriter.WriteError("Link_Manager:GetLinkListByID", e.Message, "");
             }
             finally
             {
@@ -1007,7 +1007,7 @@ namespace PelroVel_DAL
             }
             catch (Exception e)
             {
-                ErrorWriter.WriteError("Link_Manager:ArchiveExpiredLinks", e.Message.ToString(), "");
+                ErrorWriter.WriteError("Link_Manager:ArchiveExpiredLinks", e.Message, "");
             }
             finally
             {
@@ -1064,7 +1064,7 @@ namespace PelroVel_DAL
             }
             catch (Exception e)
             {
-                ErrorWriter.WriteError("Keyword_Manager:getSearchKeywords", e.Message.ToString(), "");
+                ErrorWriter.WriteError("Keyword_Manager:getSearchKeywords", e.Message, "");
             }
             finally
             {

@@ -61,7 +61,7 @@ namespace PelroVel_DAL
             }
             catch(Exception ex)
             {
-                ErrorWriter.WriteError("SyncManager:SyncSingleFile", ex.Message.ToString(), "");
+                ErrorWriter.WriteError("SyncManager:SyncSingleFile", ex.Message, "");
             }
         }
 
@@ -98,7 +98,7 @@ namespace PelroVel_DAL
             }
             catch(Exception ex)
             {
-                ErrorWriter.WriteError("SyncManager:SyncSingleFile", ex.Message.ToString(), "");
+                ErrorWriter.WriteError("SyncManager:SyncSingleFile", ex.Message, "");
             }
         }
 
@@ -171,7 +171,7 @@ namespace PelroVel_DAL
 
             catch (Exception ex)
             {
-                ErrorWriter.WriteError("SyncManager:SyncAllFiles", ex.Message.ToString(), "");
+                ErrorWriter.WriteError("SyncManager:SyncAllFiles", ex.Message, "");
             }
         }
 
@@ -291,7 +291,7 @@ namespace PelroVel_DAL
             }
             catch(Exception ex)
             {
-                ErrorWriter.WriteError("SyncManager:SyncSlide", ex.Message.ToString(), "");
+                ErrorWriter.WriteError("SyncManager:SyncSlide", ex.Message, "");
             }
         }
 
@@ -331,7 +331,7 @@ namespace PelroVel_DAL
             }
             catch (Exception ex)
             {
-                ErrorWriter.WriteError("SyncManager:SyncSlidePage", ex.Message.ToString(), "");
+                ErrorWriter.WriteError("SyncManager:SyncSlidePage", ex.Message, "");
             }
         }
 
@@ -362,7 +362,7 @@ namespace PelroVel_DAL
 
             catch (Exception ex)
             {
-                ErrorWriter.WriteError("SyncManager:SyncSlidePage", ex.Message.ToString(), "");
+                ErrorWriter.WriteError("SyncManager:SyncSlidePage", ex.Message, "");
             }
         }
 
@@ -535,7 +535,7 @@ namespace PelroVel_DAL
             }
             catch(Exception ex)
             {
-                ErrorWriter.WriteError("SyncManager:SyncSlidePage", ex.Message.ToString(), "");
+                ErrorWriter.WriteError("SyncManager:SyncSlidePage", ex.Message, "");
             }
         }
 

@@ -120,7 +120,7 @@ namespace PelroVel_DAL
             }
             catch (Exception ex)
             {
-                ErrorWriter.WriteError("UserSettings_Management:GetUserSettings", ex.Message.ToString(), "");
+                ErrorWriter.WriteError("UserSettings_Management:GetUserSettings", ex.Message, "");
             }
             finally
             {
@@ -180,7 +180,7 @@ namespace PelroVel_DAL
             }
             catch (Exception ex)
             {
-                ErrorWriter.WriteError("Profile_Manangement:UpdateProfile", ex.Message.ToString(), "");
+                ErrorWriter.WriteError("Profile_Manangement:UpdateProfile", ex.Message, "");
                 result = false;
             }
             finally
