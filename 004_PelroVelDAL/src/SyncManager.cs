@@ -32,8 +32,7 @@ namespace PelroVel_DAL
         {
             try
             {
-                Array p = new Object[2];
-                p = (Array)p_params;
+                Array p = (Array)p_params;
 
 
                 string p_GUID = (string)p.GetValue(0);
@@ -48,9 +47,7 @@ namespace PelroVel_DAL
                 byte[] bytes = wc_fileUp.UploadFile(p_request, p_imgFile);
 
 
-                String serverResponse = "";
-
-                serverResponse = System.Text.Encoding.ASCII.GetString(bytes);
+                String serverResponse = System.Text.Encoding.ASCII.GetString(bytes);
 
 
                 if (serverResponse == "SUCCESS")
@@ -69,8 +66,7 @@ namespace PelroVel_DAL
         {
             try
             {
-                Array p = new Object[2];
-                p = (Array)p_params;
+                Array p = (Array)p_params;
 
                 string p_GUID = (string)p.GetValue(0);
 
@@ -84,8 +80,7 @@ namespace PelroVel_DAL
                 WebResponse response = request.GetResponse();
                 Stream dataStream = response.GetResponseStream();
                 StreamReader reader = new StreamReader(dataStream);                
-                string responseFromServer = "";                
-                responseFromServer = reader.ReadToEnd();
+                string responseFromServer = reader.ReadToEnd();
                 reader.Close();
 
 
@@ -106,8 +101,7 @@ namespace PelroVel_DAL
         {
             try
             {
-                Array p = new Object[2];
-                p = (Array)p_params;
+                Array p = (Array)p_params;
 
                 string p_GUID = (string)p.GetValue(0);
 
@@ -129,9 +123,7 @@ namespace PelroVel_DAL
                         byte[] bytes = wc_fileUp.UploadFile(p_request, p_imgFile);
 
 
-                        String serverResponse = "";
-
-                        serverResponse = System.Text.Encoding.ASCII.GetString(bytes);
+                        String serverResponse = System.Text.Encoding.ASCII.GetString(bytes);
 
 
                         if (serverResponse == "SUCCESS" || serverResponse == "RECORD ALREADY EXIST")
@@ -152,8 +144,7 @@ namespace PelroVel_DAL
                         WebResponse response = request.GetResponse();
                         Stream dataStream = response.GetResponseStream();
                         StreamReader reader = new StreamReader(dataStream);
-                        string responseFromServer = "";
-                        responseFromServer = reader.ReadToEnd();
+                        string responseFromServer = reader.ReadToEnd();
                         reader.Close();
 
 
@@ -178,9 +169,7 @@ namespace PelroVel_DAL
 
         private string PrepareRequest(string p_GUID, c_Link p_Link, bool isEdit = false)
         {
-            string request = "";
-
-            request = "http://bookmark-sync.example/Acct/Interface/FileUp.aspx?GUID=" + Uri.EscapeDataString(p_GUID);
+            string request = "http://bookmark-sync.example/Acct/Interface/FileUp.aspx?GUID=" + Uri.EscapeDataString(p_GUID);
 
             // Set image GUID if only we are synching edits to the links
             if (isEdit == true && p_Link.o_img != "")
@@ -246,8 +235,7 @@ namespace PelroVel_DAL
         {
             try
             {
-                Array p = new Object[3];
-                p = (Array)p_params;
+                Array p = (Array)p_params;
 
 
                 string p_GUID = (string)p.GetValue(0);
@@ -268,9 +256,7 @@ namespace PelroVel_DAL
                 byte[] bytes = wc_fileUp.UploadFile(p_request, p_imgFile);
 
 
-                String serverResponse = "";
-
-                serverResponse = System.Text.Encoding.ASCII.GetString(bytes);
+                String serverResponse = System.Text.Encoding.ASCII.GetString(bytes);
 
                 
 
@@ -300,8 +286,7 @@ namespace PelroVel_DAL
         {
             try
             {
-                Array p = new Object[3];
-                p = (Array)p_params;
+                Array p = (Array)p_params;
 
                 string p_GUID = (string)p.GetValue(0);
 
@@ -317,8 +302,7 @@ namespace PelroVel_DAL
                 WebResponse response = request.GetResponse();
                 Stream dataStream = response.GetResponseStream();
                 StreamReader reader = new StreamReader(dataStream);
-                string responseFromServer = "";
-                responseFromServer = reader.ReadToEnd();
+                string responseFromServer = reader.ReadToEnd();
                 reader.Close();
                 
 
@@ -339,8 +323,7 @@ namespace PelroVel_DAL
         {
             try
             {
-                Array p = new Object[2];
-                p = (Array)p_params;
+                Array p = (Array)p_params;
 
                 string p_GUID = (string)p.GetValue(0);
 
@@ -355,8 +338,7 @@ namespace PelroVel_DAL
                 WebResponse response = request.GetResponse();
                 Stream dataStream = response.GetResponseStream();
                 StreamReader reader = new StreamReader(dataStream);
-                string responseFromServer = "";
-                responseFromServer = reader.ReadToEnd();
+                string responseFromServer = reader.ReadToEnd();
                 reader.Close();
             }
 
@@ -368,9 +350,7 @@ namespace PelroVel_DAL
 
         private string PrepareRequest_Slide(string p_GUID, c_Slide p_Slide, c_SlidePage p_slidePage, bool isEdit = false)
         {
-            string request = "";
-
-            request = "http://bookmark-sync.example/Acct/Interface/SlideUp.aspx?GUID=" + Uri.EscapeDataString(p_GUID);
+            string request = "http://bookmark-sync.example/Acct/Interface/SlideUp.aspx?GUID=" + Uri.EscapeDataString(p_GUID);
 
             // Set image GUID if only we are synching edits to the slides
             if (isEdit == true && p_Slide.o_img != "")
@@ -421,9 +401,7 @@ namespace PelroVel_DAL
 
         private string PrepareRequest_SlideUpdate(string p_GUID, c_Slide p_Slide, c_SlidePage p_slidePage, bool isEdit = false)
         {
-            string request = "";
-
-            request = "http://bookmark-sync.example/Acct/Interface/SlideUpUpd.aspx?GUID=" + Uri.EscapeDataString(p_GUID);
+            string request = "http://bookmark-sync.example/Acct/Interface/SlideUpUpd.aspx?GUID=" + Uri.EscapeDataString(p_GUID);
 
             // Set action
             request = request + "&ACT=UPD";
@@ -479,9 +457,7 @@ namespace PelroVel_DAL
 
         private string PrepareRequest_SlideDelete(string p_GUID, string p_Slide_GUID)
         {
-            string request = "";
-
-            request = "http://bookmark-sync.example/Acct/Interface/SlideUpUpd.aspx?GUID=" + Uri.EscapeDataString(p_GUID);
+            string request = "http://bookmark-sync.example/Acct/Interface/SlideUpUpd.aspx?GUID=" + Uri.EscapeDataString(p_GUID);
 
             // Set action
             request = request + "&ACT=DEL";
@@ -499,8 +475,7 @@ namespace PelroVel_DAL
         {
             try
             {
-                Array p = new Object[2];
-                p = (Array)p_params;
+                Array p = (Array)p_params;
 
 
                 string p_GUID = (string)p.GetValue(0);
@@ -515,8 +490,7 @@ namespace PelroVel_DAL
                 WebResponse response = request.GetResponse();
                 Stream dataStream = response.GetResponseStream();
                 StreamReader reader = new StreamReader(dataStream);
-                string responseFromServer = "";
-                responseFromServer = reader.ReadToEnd();
+                string responseFromServer = reader.ReadToEnd();
                 reader.Close();
 
 
@@ -542,9 +516,7 @@ namespace PelroVel_DAL
 
         private string PrepareRequest_SlidePage(string p_GUID, c_SlidePage p_SlidePage, bool isEdit = false)
         {
-            string request = "";
-
-            request = "http://bookmark-sync.example/Acct/Interface/SlidePageUp.aspx?GUID=" + Uri.EscapeDataString(p_GUID);
+            string request = "http://bookmark-sync.example/Acct/Interface/SlidePageUp.aspx?GUID=" + Uri.EscapeDataString(p_GUID);
 
             // Set page GUID
             if (p_SlidePage.o_pageGuid != "")
