@@ -124,8 +124,6 @@ namespace PelroVel_DAL
                 {
                     conns.Open();
 
-                    exId = 0;
-
                     //check if keyword exists
                     String row_exists = " SELECT keyword_id FROM KEYWORDS WHERE keyword_name = @p_keyword_name ";
                     SqlCeCommand cmd_ex = new SqlCeCommand(row_exists, conns);
@@ -292,8 +290,6 @@ namespace PelroVel_DAL
                 {
                     conns.Open();
 
-                    retValue = 0;
-
                     string SQLString = "";
 
                     SQLString += " INSERT INTO LINK_KEYWORDS ";
@@ -446,8 +442,6 @@ namespace PelroVel_DAL
                 try
                 {
                     conns.Open();
-
-                    retValue = 0;
 
                     string SQLString = "";
 

@@ -1052,8 +1052,7 @@ namespace PelroVel_DAL
 
                 while (p_reader.Read())
                 {
-                    c_Link p_link_item = new c_Link();
-                    p_link_item = p_Link_Manager.Get_Link_Data(p_reader);
+                    c_Link p_link_item = p_Link_Manager.Get_Link_Data(p_reader);
                     // Only rows that mapped to a real link id are kept.
                     if (p_link_item.o_id > 0)
                     {

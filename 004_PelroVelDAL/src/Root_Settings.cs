@@ -20,18 +20,12 @@ namespace PelroVel_DAL
         /// </summary>
         public static double GetSettingsWindowWidth()
         {
-            double width = SystemParameters.PrimaryScreenWidth;
-            width = SystemParameters.PrimaryScreenWidth;
-
-            return width;
+            return SystemParameters.PrimaryScreenWidth;
         }
 
         public static double GetSettingsWindowHeight()
         {
-            double height = SystemParameters.PrimaryScreenHeight;
-            height = SystemParameters.PrimaryScreenHeight;
-
-            return height;
+            return SystemParameters.PrimaryScreenHeight;
         }
 
         /// <summary>
