@@ -188,7 +188,6 @@ namespace PelroVel_DAL
                 request = request + "&rank=" + Uri.EscapeDataString(p_Link.o_rank.ToString());
 
             // Set date created
-            DateTime created = p_Link.o_dateCreated;
             request = request + "&date_Created=" + Uri.EscapeDataString(p_Link.o_dateCreated.ToString());
 
 
@@ -212,7 +211,6 @@ namespace PelroVel_DAL
                 request = request + "&sort_order=" + Uri.EscapeDataString(p_Link.o_order.ToString());
 
             // Set date expires
-            DateTime expired = p_Link.o_dateExipred;
             request = request + "&date_Expired=" + Uri.EscapeDataString(p_Link.o_dateExipred.ToString());
 
 
@@ -370,7 +368,6 @@ namespace PelroVel_DAL
                 request = request + "&rank=" + Uri.EscapeDataString(p_Slide.o_rank.ToString());
 
             // Set date created
-            DateTime created = p_Slide.o_dateCreated;
             request = request + "&date_Created=" + Uri.EscapeDataString(p_Slide.o_dateCreated.ToString());
 
 
@@ -427,7 +424,6 @@ namespace PelroVel_DAL
                 request = request + "&rank=" + Uri.EscapeDataString(p_Slide.o_rank.ToString());
 
             // Set date created
-            DateTime created = p_Slide.o_dateCreated;
             request = request + "&date_Created=" + Uri.EscapeDataString(p_Slide.o_dateCreated.ToString());
 
 
