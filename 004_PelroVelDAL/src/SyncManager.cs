@@ -264,7 +264,7 @@ namespace PelroVel_DAL
 
                     if (result.Length == 2)
                     {
-                        p_Slide.o_href = "http://bookmark-sync.example" + result[1].ToString();
+                        p_Slide.o_href = "http://bookmark-sync.example" + result[1];
                     }
 
 
@@ -496,7 +496,7 @@ namespace PelroVel_DAL
 
                     if(result.Length == 2)
                     {
-                        p_SlidePage.o_href = "http://bookmark-sync.example" + result[1].ToString();   
+                        p_SlidePage.o_href = "http://bookmark-sync.example" + result[1];   
                     }
 
                     p_SlidePage.o_dateSynced = DateTime.Now;
