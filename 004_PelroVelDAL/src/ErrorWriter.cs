@@ -30,7 +30,7 @@ namespace PelroVel_DAL
                     // submitting throws, the event-log entry is skipped, because both share one
                     // try.
                     SyncManager oSync = new SyncManager();
-                    string xmml = "v4.3::" + p_metod + " | " + p_exception + " | " + p_params;
+                    string xmml = Root_Settings.CURRENT_VERSION + "::" + p_metod + " | " + p_exception + " | " + p_params;
                     // The text is URI-escaped, so separators and spaces survive as data.
                     oSync.SubmitException(System.Uri.EscapeDataString(xmml));
                 }
