@@ -30,9 +30,9 @@ namespace PelroVel_DAL
                     // submitting throws, the event-log entry is skipped, because both share one
                     // try.
                     SyncManager oSync = new SyncManager();
-                    string xmml = Root_Settings.CURRENT_VERSION + "::" + p_metod + " | " + p_exception + " | " + p_params;
+                    string submitMsg = Root_Settings.CURRENT_VERSION + "::" + p_metod + " | " + p_exception + " | " + p_params;
                     // The text is URI-escaped, so separators and spaces survive as data.
-                    oSync.SubmitException(System.Uri.EscapeDataString(xmml));
+                    oSync.SubmitException(System.Uri.EscapeDataString(submitMsg));
                 }
 
                 // Creating an event source needs administrative rights. Without them this throws,
