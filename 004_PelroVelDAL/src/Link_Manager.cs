@@ -96,7 +96,7 @@ namespace PelroVel_DAL
         /// <returns>Returns new link ID</returns>
         public int AddNewLink(c_Link p_link)
         {
-            int p_page_id = 0;
+            int l_linkID = 0;
 
             SqlCeConnection myConnection = new SqlCeConnection(connString);
             try
@@ -167,7 +167,7 @@ namespace PelroVel_DAL
                 {
                     // If the scalar is DBNull, ToString gives an empty string and int.Parse
                     // throws. That exception is caught and logged, and the method returns 0.
-                    p_page_id = int.Parse(returnValue.ToString());
+                    l_linkID = int.Parse(returnValue.ToString());
                 }
             }
             catch (Exception e)
@@ -183,7 +183,7 @@ namespace PelroVel_DAL
                     myConnection.Close();
             }
             // 0 means no id was obtained: the insert failed, or the identity could not be read.
-            return p_page_id;
+            return l_linkID;
         }
 
         /// <summary>
