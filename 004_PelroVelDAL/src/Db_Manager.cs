@@ -29,7 +29,7 @@ namespace PelroVel_DAL
         /// </summary>
         public int Execute(string p_method, string p_sql, Action<SqlCeCommand> p_params, bool p_returnIdentity = false)
         {
-            int p_id = 0;
+            int l_id = 0;
 
             SqlCeConnection myConnection = new SqlCeConnection(connString);
             try
@@ -48,7 +48,7 @@ namespace PelroVel_DAL
                     Object returnValue = cmdLastID.ExecuteScalar();
 
                     if (returnValue != null)
-                        p_id = int.Parse(returnValue.ToString());
+                        l_id = int.Parse(returnValue.ToString());
                 }
             }
             catch (Exception e)
@@ -60,7 +60,7 @@ namespace PelroVel_DAL
                 if (myConnection.State == ConnectionState.Open)
                     myConnection.Close();
             }
-            return p_id;
+            return l_id;
         }
 
         /// <summary>
@@ -71,18 +71,18 @@ namespace PelroVel_DAL
             List<T> output = new List<T>();
 
             SqlCeConnection myConnection = new SqlCeConnection(connString);
-            SqlCeDataReader p_reader = null;
+            SqlCeDataReader l_reader = null;
             try
             {
                 myConnection.Open();
 
                 SqlCeCommand cmd = new SqlCeCommand(p_sql, myConnection);
                 p_params(cmd);
-                p_reader = cmd.ExecuteReader();
+                l_reader = cmd.ExecuteReader();
 
-                while (p_reader.Read())
+                while (l_reader.Read())
                 {
-                    output.Add(p_getData(p_reader));
+                    output.Add(p_getData(l_reader));
                 }
             }
             catch (Exception e)
@@ -91,8 +91,8 @@ namespace PelroVel_DAL
             }
             finally
             {
-                if (p_reader != null)
-                    p_reader.Close();
+                if (l_reader != null)
+                    l_reader.Close();
 
                 if (myConnection.State == ConnectionState.Open)
                     myConnection.Close();
