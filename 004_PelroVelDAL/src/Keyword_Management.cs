@@ -432,7 +432,7 @@ namespace PelroVel_DAL
         /// <summary>
         /// Add new Slide Keyword
         /// </summary>
-        public int AddNewSlideKeyword(c_SlideKeyword p_link_keyword)
+        public int AddNewSlideKeyword(c_SlideKeyword p_slide_keyword)
         {
             // Failures are caught and not written to the event log. Always returns 0.
             int retValue = 0;
@@ -458,8 +458,8 @@ namespace PelroVel_DAL
 
                     SqlCeCommand cmd = new SqlCeCommand(SQLString, conns);
 
-                    cmd.Parameters.Add("@p_slide_id", SqlDbType.Int).Value = p_link_keyword.slide_id;
-                    cmd.Parameters.Add("@p_keyword_id", SqlDbType.Int).Value = p_link_keyword.keyword_id;
+                    cmd.Parameters.Add("@p_slide_id", SqlDbType.Int).Value = p_slide_keyword.slide_id;
+                    cmd.Parameters.Add("@p_keyword_id", SqlDbType.Int).Value = p_slide_keyword.keyword_id;
 
                     cmd.ExecuteNonQuery();
 
@@ -525,7 +525,7 @@ namespace PelroVel_DAL
         /// <summary>
         /// List Slide Keywords
         /// </summary>
-        public List<c_SlideKeyword> getSlideKeywords(int p_linkID)
+        public List<c_SlideKeyword> getSlideKeywords(int p_slideID)
         {
             // The argument is bound to @p_slideID and matched against slide_id. Errors are
             // logged, and the rows read so far are returned.
@@ -547,7 +547,7 @@ namespace PelroVel_DAL
 
                     SqlCeCommand cmd = new SqlCeCommand(SQLString, conns);
 
-                    cmd.Parameters.Add("@p_slideID", SqlDbType.Int).Value = p_linkID;
+                    cmd.Parameters.Add("@p_slideID", SqlDbType.Int).Value = p_slideID;
 
                     reader = cmd.ExecuteReader();
 
