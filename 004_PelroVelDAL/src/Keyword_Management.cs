@@ -378,7 +378,7 @@ namespace PelroVel_DAL
         {
             // The LEFT JOIN keeps associations whose keyword row no longer exists; those come back
             // with no name or group. On an error, the rows read before it are still returned.
-            List<c_LinkKeyword> links_list = new List<c_LinkKeyword>();
+            List<c_LinkKeyword> keywords_list = new List<c_LinkKeyword>();
 
             using (SqlCeConnection conns = new SqlCeConnection(connString))
             {
@@ -402,7 +402,7 @@ namespace PelroVel_DAL
 
                     while (reader.Read())
                     {
-                        links_list.Add(Get_Data_UserLinks(reader));
+                        keywords_list.Add(Get_Data_UserLinks(reader));
                     }
 
                 }
@@ -426,7 +426,7 @@ namespace PelroVel_DAL
                 }
             }
 
-            return links_list;
+            return keywords_list;
         }
         
         /// <summary>
@@ -529,7 +529,7 @@ namespace PelroVel_DAL
         {
             // The argument is bound to @p_slideID and matched against slide_id. Errors are
             // logged, and the rows read so far are returned.
-            List<c_SlideKeyword> links_list = new List<c_SlideKeyword>();
+            List<c_SlideKeyword> keywords_list = new List<c_SlideKeyword>();
 
             using (SqlCeConnection conns = new SqlCeConnection(connString))
             {
@@ -553,7 +553,7 @@ namespace PelroVel_DAL
 
                     while (reader.Read())
                     {
-                        links_list.Add(Get_Data_UserSlides(reader));
+                        keywords_list.Add(Get_Data_UserSlides(reader));
                     }
 
                 }
@@ -575,7 +575,7 @@ namespace PelroVel_DAL
                 }
             }
 
-            return links_list;
+            return keywords_list;
         }
 
         /// <summary>
@@ -585,7 +585,7 @@ namespace PelroVel_DAL
         /// </summary>
         public List<c_Keyword> getTopKeywords()
         {
-            List<c_Keyword> links_list = new List<c_Keyword>();
+            List<c_Keyword> keywords_list = new List<c_Keyword>();
 
             using (SqlCeConnection conns = new SqlCeConnection(connString))
             {
@@ -606,7 +606,7 @@ namespace PelroVel_DAL
 
                     while (reader.Read())
                     {
-                        links_list.Add(Get_Data_Keywords(reader));
+                        keywords_list.Add(Get_Data_Keywords(reader));
                     }
 
                 }
@@ -628,7 +628,7 @@ namespace PelroVel_DAL
                 }
             }
 
-            return links_list;
+            return keywords_list;
         }
 
         /// <summary>
@@ -637,7 +637,7 @@ namespace PelroVel_DAL
         /// </summary>
         public List<c_Keyword> getSearchKeywords(string p_ss)
         {
-            List<c_Keyword> links_list = new List<c_Keyword>();
+            List<c_Keyword> keywords_list = new List<c_Keyword>();
 
             using (SqlCeConnection conns = new SqlCeConnection(connString))
             {
@@ -661,7 +661,7 @@ namespace PelroVel_DAL
 
                     while (reader.Read())
                     {
-                        links_list.Add(Get_Data_Keywords(reader));
+                        keywords_list.Add(Get_Data_Keywords(reader));
                     }
 
                 }
@@ -683,12 +683,12 @@ namespace PelroVel_DAL
                 }
             }
 
-            return links_list;
+            return keywords_list;
         }
 
         public List<c_Keyword> getSearchKeywordsByName(string p_ss)
         {
-            List<c_Keyword> links_list = new List<c_Keyword>();
+            List<c_Keyword> keywords_list = new List<c_Keyword>();
 
             using (SqlCeConnection conns = new SqlCeConnection(connString))
             {
@@ -714,7 +714,7 @@ namespace PelroVel_DAL
 
                     while (reader.Read())
                     {
-                        links_list.Add(Get_Data_Keywords(reader));
+                        keywords_list.Add(Get_Data_Keywords(reader));
                     }
 
                 }
@@ -736,7 +736,7 @@ namespace PelroVel_DAL
                 }
             }
 
-            return links_list;
+            return keywords_list;
         }
 
         /// <summary>
