@@ -202,8 +202,8 @@ namespace PelroVel_DAL
             // Set profile
             if(p_Link.o_profile_id != 0)
             {
-                c_Profile p = profileManager.GetProfileByID(p_Link.o_profile_id);
-                request = request + "&profile=" + Uri.EscapeDataString(p.o_Profile_Name);
+                c_Profile profile = profileManager.GetProfileByID(p_Link.o_profile_id);
+                request = request + "&profile=" + Uri.EscapeDataString(profile.o_Profile_Name);
             }
 
             // Set sort order
