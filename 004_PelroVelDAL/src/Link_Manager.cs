@@ -414,17 +414,17 @@ namespace PelroVel_DAL
                 // This list is read over a separate connection inside Get_AllLinksList and
                 // includes archived links. Renumbering therefore covers every row, in their
                 // current [order] sequence.
-                List<c_Link> p_list = Get_AllLinksList("CustomOrder");
+                List<c_Link> l_list = Get_AllLinksList("CustomOrder");
 
                 // Numbering restarts at 1 and has no gaps. For example, stored orders 5, 9, 9, 12
                 // become 1, 2, 3, 4. The relative position of links with equal order values
                 // follows whatever row order the engine returned.
-                int p_order = 1;
+                int l_order = 1;
 
                 // Each row is updated by its own statement with no transaction. If the loop fails
                 // partway, the earlier rows keep their new numbers and the later ones keep their
                 // old values.
-                foreach (c_Link p_link in p_list)
+                foreach (c_Link l_link in l_list)
                 {
                     String selectSQL = "";
                     selectSQL = selectSQL + " UPDATE LINKS ";
@@ -434,12 +434,12 @@ namespace PelroVel_DAL
 
                     SqlCeCommand selectCMD = new SqlCeCommand(selectSQL, myConnection);
 
-                    selectCMD.Parameters.Add("@p_id", SqlDbType.Int).Value = p_link.o_id;
-                    selectCMD.Parameters.Add("@p_order", SqlDbType.Int).Value = p_order;
+                    selectCMD.Parameters.Add("@p_id", SqlDbType.Int).Value = l_link.o_id;
+                    selectCMD.Parameters.Add("@p_order", SqlDbType.Int).Value = l_order;
 
                     selectCMD.ExecuteNonQuery();
 
-                    p_order = p_order + 1;
+                    l_order = l_order + 1;
                 }
 
                 
