@@ -15,26 +15,26 @@ namespace PelroVel_onSetupMaint.application_run_sequence
         {
             try
             {
-                string rip = p_installer.Context.Parameters["IMPORTBOOKMARKS"];
-                if (rip == "1")
+                string importBookmarks = p_installer.Context.Parameters["IMPORTBOOKMARKS"];
+                if (importBookmarks == "1")
                 {
-                    string putinHere = Environment.GetFolderPath(Environment.SpecialFolder.Personal) + @"\PelroVel\Import";
+                    string importPath = Environment.GetFolderPath(Environment.SpecialFolder.Personal) + @"\PelroVel\Import";
 
-                    DirectoryInfo diremuli = new DirectoryInfo(putinHere);
+                    DirectoryInfo importDir = new DirectoryInfo(importPath);
                     // The folders and the default image are made only when Import is missing, so a
                     // second install does not overwrite them.
-                    if (!diremuli.Exists)
+                    if (!importDir.Exists)
                     {
-                        diremuli.Create();
-                        DirectoryInfo diremuli1 = new DirectoryInfo(putinHere + "\\data");
-                        diremuli1.Create();
-                        DirectoryInfo diremuli2 = new DirectoryInfo(putinHere + "\\imgs");
-                        diremuli2.Create();
+                        importDir.Create();
+                        DirectoryInfo importDataDir = new DirectoryInfo(importPath + "\\data");
+                        importDataDir.Create();
+                        DirectoryInfo importImgsDir = new DirectoryInfo(importPath + "\\imgs");
+                        importImgsDir.Create();
 
-                        string patheluli = AssemblyDirectory + @"\";
+                        string assemblyPath = AssemblyDirectory + @"\";
 
-                        FileInfo screenler = new FileInfo(patheluli + @"imgs\Fav-LinksDefault.png");
-                        screenler.CopyTo(putinHere + @"\imgs\Fav-LinksDefault.png");
+                        FileInfo defaultImage = new FileInfo(assemblyPath + @"imgs\Fav-LinksDefault.png");
+                        defaultImage.CopyTo(importPath + @"\imgs\Fav-LinksDefault.png");
                     }
 
 
