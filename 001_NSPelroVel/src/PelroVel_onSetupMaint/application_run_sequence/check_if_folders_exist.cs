@@ -63,8 +63,8 @@ namespace PelroVel_onSetupMaint.application_run_sequence
                 // Default images are copied only when missing, so a user's own file with the same
                 // name is never overwritten. The overwrite flag on CopyTo only matters if the file
                 // appears between the check and the copy.
-                FileInfo _zzinfo = new FileInfo(_data_dir + "\\PelroVel\\imgs\\Fav-LinksDefault.png");
-                if (!_zzinfo.Exists)
+                FileInfo _defaultImgInfo = new FileInfo(_data_dir + "\\PelroVel\\imgs\\Fav-LinksDefault.png");
+                if (!_defaultImgInfo.Exists)
                 {
                     // The source image is looked up in an imgs folder next to the running
                     // installer assembly. If it is not there, the copy is skipped silently.
@@ -77,9 +77,9 @@ namespace PelroVel_onSetupMaint.application_run_sequence
 
                 // This image is the one the seeded "How It Works" link points to through o_img, so
                 // the two names must stay in step.
-                FileInfo _zzinfo1 = new FileInfo(_data_dir + "\\PelroVel\\imgs\\9c1f975c-6369-4e7c-9f22-91985f9d1084.png");
+                FileInfo _howItWorksImgInfo = new FileInfo(_data_dir + "\\PelroVel\\imgs\\9c1f975c-6369-4e7c-9f22-91985f9d1084.png");
 
-                if (!_zzinfo1.Exists)
+                if (!_howItWorksImgInfo.Exists)
                 {
                     FileInfo _TheDefaultFile = new FileInfo(System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location) + "\\imgs\\9c1f975c-6369-4e7c-9f22-91985f9d1084.png");
                     if (_TheDefaultFile.Exists)
