@@ -35,8 +35,8 @@ namespace NS_PelroVel
             int ret = 0;
             try
             {
-                int senechalID = GetNextID();
-                if (senechalID == 0)
+                int newSlidePageID = GetNextID();
+                if (newSlidePageID == 0)
                     return ret;
                 XmlDocument newXmlslideDoc = new XmlDocument();
                 newXmlslideDoc.XmlResolver = null;
@@ -46,8 +46,8 @@ namespace NS_PelroVel
                 XmlElement newelement = newXmlslideDoc.CreateElement("slidePage");
 
                 //id
-                XmlAttribute newLINKAttribute = newXmlslideDoc.CreateAttribute("id");
-                newLINKAttribute.Value = senechalID.ToString();
+                XmlAttribute newIDAttribute = newXmlslideDoc.CreateAttribute("id");
+                newIDAttribute.Value = newSlidePageID.ToString();
 
                 //href
                 XmlAttribute newHREFAttribute = newXmlslideDoc.CreateAttribute("href");
@@ -69,7 +69,7 @@ namespace NS_PelroVel
                 XmlAttribute newDateSyncedAttribute = newXmlslideDoc.CreateAttribute("dateSynced");
                 newDateSyncedAttribute.Value = p_slidePage.o_dateSynced.ToString();
 
-                newelement.SetAttributeNode(newLINKAttribute);
+                newelement.SetAttributeNode(newIDAttribute);
                 newelement.SetAttributeNode(newHREFAttribute);
                 newelement.SetAttributeNode(newpageGuidAttribute);
                 newelement.SetAttributeNode(newpageIDAttribute);
@@ -81,8 +81,8 @@ namespace NS_PelroVel
 
                 RefillCache(newXmlslideDoc);
 
-                p_slidePage.o_id = senechalID;
-                ret = senechalID;
+                p_slidePage.o_id = newSlidePageID;
+                ret = newSlidePageID;
             }
             catch (Exception e)
             {

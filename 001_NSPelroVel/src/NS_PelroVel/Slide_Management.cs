@@ -42,7 +42,7 @@ namespace NS_PelroVel
                 // GetNextID saves LID and NOE to the file before this method loads it again, so
                 // that load already carries the new counters. If a later step fails, the id stays
                 // used and NOE stays one higher with no element added.
-                int senechalID = GetNextID();
+                int newSlideID = GetNextID();
 
                 XmlDocument newXmlslideDoc = new XmlDocument();
                 // With a null resolver, loading never fetches external DTDs or entities named in
@@ -54,8 +54,8 @@ namespace NS_PelroVel
                 XmlElement newelement = newXmlslideDoc.CreateElement("slide");
 
                 //id
-                XmlAttribute newLINKAttribute = newXmlslideDoc.CreateAttribute("id");
-                newLINKAttribute.Value = senechalID.ToString();
+                XmlAttribute newIDAttribute = newXmlslideDoc.CreateAttribute("id");
+                newIDAttribute.Value = newSlideID.ToString();
 
                 //href
                 XmlAttribute newHREFAttribute = newXmlslideDoc.CreateAttribute("href");
@@ -96,7 +96,7 @@ namespace NS_PelroVel
                 XmlAttribute newY_Attribute = newXmlslideDoc.CreateAttribute("Y");
                 newY_Attribute.Value = p_slide.o_Y.ToString();
 
-                newelement.SetAttributeNode(newLINKAttribute);
+                newelement.SetAttributeNode(newIDAttribute);
                 newelement.SetAttributeNode(newHREFAttribute);
                 newelement.SetAttributeNode(newTEXTAttribute);
                 newelement.SetAttributeNode(newIMGAttribute);
@@ -112,8 +112,8 @@ namespace NS_PelroVel
                 // RefillCache has an empty body, so this call has no effect.
                 RefillCache(newXmlslideDoc);
 
-                p_slide.o_id = senechalID;
-                ret = senechalID;
+                p_slide.o_id = newSlideID;
+                ret = newSlideID;
             }
             catch (Exception e)
             {
