@@ -290,14 +290,14 @@ namespace NS_PelroVel
                 doc = Get_SlidesPageDocument();
 
                 XmlNodeList list = doc.SelectNodes("/SLIDESPAGE/slidePage");
-                c_SlidePage ch;
-                foreach (XmlElement SD in list)
+                c_SlidePage slidePage;
+                foreach (XmlElement pageElem in list)
                 {
-                    ch = new c_SlidePage();
-                    ch = Get_Data_SingleObj(SD);
-                    if (ch != null)
+                    slidePage = new c_SlidePage();
+                    slidePage = Get_Data_SingleObj(pageElem);
+                    if (slidePage != null)
                     {
-                        ret.Add(ch);
+                        ret.Add(slidePage);
                     }
                 }
             }

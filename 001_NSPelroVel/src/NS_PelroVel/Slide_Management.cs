@@ -324,16 +324,16 @@ namespace NS_PelroVel
                 xmlslideDoc.Load(this.APP_PATH);
                 XmlNodeList list = xmlslideDoc.SelectNodes("/SLIDES/slide");
 
-                foreach (XmlElement link in list)
+                foreach (XmlElement slideElem in list)
                 {
-                    if (link != null)
+                    if (slideElem != null)
                     {
                         int page = 0;
-                        int.TryParse(link.GetAttribute("page").ToString(), out page);
+                        int.TryParse(slideElem.GetAttribute("page").ToString(), out page);
                         if (page != 0)
                         {
                             page += 1;
-                            link.SetAttribute("page", page.ToString());
+                            slideElem.SetAttribute("page", page.ToString());
                         }
                     }
                 }
@@ -465,14 +465,14 @@ namespace NS_PelroVel
                 doc = Get_SlidesDocument();
 
                 XmlNodeList list = doc.SelectNodes("/SLIDES/slide");
-                c_Slide ch;
-                foreach (XmlElement link in list)
+                c_Slide slide;
+                foreach (XmlElement slideElem in list)
                 {
-                    ch = new c_Slide();
-                    ch = Get_Data(link);
-                    if (ch != null)
+                    slide = new c_Slide();
+                    slide = Get_Data(slideElem);
+                    if (slide != null)
                     {
-                        ret.Add(ch);
+                        ret.Add(slide);
                     }
                 }
 
@@ -498,14 +498,14 @@ namespace NS_PelroVel
                 doc = Get_SlidesDocument();
 
                 XmlNodeList list = doc.SelectNodes("/SLIDES/slide[@page='" + page_id + "']");
-                c_Slide ch;
-                foreach (XmlElement link in list)
+                c_Slide slide;
+                foreach (XmlElement slideElem in list)
                 {
-                    ch = new c_Slide();
-                    ch = Get_Data(link);
-                    if (ch != null)
+                    slide = new c_Slide();
+                    slide = Get_Data(slideElem);
+                    if (slide != null)
                     {
-                        ret.Add(ch);
+                        ret.Add(slide);
                     }
                 }
 
@@ -532,10 +532,10 @@ namespace NS_PelroVel
                 xmlslideDoc = Get_SlidesDocument();
                 XmlNodeList list = xmlslideDoc.SelectNodes("/SLIDES/slide");
 
-                foreach (XmlElement link in list)
+                foreach (XmlElement slideElem in list)
                 {
                     int page = 0;
-                    int.TryParse(link.GetAttribute("page"), out page);
+                    int.TryParse(slideElem.GetAttribute("page"), out page);
                     if (ret < page)
                     {
                         ret = page;
