@@ -752,10 +752,10 @@ namespace NS_PelroVel
                 XmlElement _node = _linksDoc.SelectSingleNode("//LINKS/link[@id='" + p_linkID.ToString() + "']") as XmlElement;
                 if (_node != null)
                 {
-                    c_Link _linkXXX = Get_Data_SingleObj(_node);
-                    if (_linkXXX != null)
+                    c_Link _foundLink = Get_Data_SingleObj(_node);
+                    if (_foundLink != null)
                     {
-                        _link = _linkXXX;
+                        _link = _foundLink;
                     }
                 }
             }
