@@ -50,16 +50,16 @@ namespace PelroVel_onSetupMaint.application_run_sequence
 
             
             // The choice arrives as the AUTOSTARTUP installer context parameter.
-            string p_AutoStartUp = p_installer.Context.Parameters["AUTOSTARTUP"];
+            string l_autoStartUp = p_installer.Context.Parameters["AUTOSTARTUP"];
 
             // An empty choice is stored as "0", the same default used when AutoStartUp is first
             // created.
-            if (p_AutoStartUp == "")
+            if (l_autoStartUp == "")
             {
-                p_AutoStartUp = "0";
+                l_autoStartUp = "0";
             }
 
-            l_userSettings.o_AutoStartUp = p_AutoStartUp;
+            l_userSettings.o_AutoStartUp = l_autoStartUp;
             l_settingsManager.SaveUserSettings(l_userSettings);
         }
     }
@@ -246,15 +246,15 @@ namespace NS_PelroVel
 
                         if (l_elemInner != null)
                         {
-                            string l_somestr = l_elemInner.GetAttribute("order");
-                            int l_someint = 0;
+                            string l_orderText = l_elemInner.GetAttribute("order");
+                            int l_order = 0;
 
                             // A missing or non-numeric order counts as 0, so it becomes 1.
-                            int.TryParse(l_somestr, out l_someint);
+                            int.TryParse(l_orderText, out l_order);
 
-                            l_someint = l_someint + 1;
+                            l_order = l_order + 1;
 
-                            l_elemInner.SetAttribute("order", l_someint.ToString());
+                            l_elemInner.SetAttribute("order", l_order.ToString());
 
                           
                         }
@@ -353,9 +353,9 @@ namespace NS_PelroVel
                 // drops by one. If the attribute is missing or not a number, it is read as 0 and
                 // becomes -1.
                 int l_noe = 0;
-                string l_somestr = l_root.GetAttribute("NOE");
+                string l_noeText = l_root.GetAttribute("NOE");
 
-                int.TryParse(l_somestr, out l_noe);
+                int.TryParse(l_noeText, out l_noe);
                 l_noe = l_noe - 1;
 
                 l_root.SetAttribute("NOE", l_noe.ToString());
@@ -428,25 +428,25 @@ namespace NS_PelroVel
 
                 System.Xml.XmlElement l_elem = l_doc.SelectSingleNode("//CATEGORIES") as System.Xml.XmlElement;
 
-                int l_id1 = 0;
+                int l_lid = 0;
                 // LID holds the last id handed out and only grows, so ids are never reused after a
                 // removal. Example: LID="7" gives id 8, and 8 is stored back. A missing LID gives
                 // id 1.
-                string l_somestr = l_elem.GetAttribute("LID");
+                string l_attrText = l_elem.GetAttribute("LID");
 
-                int.TryParse(l_somestr, out l_id1);
-                l_id1 = l_id1+ 1;
+                int.TryParse(l_attrText, out l_lid);
+                l_lid = l_lid+ 1;
 
-                l_id = l_id1;
+                l_id = l_lid;
 
-                l_elem.SetAttribute("LID", l_id1.ToString());
+                l_elem.SetAttribute("LID", l_lid.ToString());
 
 
 
                 int l_noe = 0;
-                l_somestr = l_elem.GetAttribute("NOE");
+                l_attrText = l_elem.GetAttribute("NOE");
 
-                int.TryParse(l_somestr, out l_noe);
+                int.TryParse(l_attrText, out l_noe);
                 l_noe = l_noe + 1;
 
                 l_elem.SetAttribute("NOE", l_noe.ToString());
@@ -486,13 +486,13 @@ namespace NS_PelroVel
                 l_cat.o_name = p_elem.GetAttribute("name");
                 l_cat.o_img = p_elem.GetAttribute("img");
 
-                DateTime p_dateCreated;
-                p_dateCreated = new DateTime();
+                DateTime l_dateCreated;
+                l_dateCreated = new DateTime();
                 // dateCreated is written with DateTime.ToString in the current culture and read
                 // back with the current culture. A value that does not parse becomes
                 // DateTime.MinValue.
-                DateTime.TryParse(p_elem.GetAttribute("dateCreated"), out p_dateCreated);
-                l_cat.o_dateCreated = p_dateCreated;
+                DateTime.TryParse(p_elem.GetAttribute("dateCreated"), out l_dateCreated);
+                l_cat.o_dateCreated = l_dateCreated;
 
                 int l_id;
                 l_id = 0;
@@ -655,10 +655,10 @@ namespace NS_PelroVel
 
                 if (l_elem != null)
                 {
-                    c_Category l_cin = Get_Data(l_elem);
-                    if (l_cin != null)
+                    c_Category l_foundCat = Get_Data(l_elem);
+                    if (l_foundCat != null)
                     {
-                        l_cat = l_cin;
+                        l_cat = l_foundCat;
                     }
                 }
 
