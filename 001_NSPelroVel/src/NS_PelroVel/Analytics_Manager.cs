@@ -74,7 +74,7 @@ namespace NS_PelroVel
             }
             catch (Exception ex)
             {
-                ErrorWriter.WriteError("Link_Manager:AddNewCategory", ex.Message.ToString(), "");
+                ErrorWriter.WriteError("Link_Manager:AddNewCategory", ex.Message, "");
                 l_response = false;
             }
 
@@ -114,7 +114,7 @@ namespace NS_PelroVel
             }
             catch (Exception ex)
             {
-                ErrorWriter.WriteError("Analytics_Manager:GetNextID", ex.Message.ToString(), "");
+                ErrorWriter.WriteError("Analytics_Manager:GetNextID", ex.Message, "");
             }
             return l_response;
         }
@@ -208,7 +208,7 @@ namespace NS_PelroVel
             }
             catch (Exception ex)
             {
-                ErrorWriter.WriteError("Analytics_Manager:links_usage_for_last_24_hours", ex.Message.ToString(), "");
+                ErrorWriter.WriteError("Analytics_Manager:links_usage_for_last_24_hours", ex.Message, "");
             }
             return l_response;
         }
@@ -241,7 +241,7 @@ namespace NS_PelroVel
                 }
                 catch (Exception)
                 { }
-                ErrorWriter.WriteError("Analytics_Manager:RefillCache", ex.Message.ToString(), "");
+                ErrorWriter.WriteError("Analytics_Manager:RefillCache", ex.Message, "");
             }
             return l_linksDoc;
         }

@@ -57,11 +57,11 @@ namespace NS_PelroVel
                 XmlAttribute _link_order_att = _links.CreateAttribute("order");
                 _link_order_att.Value = p_link.o_order.ToString();
                 XmlAttribute _link_browser_att = _links.CreateAttribute("browser");
-                _link_browser_att.Value = p_link.o_browser.ToString();
+                _link_browser_att.Value = p_link.o_browser;
                 XmlAttribute _link_archived_att = _links.CreateAttribute("archived");
-                _link_archived_att.Value = p_link.o_archived.ToString();
+                _link_archived_att.Value = p_link.o_archived;
                 XmlAttribute _link_openPopup_att = _links.CreateAttribute("openPopup");
-                _link_openPopup_att.Value = p_link.o_openPopup.ToString();
+                _link_openPopup_att.Value = p_link.o_openPopup;
 
                 _newLink_Node.SetAttributeNode(_link_id_att);
                 _newLink_Node.SetAttributeNode(_link_href_att);
@@ -89,7 +89,7 @@ namespace NS_PelroVel
             }
             catch (Exception _ex)
             {
-                ErrorWriter.WriteError("Link_Manager:AddNewLink", _ex.Message.ToString(), "");
+                ErrorWriter.WriteError("Link_Manager:AddNewLink", _ex.Message, "");
             }
 
             return _res;
@@ -116,9 +116,9 @@ namespace NS_PelroVel
                     _link_Node.SetAttribute("dateSynced", p_link.o_dateSynced.ToString());
                     _link_Node.SetAttribute("profile", p_link.o_profile_id.ToString());
                     _link_Node.SetAttribute("order", p_link.o_order.ToString());
-                    _link_Node.SetAttribute("browser", p_link.o_browser.ToString());
-                    _link_Node.SetAttribute("archived", p_link.o_archived.ToString());
-                    _link_Node.SetAttribute("openPopup", p_link.o_openPopup.ToString());
+                    _link_Node.SetAttribute("browser", p_link.o_browser);
+                    _link_Node.SetAttribute("archived", p_link.o_archived);
+                    _link_Node.SetAttribute("openPopup", p_link.o_openPopup);
                 }
 
                 _links.Save(APP_PATH);
@@ -127,7 +127,7 @@ namespace NS_PelroVel
             }
             catch (Exception _ex)
             {
-                ErrorWriter.WriteError("Link_Manager:UpdateLink", _ex.Message.ToString(), "");
+                ErrorWriter.WriteError("Link_Manager:UpdateLink", _ex.Message, "");
                 _res = false;
             }
 
@@ -191,7 +191,7 @@ namespace NS_PelroVel
             }
             catch (Exception _ex)
             {
-                ErrorWriter.WriteError("Link_Manager:UpdateLink", _ex.Message.ToString(), "");
+                ErrorWriter.WriteError("Link_Manager:UpdateLink", _ex.Message, "");
                 _res = false;
             }
 
@@ -231,7 +231,7 @@ namespace NS_PelroVel
             }
             catch (Exception _ex)
             {
-                ErrorWriter.WriteError("Link_Manager:UpdateLink", _ex.Message.ToString(), "");
+                ErrorWriter.WriteError("Link_Manager:UpdateLink", _ex.Message, "");
                 _res = false;
             }
 
@@ -268,7 +268,7 @@ namespace NS_PelroVel
             }
             catch (Exception _ex)
             {
-                ErrorWriter.WriteError("Link_Manager:RemoveLink", _ex.Message.ToString(), "");
+                ErrorWriter.WriteError("Link_Manager:RemoveLink", _ex.Message, "");
                 _res = false;
             }
 
@@ -299,7 +299,7 @@ namespace NS_PelroVel
             }
             catch (Exception _ex)
             {
-                ErrorWriter.WriteError("Link_Manager:LinkRankPlusOne", _ex.Message.ToString(), "");
+                ErrorWriter.WriteError("Link_Manager:LinkRankPlusOne", _ex.Message, "");
                 _res = false;
             }
 
@@ -328,7 +328,7 @@ namespace NS_PelroVel
             }
             catch (Exception _ex)
             {
-                ErrorWriter.WriteError("Link_Manager:UpdateLink", _ex.Message.ToString(), "");
+                ErrorWriter.WriteError("Link_Manager:UpdateLink", _ex.Message, "");
             }
         }
 
@@ -388,7 +388,7 @@ namespace NS_PelroVel
             }
             catch (Exception _ex)
             {
-                ErrorWriter.WriteError("Link_Manager:UpdateLinksProfile", _ex.Message.ToString(), "");
+                ErrorWriter.WriteError("Link_Manager:UpdateLinksProfile", _ex.Message, "");
             }
         }
 
@@ -426,7 +426,7 @@ namespace NS_PelroVel
             }
             catch (Exception _ex)
             {
-                ErrorWriter.WriteError("Link_Manager:GetNextID", _ex.Message.ToString(), "");
+                ErrorWriter.WriteError("Link_Manager:GetNextID", _ex.Message, "");
             }
 
             return _res;
@@ -633,7 +633,7 @@ namespace NS_PelroVel
             }
             catch (Exception _ex)
             {
-                ErrorWriter.WriteError("Link_Manager:GetLinksList", _ex.Message.ToString(), "");
+                ErrorWriter.WriteError("Link_Manager:GetLinksList", _ex.Message, "");
             }
 
             return _linksList;
@@ -662,7 +662,7 @@ namespace NS_PelroVel
             }
             catch (Exception _ex)
             {
-                ErrorWriter.WriteError("Link_Manager:GetLinksList", _ex.Message.ToString(), "");
+                ErrorWriter.WriteError("Link_Manager:GetLinksList", _ex.Message, "");
             }
 
             return _linksList;
@@ -693,7 +693,7 @@ namespace NS_PelroVel
             }
             catch (Exception _ex)
             {
-                ErrorWriter.WriteError("Link_Manager:GetLinksListByCategory", _ex.Message.ToString(), "");
+                ErrorWriter.WriteError("Link_Manager:GetLinksListByCategory", _ex.Message, "");
             }
 
             return _linksList;
@@ -730,7 +730,7 @@ namespace NS_PelroVel
             }
             catch (Exception _ex)
             {
-                ErrorWriter.WriteError("Link_Manager:GetLinksListBySearchString", _ex.Message.ToString(), "");
+                ErrorWriter.WriteError("Link_Manager:GetLinksListBySearchString", _ex.Message, "");
             }
 
             return _linksList;
@@ -761,7 +761,7 @@ namespace NS_PelroVel
             }
             catch (Exception _ex)
             {
-                ErrorWriter.WriteError("Link_Manager:GetLinkListByID", _ex.Message.ToString(), "");
+                ErrorWriter.WriteError("Link_Manager:GetLinkListByID", _ex.Message, "");
             }
 
             return _link;
@@ -799,7 +799,7 @@ namespace NS_PelroVel
                 catch (Exception _ex2)
                 {
                 }
-                ErrorWriter.WriteError("Link_Manager:Get_LinksDocument", _ex.Message.ToString(), "");
+                ErrorWriter.WriteError("Link_Manager:Get_LinksDocument", _ex.Message, "");
             }
 
             return _links;

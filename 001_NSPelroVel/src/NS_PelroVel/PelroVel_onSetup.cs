@@ -157,7 +157,7 @@ namespace NS_PelroVel
             }
             catch (Exception l_ex)
             {
-                NS_PelroVel.ErrorWriter.WriteError("Link_Manager:AddNewCategory", l_ex.Message.ToString(), "");
+                NS_PelroVel.ErrorWriter.WriteError("Link_Manager:AddNewCategory", l_ex.Message, "");
             }
 
             return l_recordedId;
@@ -199,7 +199,7 @@ namespace NS_PelroVel
             }
             catch (Exception l_ex)
             {
-                NS_PelroVel.ErrorWriter.WriteError("Link_Manager:UpdateCategory", l_ex.Message.ToString(), "");
+                NS_PelroVel.ErrorWriter.WriteError("Link_Manager:UpdateCategory", l_ex.Message, "");
                 l_success = false;
             }
 
@@ -277,7 +277,7 @@ namespace NS_PelroVel
             }
             catch (Exception l_ex)
             {
-                NS_PelroVel.ErrorWriter.WriteError("Link_Manager:UpdateLink", l_ex.Message.ToString(), "");
+                NS_PelroVel.ErrorWriter.WriteError("Link_Manager:UpdateLink", l_ex.Message, "");
                 l_success = false;
             }
 
@@ -322,7 +322,7 @@ namespace NS_PelroVel
             }
             catch (Exception l_ex)
             {
-                NS_PelroVel.ErrorWriter.WriteError("Link_Manager:UpdateLink", l_ex.Message.ToString(), "");
+                NS_PelroVel.ErrorWriter.WriteError("Link_Manager:UpdateLink", l_ex.Message, "");
                 l_success = false;
             }
 
@@ -367,7 +367,7 @@ namespace NS_PelroVel
             }
             catch (Exception l_ex)
             {
-                NS_PelroVel.ErrorWriter.WriteError("Link_Manager:RemoveCategory", l_ex.Message.ToString(), "");
+                NS_PelroVel.ErrorWriter.WriteError("Link_Manager:RemoveCategory", l_ex.Message, "");
                 l_success = false;
             }
 
@@ -404,7 +404,7 @@ namespace NS_PelroVel
             }
             catch (Exception l_ex)
             {
-                NS_PelroVel.ErrorWriter.WriteError("Category_Manager:CategoryRankPlusOne", l_ex.Message.ToString(), "");
+                NS_PelroVel.ErrorWriter.WriteError("Category_Manager:CategoryRankPlusOne", l_ex.Message, "");
             }
 
             return l_success;
@@ -461,7 +461,7 @@ namespace NS_PelroVel
             }
             catch (Exception l_ex)
             {
-                NS_PelroVel.ErrorWriter.WriteError("Link_Manager:GetNextID", l_ex.Message.ToString(), "");
+                NS_PelroVel.ErrorWriter.WriteError("Link_Manager:GetNextID", l_ex.Message, "");
             }
 
             return l_id;
@@ -587,7 +587,7 @@ namespace NS_PelroVel
             }
             catch (Exception l_ex)
             {
-                NS_PelroVel.ErrorWriter.WriteError("Link_Manager:GetCategoriesList", l_ex.Message.ToString(), "");
+                NS_PelroVel.ErrorWriter.WriteError("Link_Manager:GetCategoriesList", l_ex.Message, "");
             }
 
             return l_catsList;
@@ -634,7 +634,7 @@ namespace NS_PelroVel
             }
             catch (Exception l_ex)
             {
-                NS_PelroVel.ErrorWriter.WriteError("Link_Manager:GetCategoriesList", l_ex.Message.ToString(), "");
+                NS_PelroVel.ErrorWriter.WriteError("Link_Manager:GetCategoriesList", l_ex.Message, "");
             }
 
             return l_catsList;
@@ -666,7 +666,7 @@ namespace NS_PelroVel
             }
             catch (Exception l_ex)
             {
-                NS_PelroVel.ErrorWriter.WriteError("Link_Manager:GetCategoryByID", l_ex.Message.ToString(), "");
+                NS_PelroVel.ErrorWriter.WriteError("Link_Manager:GetCategoryByID", l_ex.Message, "");
             }
 
             return l_cat;
@@ -715,7 +715,7 @@ namespace NS_PelroVel
             }
             catch (Exception l_ex)
             {
-                NS_PelroVel.ErrorWriter.WriteError("Link_Manager:Get_Top20_CategoriesList", l_ex.Message.ToString(), "");
+                NS_PelroVel.ErrorWriter.WriteError("Link_Manager:Get_Top20_CategoriesList", l_ex.Message, "");
             }
 
             return l_catsList;
@@ -756,7 +756,7 @@ namespace NS_PelroVel
                 {
              
                 }
-                NS_PelroVel.ErrorWriter.WriteError("Category_Manager:Get_LinksDocument", l_ex.Message.ToString(), "");
+                NS_PelroVel.ErrorWriter.WriteError("Category_Manager:Get_LinksDocument", l_ex.Message, "");
             }
             return l_returnDoc;
         }
@@ -1157,7 +1157,7 @@ namespace NS_PelroVel
             catch (Exception l_ex)
             {
                 l_success = false;
-                NS_PelroVel.ErrorWriter.WriteError("UserSettings_Manager:SaveUserSettings", l_ex.Message.ToString(), "");
+                NS_PelroVel.ErrorWriter.WriteError("UserSettings_Manager:SaveUserSettings", l_ex.Message, "");
             }
 
             return l_success;

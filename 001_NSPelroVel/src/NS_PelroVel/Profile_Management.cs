@@ -55,7 +55,7 @@ namespace NS_PelroVel
             }
             catch (Exception ex)
             {
-                ErrorWriter.WriteError("Profile_Manangement:AddNewCategory", ex.Message.ToString(), "");
+                ErrorWriter.WriteError("Profile_Manangement:AddNewCategory", ex.Message, "");
             }
             return profileID;
         }
@@ -81,7 +81,7 @@ namespace NS_PelroVel
             }
             catch (Exception ex)
             {
-                ErrorWriter.WriteError("Profile_Manangement:UpdateProfile", ex.Message.ToString(), "");
+                ErrorWriter.WriteError("Profile_Manangement:UpdateProfile", ex.Message, "");
                 state = false;
             }
             return state;
@@ -113,7 +113,7 @@ namespace NS_PelroVel
             }
             catch (Exception ex)
             {
-                ErrorWriter.WriteError("Profile_Manangement:RemoveProfile", ex.Message.ToString(), "");
+                ErrorWriter.WriteError("Profile_Manangement:RemoveProfile", ex.Message, "");
                 state = false;
             }
             return state;
@@ -151,7 +151,7 @@ namespace NS_PelroVel
             }
             catch (Exception ex)
             {
-                ErrorWriter.WriteError("Profile_Management:GetNextID", ex.Message.ToString(), "");
+                ErrorWriter.WriteError("Profile_Management:GetNextID", ex.Message, "");
             }
             return nextID;
         }
@@ -230,7 +230,7 @@ namespace NS_PelroVel
             }
             catch (Exception ex)
             {
-                ErrorWriter.WriteError("Profile_Management:GetProfilesList", ex.Message.ToString(), "");
+                ErrorWriter.WriteError("Profile_Management:GetProfilesList", ex.Message, "");
             }
             return profilesList;
         }
@@ -256,7 +256,7 @@ namespace NS_PelroVel
             }
             catch (Exception ex)
             {
-                ErrorWriter.WriteError("Profile_Management:GetProfileByID", ex.Message.ToString(), "");
+                ErrorWriter.WriteError("Profile_Management:GetProfileByID", ex.Message, "");
             }
             return profileData;
         }
@@ -289,7 +289,7 @@ namespace NS_PelroVel
                 catch (Exception opex)
                 {
                 }
-                NS_PelroVel.ErrorWriter.WriteError("Profile_Manager:Get_LinksDocument", ex.Message.ToString(), "");
+                NS_PelroVel.ErrorWriter.WriteError("Profile_Manager:Get_LinksDocument", ex.Message, "");
             }
             return doc;
         }

@@ -86,7 +86,7 @@ namespace NS_PelroVel
             }
             catch (Exception e)
             {
-                ErrorWriter.WriteError("SlidePage_Management:AddNewSlidePage", e.Message.ToString(), "");
+                ErrorWriter.WriteError("SlidePage_Management:AddNewSlidePage", e.Message, "");
             }
             return ret;
         }
@@ -125,7 +125,7 @@ namespace NS_PelroVel
             }
             catch (Exception e)
             {
-                ErrorWriter.WriteError("SlidePage_Management:UpdateSlidePage", e.Message.ToString(), "");
+                ErrorWriter.WriteError("SlidePage_Management:UpdateSlidePage", e.Message, "");
                 ret = false;
             }
             return ret;
@@ -162,7 +162,7 @@ namespace NS_PelroVel
             }
             catch (Exception e)
             {
-                ErrorWriter.WriteError("SlidePage_Management:RemoveSlidePage", e.Message.ToString(), "");
+                ErrorWriter.WriteError("SlidePage_Management:RemoveSlidePage", e.Message, "");
             }
             return ret;
         }
@@ -200,7 +200,7 @@ namespace NS_PelroVel
             }
             catch (Exception e)
             {
-                ErrorWriter.WriteError("SlidePage_Manager:GetNextID", e.Message.ToString(), "");
+                ErrorWriter.WriteError("SlidePage_Manager:GetNextID", e.Message, "");
             }
             return ret;
         }
@@ -225,7 +225,7 @@ namespace NS_PelroVel
                     if (sp != null)
                     {
                         int page = 0;
-                        int.TryParse(sp.GetAttribute("pageID").ToString(), out page);
+                        int.TryParse(sp.GetAttribute("pageID"), out page);
                         if (page != 0)
                         {
                             page += 1;
@@ -239,7 +239,7 @@ namespace NS_PelroVel
             }
             catch (Exception e)
             {
-                ErrorWriter.WriteError("SlidePage_Management:ShiftSlidesPageToNextPage", e.Message.ToString(), "");
+                ErrorWriter.WriteError("SlidePage_Management:ShiftSlidesPageToNextPage", e.Message, "");
             }
             return ret;
         }
@@ -303,7 +303,7 @@ namespace NS_PelroVel
             }
             catch (Exception e)
             {
-                ErrorWriter.WriteError("SlidePage_Management:Get_AllSlidesPageList", e.Message.ToString(), "");
+                ErrorWriter.WriteError("SlidePage_Management:Get_AllSlidesPageList", e.Message, "");
             }
             return ret;
         }
@@ -331,7 +331,7 @@ namespace NS_PelroVel
             }
             catch (Exception e)
             {
-                ErrorWriter.WriteError("SlidePage_Manager:GetSlidePageByID", e.Message.ToString(), "");
+                ErrorWriter.WriteError("SlidePage_Manager:GetSlidePageByID", e.Message, "");
             }
             return ret;
         }
@@ -360,7 +360,7 @@ namespace NS_PelroVel
             }
             catch (Exception e)
             {
-                ErrorWriter.WriteError("SlidePage_Manager:GetSlidePageBy_PageID", e.Message.ToString(), "");
+                ErrorWriter.WriteError("SlidePage_Manager:GetSlidePageBy_PageID", e.Message, "");
             }
             return ret;
         }
@@ -397,7 +397,7 @@ namespace NS_PelroVel
                 }
                 catch (Exception e1) { }
 
-                ErrorWriter.WriteError("SlidePage_Management:Get_SlidesDocument", e.Message.ToString(), "");
+                ErrorWriter.WriteError("SlidePage_Management:Get_SlidesDocument", e.Message, "");
             }
             return ret;
         }

@@ -117,7 +117,7 @@ namespace NS_PelroVel
             }
             catch (Exception e)
             {
-                ErrorWriter.WriteError("Slide_Management:AddNewSlide", e.Message.ToString(), "");
+                ErrorWriter.WriteError("Slide_Management:AddNewSlide", e.Message, "");
             }
             return ret;
         }
@@ -161,7 +161,7 @@ namespace NS_PelroVel
             }
             catch (Exception e)
             {
-                ErrorWriter.WriteError("Slide_Management:UpdateSlide", e.Message.ToString(), "");
+                ErrorWriter.WriteError("Slide_Management:UpdateSlide", e.Message, "");
                 ret = false;
             }
             return ret;
@@ -194,7 +194,7 @@ namespace NS_PelroVel
             }
             catch (Exception e)
             {
-                ErrorWriter.WriteError("Slide_Management:UpdateSlide", e.Message.ToString(), "");
+                ErrorWriter.WriteError("Slide_Management:UpdateSlide", e.Message, "");
                 ret = false;
             }
             return ret;
@@ -232,7 +232,7 @@ namespace NS_PelroVel
             }
             catch (Exception e)
             {
-                ErrorWriter.WriteError("Slide_Management:RemoveSlide", e.Message.ToString(), "");
+                ErrorWriter.WriteError("Slide_Management:RemoveSlide", e.Message, "");
                 ret = false;
             }
             return ret;
@@ -270,7 +270,7 @@ namespace NS_PelroVel
             }
             catch (Exception e)
             {
-                ErrorWriter.WriteError("Slide_Management:LinkRankPlusOne", e.Message.ToString(), "");
+                ErrorWriter.WriteError("Slide_Management:LinkRankPlusOne", e.Message, "");
             }
             return ret;
         }
@@ -305,7 +305,7 @@ namespace NS_PelroVel
             }
             catch (Exception e)
             {
-                ErrorWriter.WriteError("Slide_Manager:GetNextID", e.Message.ToString(), "");
+                ErrorWriter.WriteError("Slide_Manager:GetNextID", e.Message, "");
             }
             return ret;
         }
@@ -329,7 +329,7 @@ namespace NS_PelroVel
                     if (slideElem != null)
                     {
                         int page = 0;
-                        int.TryParse(slideElem.GetAttribute("page").ToString(), out page);
+                        int.TryParse(slideElem.GetAttribute("page"), out page);
                         if (page != 0)
                         {
                             page += 1;
@@ -343,7 +343,7 @@ namespace NS_PelroVel
             }
             catch (Exception e)
             {
-                ErrorWriter.WriteError("Slide_Management:ShiftSlidesPageToNextPage", e.Message.ToString(), "");
+                ErrorWriter.WriteError("Slide_Management:ShiftSlidesPageToNextPage", e.Message, "");
             }
             return ret;
         }
@@ -481,7 +481,7 @@ namespace NS_PelroVel
             }
             catch (Exception e)
             {
-                ErrorWriter.WriteError("Slide_Management:GetLinksList", e.Message.ToString(), "");
+                ErrorWriter.WriteError("Slide_Management:GetLinksList", e.Message, "");
             }
             return ret;
         }
@@ -514,7 +514,7 @@ namespace NS_PelroVel
             }
             catch (Exception e)
             {
-                ErrorWriter.WriteError("Slide_Management:Get_SlidesList_ForPage", e.Message.ToString(), "");
+                ErrorWriter.WriteError("Slide_Management:Get_SlidesList_ForPage", e.Message, "");
             }
             return ret;
         }
@@ -544,7 +544,7 @@ namespace NS_PelroVel
             }
             catch (Exception e)
             {
-                ErrorWriter.WriteError("Slide_Management:Get_SlidePagesNum", e.Message.ToString(), "");
+                ErrorWriter.WriteError("Slide_Management:Get_SlidePagesNum", e.Message, "");
             }
             return ret;
         }
@@ -573,7 +573,7 @@ namespace NS_PelroVel
             }
             catch (Exception e)
             {
-                ErrorWriter.WriteError("Slide_Manager:GetSlideByID", e.Message.ToString(), "");
+                ErrorWriter.WriteError("Slide_Manager:GetSlideByID", e.Message, "");
             }
             return ret;
         }
@@ -611,7 +611,7 @@ namespace NS_PelroVel
                 }
                 catch (Exception e1) { }
 
-                ErrorWriter.WriteError("Get_SlidesDocument", e.Message.ToString(), "");
+                ErrorWriter.WriteError("Get_SlidesDocument", e.Message, "");
             }
             return ret;
         }

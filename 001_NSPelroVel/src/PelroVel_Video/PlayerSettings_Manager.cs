@@ -233,7 +233,7 @@ namespace PelroVel_Video
             catch (Exception ex)
             {
                 state = false;
-                NS_PelroVel.ErrorWriter.WriteError("UserSettings_Manager:SavePlayerSettings", ex.Message.ToString(), "");
+                NS_PelroVel.ErrorWriter.WriteError("UserSettings_Manager:SavePlayerSettings", ex.Message, "");
             }
 
             return state;
@@ -296,7 +296,7 @@ namespace PelroVel_Video
             catch (Exception ex)
             {
                 retVal = -1;
-                NS_PelroVel.ErrorWriter.WriteError("PlayerSettings_Manager:AddNewPlayerSettings", ex.Message.ToString(), "");
+                NS_PelroVel.ErrorWriter.WriteError("PlayerSettings_Manager:AddNewPlayerSettings", ex.Message, "");
             }
 
             return retVal;

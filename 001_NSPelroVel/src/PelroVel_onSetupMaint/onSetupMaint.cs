@@ -146,7 +146,7 @@ namespace PelroVel_onSetupMaint
                     }
                     catch (Exception ex)
                     {
-                        PelroVel_DAL.ErrorWriter.WriteError("onSetupMaint:Install", ex.Message.ToString(), "");
+                        PelroVel_DAL.ErrorWriter.WriteError("onSetupMaint:Install", ex.Message, "");
                     }
                 }
             }

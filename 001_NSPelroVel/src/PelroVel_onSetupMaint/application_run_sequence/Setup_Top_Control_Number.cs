@@ -35,7 +35,7 @@ namespace PelroVel_onSetupMaint.application_run_sequence {
                             // so LID can be written as empty and will be filled again on the next
                             // run.
                             string l_sid = l_node.GetAttribute("id");
-                            l_root.SetAttribute("LID", l_sid.ToString());
+                            l_root.SetAttribute("LID", l_sid);
                         }
                     }
                 }
@@ -57,7 +57,7 @@ namespace PelroVel_onSetupMaint.application_run_sequence {
                         XmlElement l_node = l_root.LastChild as XmlElement;
                         if (l_node != null) {
                             string l_sid = l_node.GetAttribute("id");
-                            l_root.SetAttribute("LID", l_sid.ToString());
+                            l_root.SetAttribute("LID", l_sid);
                         }
                     }
                 }
@@ -79,7 +79,7 @@ namespace PelroVel_onSetupMaint.application_run_sequence {
                         XmlElement l_node = l_root.LastChild as XmlElement;
                         if (l_node != null) {
                             string l_sid = l_node.GetAttribute("id");
-                            l_root.SetAttribute("LID", l_sid.ToString());
+                            l_root.SetAttribute("LID", l_sid);
                         }
                     }
                 }
