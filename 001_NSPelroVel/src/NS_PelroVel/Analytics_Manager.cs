@@ -90,8 +90,7 @@ namespace NS_PelroVel
             int l_response = 0;
             try
             {
-                XmlDocument l_doc = new XmlDocument();
-                l_doc = Get_LinksDocument();
+                XmlDocument l_doc = Get_LinksDocument();
 
                 XmlElement pelroVelParentElem = l_doc.SelectSingleNode("//ANALYTICS") as XmlElement;
 
@@ -157,8 +156,7 @@ namespace NS_PelroVel
         public List<c_Link> top_20_most_used_links()
         {
             List<c_Link> l_response = new List<c_Link>();
-            List<c_Link> l_accessHistoryLinks = new List<c_Link>();
-            l_accessHistoryLinks = o_linkManager.Get_AllLinksList("TopVisited");
+            List<c_Link> l_accessHistoryLinks = o_linkManager.Get_AllLinksList("TopVisited");
             int l_length = 20;
             if (l_accessHistoryLinks.Count < 20)
             {
@@ -172,9 +170,7 @@ namespace NS_PelroVel
         }
         public List<c_Category> top_20_most_used_cats()
         {
-            List<c_Category> l_response = new List<c_Category>();
-            l_response = o_catsManager.Get_Top20_CategoriesList("TopVisited", "0");
-            return l_response;
+            return o_catsManager.Get_Top20_CategoriesList("TopVisited", "0");
         }
         public List<c_Link> where_I_went_for_last_24_hours()
         {
@@ -186,16 +182,14 @@ namespace NS_PelroVel
             List<c_Analytics> l_response = new List<c_Analytics>();
             try
             {
-                XmlDocument l_doc = new XmlDocument();
-                l_doc = Get_LinksDocument();
+                XmlDocument l_doc = Get_LinksDocument();
 
                 // Only the current month's file is read, so early in a month the window misses the
                 // previous month's clicks.
                 XmlNodeList l_recordList = l_doc.SelectNodes("/ANALYTICS/record");
                 foreach (XmlElement elem in l_recordList)
                 {
-                    c_Analytics l_analytics = new c_Analytics();
-                    l_analytics = Get_Data_SingleObj(elem);
+                    c_Analytics l_analytics = Get_Data_SingleObj(elem);
                     if(l_analytics != null)
                     {
                         // A record at exactly the 24-hour cutoff is excluded.

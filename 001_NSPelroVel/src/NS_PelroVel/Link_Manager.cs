@@ -150,8 +150,7 @@ namespace NS_PelroVel
                 _links.Load(APP_PATH);
 
                 bool _isMoveDown = false;
-                List<c_Link> _linksList = new List<c_Link>();
-                _linksList = GetLinksList("CustomOrder", "0");
+                List<c_Link> _linksList = GetLinksList("CustomOrder", "0");
 
                 for (int i = 0; i < _linksList.Count; i++)
                 {
@@ -212,8 +211,7 @@ namespace NS_PelroVel
                 _links.XmlResolver = null;
                 _links.Load(APP_PATH);
 
-                List<c_Link> _linksList = new List<c_Link>();
-                _linksList = GetLinksList("CustomOrder", "0");
+                List<c_Link> _linksList = GetLinksList("CustomOrder", "0");
 
                 int _count = 1;
                 foreach (c_Link _link in _linksList)
@@ -340,8 +338,7 @@ namespace NS_PelroVel
         {
             try
             {
-                XmlDocument _links = new XmlDocument();
-                _links = Get_LinksDocument();
+                XmlDocument _links = Get_LinksDocument();
 
                 XmlNodeList _nodes = _links.SelectNodes("//LINKS/link[@category='" + p_categoryID.ToString() + "']");
                 foreach (XmlElement _node in _nodes)
@@ -402,8 +399,7 @@ namespace NS_PelroVel
             int _res = 0;
             try
             {
-                XmlDocument _links = new XmlDocument();
-                _links = Get_LinksDocument();
+                XmlDocument _links = Get_LinksDocument();
 
                 XmlElement _root_links_Node = _links.SelectSingleNode("//LINKS") as XmlElement;
 
@@ -615,14 +611,12 @@ namespace NS_PelroVel
 
             try
             {
-                XmlDocument _linksDoc = new XmlDocument();
-                _linksDoc = Get_LinksDocument();
+                XmlDocument _linksDoc = Get_LinksDocument();
 
                 XmlNodeList _nodeList = _linksDoc.SelectNodes("/LINKS/link");
                 foreach (XmlElement _node in _nodeList)
                 {
-                    c_Link _link = new c_Link();
-                    _link = Get_Data(_node, p_profile);
+                    c_Link _link = Get_Data(_node, p_profile);
                     if (_link != null)
                     {
                         _linksList.Add(_link);
@@ -644,14 +638,12 @@ namespace NS_PelroVel
             List<c_Link> _linksList = new List<c_Link>();
             try
             {
-                XmlDocument _linksDoc = new XmlDocument();
-                _linksDoc = Get_LinksDocument();
+                XmlDocument _linksDoc = Get_LinksDocument();
 
                 XmlNodeList _nodeList = _linksDoc.SelectNodes("/LINKS/link");
                 foreach (XmlElement _node in _nodeList)
                 {
-                    c_Link _link = new c_Link();
-                    _link = Get_Data_SingleObj(_node);
+                    c_Link _link = Get_Data_SingleObj(_node);
                     if (_link != null)
                     {
                         _linksList.Add(_link);
@@ -674,15 +666,13 @@ namespace NS_PelroVel
 
             try
             {
-                XmlDocument _linksDoc = new XmlDocument();
-                _linksDoc = Get_LinksDocument();
+                XmlDocument _linksDoc = Get_LinksDocument();
 
                 // Category is matched as the exact attribute text, so "05" does not match 5.
                 XmlNodeList _nodeList = _linksDoc.SelectNodes("/LINKS/link[@category='" + p_categoryID + "']");
                 foreach (XmlElement _node in _nodeList)
                 {
-                    c_Link _link = new c_Link();
-                    _link = Get_Data(_node);
+                    c_Link _link = Get_Data(_node);
                     if (_link != null)
                     {
                         _linksList.Add(_link);
@@ -705,8 +695,7 @@ namespace NS_PelroVel
 
             try
             {
-                XmlDocument _linksDoc = new XmlDocument();
-                _linksDoc = Get_LinksDocument();
+                XmlDocument _linksDoc = Get_LinksDocument();
 
                 XmlNodeList _nodeList = _linksDoc.SelectNodes("/LINKS/link");
                 foreach (XmlElement _node in _nodeList)
@@ -717,8 +706,7 @@ namespace NS_PelroVel
                     // lowercase to match. An empty search string matches every link.
                     if (_text.ToLower().Contains(p_searchString) || _href.ToLower().Contains(p_searchString))
                     {
-                        c_Link _link = new c_Link();
-                        _link = Get_Data(_node);
+                        c_Link _link = Get_Data(_node);
                         if (_link != null)
                         {
                             _linksList.Add(_link);
@@ -746,8 +734,7 @@ namespace NS_PelroVel
 
             try
             {
-                XmlDocument _linksDoc = new XmlDocument();
-                _linksDoc = Get_LinksDocument();
+                XmlDocument _linksDoc = Get_LinksDocument();
 
                 XmlElement _node = _linksDoc.SelectSingleNode("//LINKS/link[@id='" + p_linkID.ToString() + "']") as XmlElement;
                 if (_node != null)

@@ -222,12 +222,10 @@ namespace NS_PelroVel
 
                 bool l_doIncrement = false;
 
-                List<c_Category> l_catsList = new List<c_Category>();
-
                 // GetCategoriesList reads CATS.xml again on its own, so this list reflects the
                 // file as saved, not l_doc. It is sorted by ascending order and starts with the
                 // "All Links" entry (id 0), which has no element in the file.
-                l_catsList = GetCategoriesList("CustomOrder", "0");
+                List<c_Category> l_catsList = GetCategoriesList("CustomOrder", "0");
 
 
                 // Every category from the old one onward in custom order gets its order raised by
@@ -296,9 +294,7 @@ namespace NS_PelroVel
 
                 l_doc.Load(APP_PATH);
 
-                List<c_Category> l_catsList = new List<c_Category>();
-
-                l_catsList = GetCategoriesList("CustomOrder", "0");
+                List<c_Category> l_catsList = GetCategoriesList("CustomOrder", "0");
 
                 // Renumbers categories 1..n in their current custom order. Example: orders 2, 5, 9
                 // become 1, 2, 3. The counter advances only when an element is found, so the "All
@@ -420,11 +416,10 @@ namespace NS_PelroVel
             int l_id = 0;
             try
             {
-                System.Xml.XmlDocument l_doc = new System.Xml.XmlDocument();
                 // If the file cannot be loaded, Get_LinksDocument returns an empty document.
                 // SelectSingleNode then yields null, GetAttribute throws, and the catch below
                 // leaves the returned id at 0.
-                l_doc = Get_LinksDocument();
+                System.Xml.XmlDocument l_doc = Get_LinksDocument();
 
                 System.Xml.XmlElement l_elem = l_doc.SelectSingleNode("//CATEGORIES") as System.Xml.XmlElement;
 
@@ -552,15 +547,13 @@ namespace NS_PelroVel
 
             try
             {
-                System.Xml.XmlDocument l_doc = new System.Xml.XmlDocument();
-                l_doc = Get_LinksDocument();
+                System.Xml.XmlDocument l_doc = Get_LinksDocument();
 
 
                 System.Xml.XmlNodeList l_nodeList = l_doc.SelectNodes("/CATEGORIES/category");
                 foreach (System.Xml.XmlElement l_elem in l_nodeList)
                 {
-                    c_Category l_cat = new c_Category();
-                    l_cat = Get_Data(l_elem, p_profile);
+                    c_Category l_cat = Get_Data(l_elem, p_profile);
                     if (l_cat != null)
                     {
                         l_catsList.Add(l_cat);
@@ -602,15 +595,13 @@ namespace NS_PelroVel
 
             try
             {
-                System.Xml.XmlDocument l_doc = new System.Xml.XmlDocument();
-                l_doc = Get_LinksDocument();
+                System.Xml.XmlDocument l_doc = Get_LinksDocument();
 
 
                 System.Xml.XmlNodeList l_nodeList = l_doc.SelectNodes("/CATEGORIES/category");
                 foreach (System.Xml.XmlElement l_elem in l_nodeList)
                 {
-                    c_Category l_cat = new c_Category();
-                    l_cat = Get_Data(l_elem, "0");
+                    c_Category l_cat = Get_Data(l_elem, "0");
                     if (l_cat != null)
                     {
                         l_catsList.Add(l_cat);
@@ -646,8 +637,7 @@ namespace NS_PelroVel
 
             try
             {
-                System.Xml.XmlDocument l_doc = new System.Xml.XmlDocument();
-                l_doc = Get_LinksDocument();
+                System.Xml.XmlDocument l_doc = Get_LinksDocument();
 
                 // When the id is not found or cannot be read, a new empty c_Category is returned
                 // rather than null.
@@ -682,16 +672,14 @@ namespace NS_PelroVel
 
             try
             {
-                System.Xml.XmlDocument l_doc = new System.Xml.XmlDocument();
-                l_doc = Get_LinksDocument();
+                System.Xml.XmlDocument l_doc = Get_LinksDocument();
 
                 List<c_Category> l_LinksAll = new List<c_Category>();
 
                 System.Xml.XmlNodeList l_nodeList = l_doc.SelectNodes("/CATEGORIES/category");
                 foreach (System.Xml.XmlElement l_elem in l_nodeList)
                 {
-                    c_Category l_cat = new c_Category();
-                    l_cat = Get_Data(l_elem, p_profile);
+                    c_Category l_cat = Get_Data(l_elem, p_profile);
                     if (l_cat != null)
                     {
                         l_LinksAll.Add(l_cat);

@@ -127,8 +127,7 @@ namespace NS_PelroVel
             int nextID = 0;
             try
             {
-                XmlDocument doc = new XmlDocument();
-                doc = Get_LinksDocument();
+                XmlDocument doc = Get_LinksDocument();
                 XmlElement XmlRoot = doc.SelectSingleNode(@"//PROFILES") as XmlElement;
 
                 int LID = 0;
@@ -203,10 +202,9 @@ namespace NS_PelroVel
             List<c_Profile> profilesList = new List<c_Profile>();
             try
             {
-                XmlDocument doc = new XmlDocument();
                 // Get_LinksDocument can return an empty document when loading fails, and the
                 // SelectNodes call then throws into the catch below.
-                doc = Get_LinksDocument();
+                XmlDocument doc = Get_LinksDocument();
 
                 // An absolute path, so only profile elements directly under a PROFILES root are
                 // read.
@@ -214,8 +212,7 @@ namespace NS_PelroVel
 
                 foreach (XmlElement elem in elemList)
                 {
-                    c_Profile proData = new c_Profile();
-                    proData = Get_Data(elem, "0");// pul der daten aus xml
+                    c_Profile proData = Get_Data(elem, "0");// pul der daten aus xml
                     if (proData != null)
                         profilesList.Add(proData);// daten auf die liste
                 }
@@ -243,8 +240,7 @@ namespace NS_PelroVel
             c_Profile profileData = new c_Profile();
             try
             {
-                XmlDocument doc = new XmlDocument();
-                doc = Get_LinksDocument();
+                XmlDocument doc = Get_LinksDocument();
 
                 XmlElement elem = doc.SelectSingleNode("//PROFILES/profile[@id='" + p_linkID.ToString() + "']") as XmlElement;
                 if (elem != null)

@@ -180,8 +180,7 @@ namespace NS_PelroVel
             int ret = 0;
             try
             {
-                XmlDocument xmlslideDoc = new XmlDocument();
-                xmlslideDoc = Get_SlidesPageDocument();
+                XmlDocument xmlslideDoc = Get_SlidesPageDocument();
                 XmlElement root = xmlslideDoc.SelectSingleNode("//SLIDESPAGE") as XmlElement;
                 int lastID = 0;
                 string ls = root.GetAttribute("LID");
@@ -286,14 +285,12 @@ namespace NS_PelroVel
             List<c_SlidePage> ret = new List<c_SlidePage>();
             try
             {
-                XmlDocument doc = new XmlDocument();
-                doc = Get_SlidesPageDocument();
+                XmlDocument doc = Get_SlidesPageDocument();
 
                 XmlNodeList list = doc.SelectNodes("/SLIDESPAGE/slidePage");
                 c_SlidePage slidePage;
                 foreach (XmlElement pageElem in list)
                 {
-                    slidePage = new c_SlidePage();
                     slidePage = Get_Data_SingleObj(pageElem);
                     if (slidePage != null)
                     {
@@ -316,8 +313,7 @@ namespace NS_PelroVel
             c_SlidePage ret = new c_SlidePage();
             try
             {
-                XmlDocument doc = new XmlDocument();
-                doc = Get_SlidesPageDocument();
+                XmlDocument doc = Get_SlidesPageDocument();
 
                 XmlElement element = doc.SelectSingleNode("//SLIDESPAGE/slidePage[@id='" + p_slidePageID + "']") as XmlElement;
                 if (element != null)
@@ -345,8 +341,7 @@ namespace NS_PelroVel
             c_SlidePage ret = new c_SlidePage();
             try
             {
-                XmlDocument doc = new XmlDocument();
-                doc = Get_SlidesPageDocument();
+                XmlDocument doc = Get_SlidesPageDocument();
 
                 XmlElement element = doc.SelectSingleNode("//SLIDESPAGE/slidePage[@pageID='" + p_slidePageID + "']") as XmlElement;
                 if (element != null)

@@ -285,8 +285,7 @@ namespace NS_PelroVel
             int ret = 0;
             try
             {
-                XmlDocument xmlslideDoc = new XmlDocument();
-                xmlslideDoc = Get_SlidesDocument();
+                XmlDocument xmlslideDoc = Get_SlidesDocument();
                 XmlElement root = xmlslideDoc.SelectSingleNode("//SLIDES") as XmlElement;
                 int lastID = 0;
                 string ls = root.GetAttribute("LID");
@@ -461,14 +460,12 @@ namespace NS_PelroVel
             List<c_Slide> ret = new List<c_Slide>();
             try
             {
-                XmlDocument doc = new XmlDocument();
-                doc = Get_SlidesDocument();
+                XmlDocument doc = Get_SlidesDocument();
 
                 XmlNodeList list = doc.SelectNodes("/SLIDES/slide");
                 c_Slide slide;
                 foreach (XmlElement slideElem in list)
                 {
-                    slide = new c_Slide();
                     slide = Get_Data(slideElem);
                     if (slide != null)
                     {
@@ -494,14 +491,12 @@ namespace NS_PelroVel
             List<c_Slide> ret = new List<c_Slide>();
             try
             {
-                XmlDocument doc = new XmlDocument();
-                doc = Get_SlidesDocument();
+                XmlDocument doc = Get_SlidesDocument();
 
                 XmlNodeList list = doc.SelectNodes("/SLIDES/slide[@page='" + page_id + "']");
                 c_Slide slide;
                 foreach (XmlElement slideElem in list)
                 {
-                    slide = new c_Slide();
                     slide = Get_Data(slideElem);
                     if (slide != null)
                     {
@@ -528,8 +523,7 @@ namespace NS_PelroVel
             int ret = 1;
             try
             {
-                XmlDocument xmlslideDoc = new XmlDocument();
-                xmlslideDoc = Get_SlidesDocument();
+                XmlDocument xmlslideDoc = Get_SlidesDocument();
                 XmlNodeList list = xmlslideDoc.SelectNodes("/SLIDES/slide");
 
                 foreach (XmlElement slideElem in list)
@@ -558,8 +552,7 @@ namespace NS_PelroVel
             c_Slide ret = new c_Slide();
             try
             {
-                XmlDocument doc = new XmlDocument();
-                doc = Get_SlidesDocument();
+                XmlDocument doc = Get_SlidesDocument();
 
                 XmlElement element = doc.SelectSingleNode("//SLIDES/slide[@id='" + p_slideID + "']") as XmlElement;
                 if (element != null)

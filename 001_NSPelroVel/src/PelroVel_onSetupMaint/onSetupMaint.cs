@@ -82,15 +82,13 @@ namespace PelroVel_onSetupMaint
                     }
                     catch { }
 
-                    PelroVel_DAL.c_UserSettings userSettings = new PelroVel_DAL.c_UserSettings();
                     PelroVel_DAL.UserSettings_Manager userSettings_Manager = new PelroVel_DAL.UserSettings_Manager();
-                    userSettings = userSettings_Manager.GetUserSettings();
+                    PelroVel_DAL.c_UserSettings userSettings = userSettings_Manager.GetUserSettings();
                     try
                     {
                         // Stores only the leading digit, e.g. "9" for version 9.x.
                         userSettings.o_PlayBrowserVersion = IEVersion[0].ToString();
-                        string fPath = "";
-                        fPath = Environment.GetFolderPath(Environment.SpecialFolder.Personal) + @"\PelroVel\data\pelrovel.sdf";
+                        string fPath = Environment.GetFolderPath(Environment.SpecialFolder.Personal) + @"\PelroVel\data\pelrovel.sdf";
                         string connectionString = "Data Source='" + fPath + @"'; LCID=1033;  Password=DB_PASSWORD_PLACEHOLDER; Encrypt = TRUE;";
                         System.Data.SqlServerCe.SqlCeConnection connection = new System.Data.SqlServerCe.SqlCeConnection(connectionString);
                         try

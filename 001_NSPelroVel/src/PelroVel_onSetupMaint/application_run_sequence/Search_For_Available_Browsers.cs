@@ -30,10 +30,9 @@ namespace PelroVel_onSetupMaint.application_run_sequence
             string app_safari = Find_Safari();
             string app_opera = Find_Opera();
 
-            c_UserSettings _userSettings = new c_UserSettings();
             UserSettings_Manager _userSettings_Manager = new UserSettings_Manager();
 
-            _userSettings = _userSettings_Manager.GetUserSettings();
+            c_UserSettings _userSettings = _userSettings_Manager.GetUserSettings();
 
             // Browsers are added in a fixed order: chrome, iexplore, firefox, safari, opera.
             List<c_Browser> _sm_browsers = new List<c_Browser>();

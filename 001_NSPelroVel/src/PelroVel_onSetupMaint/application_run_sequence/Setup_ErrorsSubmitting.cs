@@ -17,9 +17,8 @@ namespace PelroVel_onSetupMaint.application_run_sequence
         {
             try
             {
-                PelroVel_DAL.c_UserSettings o_settings = new PelroVel_DAL.c_UserSettings();
                 PelroVel_DAL.UserSettings_Manager o_uSettings = new PelroVel_DAL.UserSettings_Manager();
-                o_settings = o_uSettings.GetUserSettings();
+                PelroVel_DAL.c_UserSettings o_settings = o_uSettings.GetUserSettings();
                 string line = p_installer.Context.Parameters["EXCSUB"];
                 // An empty EXCSUB value is stored as "0". A missing key gives null, which is
                 // stored as it is.

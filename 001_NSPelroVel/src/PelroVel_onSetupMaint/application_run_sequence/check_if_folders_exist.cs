@@ -88,8 +88,7 @@ namespace PelroVel_onSetupMaint.application_run_sequence
                     }
                 }
 
-                string _sdf_file = "";
-                _sdf_file = Environment.GetFolderPath(Environment.SpecialFolder.Personal) + "\\PelroVel\\data\\pelrovel.sdf";
+                string _sdf_file = Environment.GetFolderPath(Environment.SpecialFolder.Personal) + "\\PelroVel\\data\\pelrovel.sdf";
                 // The existence of the .sdf file alone decides between a fresh build and an
                 // upgrade. A file that is present but half built takes the upgrade path, which
                 // only adds columns and keyword tables.
