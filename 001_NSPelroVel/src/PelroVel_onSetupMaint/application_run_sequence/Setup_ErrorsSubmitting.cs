@@ -17,8 +17,8 @@ namespace PelroVel_onSetupMaint.application_run_sequence
         {
             try
             {
-                PelroVel_DAL.UserSettings_Manager o_uSettings = new PelroVel_DAL.UserSettings_Manager();
-                PelroVel_DAL.c_UserSettings o_settings = o_uSettings.GetUserSettings();
+                PelroVel_DAL.UserSettings_Manager l_settingsManager = new PelroVel_DAL.UserSettings_Manager();
+                PelroVel_DAL.c_UserSettings l_settings = l_settingsManager.GetUserSettings();
                 string line = p_installer.Context.Parameters["EXCSUB"];
                 // An empty EXCSUB value is stored as "0". A missing key gives null, which is
                 // stored as it is.
@@ -26,8 +26,8 @@ namespace PelroVel_onSetupMaint.application_run_sequence
                 {
                     line = "0";
                 }
-                o_settings.o_SubmitExceptions = line;
-                o_uSettings.SaveUserSettings(o_settings);
+                l_settings.o_SubmitExceptions = line;
+                l_settingsManager.SaveUserSettings(l_settings);
             }
             catch (Exception)
             {
