@@ -36,7 +36,7 @@ namespace NS_PelroVel
             }
             catch (Exception ex)
             {
-                ErrorWriter.WriteError("FLM:BookmarkImport_Helper:Clean_Img_Thumbs", ex.Message.ToString());
+                ErrorWriter.WriteError("FLM:BookmarkImport_Helper:Clean_Img_Thumbs", ex.Message);
             }
             return o_returnPayload;
         }

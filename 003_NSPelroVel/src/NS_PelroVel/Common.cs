@@ -34,7 +34,7 @@ namespace NS_PelroVel
             }
             catch (Exception ex)
             {
-                ErrorWriter.WriteError("FLM:Common:Capture_Screen", ex.Message.ToString());
+                ErrorWriter.WriteError("FLM:Common:Capture_Screen", ex.Message);
             }
         }
 

@@ -13,7 +13,7 @@ namespace PelroVel_Maintenance
         /// </summary>
         private void Application_DispatcherUnhandledException(object sender, DispatcherUnhandledExceptionEventArgs e)
         {
-            ErrorWriter.WriteError("FLM:PelroVel-Maintenance App Unhandled Error", e.Exception.Message.ToString());
+            ErrorWriter.WriteError("FLM:PelroVel-Maintenance App Unhandled Error", e.Exception.Message);
 
             e.Handled = true;
         }

@@ -102,7 +102,7 @@ namespace PelroVel_Maintenance
                         {
                             String _href = "";
                             if (o_node.Attributes["HREF"] != null)
-                                _href = o_node.Attributes["HREF"].Value.ToString();
+                                _href = o_node.Attributes["HREF"].Value;
 
                             String _title = "";
                             if (o_node.InnerText != null)
@@ -110,7 +110,7 @@ namespace PelroVel_Maintenance
 
                             String _add_date = "";
                             if (o_node.Attributes["ADD_DATE"] != null)
-                                _add_date = o_node.Attributes["ADD_DATE"].Value.ToString();
+                                _add_date = o_node.Attributes["ADD_DATE"].Value;
 
 
                             // Insert The Link
@@ -207,7 +207,7 @@ namespace PelroVel_Maintenance
                         {
                             String _href = "";
                             if (o_cat_node.Attributes["HREF"] != null)
-                                _href = o_cat_node.Attributes["HREF"].Value.ToString();
+                                _href = o_cat_node.Attributes["HREF"].Value;
 
                             String _title = "";
                             if (o_node.InnerText != null)
@@ -215,7 +215,7 @@ namespace PelroVel_Maintenance
 
                             String _add_date = "";
                             if (o_cat_node.Attributes["ADD_DATE"] != null)
-                                _add_date = o_cat_node.Attributes["ADD_DATE"].Value.ToString();
+                                _add_date = o_cat_node.Attributes["ADD_DATE"].Value;
 
 
                             // Insert The Link

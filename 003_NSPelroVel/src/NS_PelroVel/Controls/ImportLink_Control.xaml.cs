@@ -123,12 +123,12 @@ namespace NS_PelroVel.Controls
                 }
                 catch (Exception ex)
                 {
-                    ErrorWriter.WriteError("FLM:AddNewLink_Control:Load Image Exception", ex.Message.ToString(), "");
+                    ErrorWriter.WriteError("FLM:AddNewLink_Control:Load Image Exception", ex.Message, "");
                 }
             }
             catch (Exception ex)
             {
-                ErrorWriter.WriteError("FLM:AddNewLink_Control:UserControl_Loaded", ex.Message.ToString(), "");
+                ErrorWriter.WriteError("FLM:AddNewLink_Control:UserControl_Loaded", ex.Message, "");
             }
 
         }
@@ -343,7 +343,7 @@ namespace NS_PelroVel.Controls
             }
             catch (Exception ex)
             {
-                ErrorWriter.WriteError("FLM:AddNewLink_Control:ZoomFromSlider", ex.Message.ToString(), "");
+                ErrorWriter.WriteError("FLM:AddNewLink_Control:ZoomFromSlider", ex.Message, "");
             }
         }
 
