@@ -21,8 +21,8 @@ namespace NS_PelroVel
             try
             {
                 // capture printscreen
-                Bitmap printScreen = new Bitmap((int)System.Windows.Forms.Screen.PrimaryScreen.Bounds.Width, (int)System.Windows.Forms.Screen.PrimaryScreen.Bounds.Height);
-                System.Drawing.Graphics graphics = System.Drawing.Graphics.FromImage(printScreen as System.Drawing.Image);
+                Bitmap printScreen = new Bitmap(System.Windows.Forms.Screen.PrimaryScreen.Bounds.Width, System.Windows.Forms.Screen.PrimaryScreen.Bounds.Height);
+                System.Drawing.Graphics graphics = System.Drawing.Graphics.FromImage(printScreen);
                 graphics.CopyFromScreen(0, 0, 0, 0, printScreen.Size);
                 graphics.Dispose();
 

@@ -317,11 +317,11 @@ namespace NS_PelroVel.Controls
                 // use the height base.
                 if (RefImage_EDT.Width > RefImage_EDT.Height)
                 {
-                    JScale = (originalWidth + (int)ZoomSlider1_EDT.Value) / (double)RefImage_EDT.Width;
+                    JScale = (originalWidth + (int)ZoomSlider1_EDT.Value) / RefImage_EDT.Width;
                 }
                 else
                 {
-                    JScale = (origianlHeight + (int)ZoomSlider1_EDT.Value) / (double)RefImage_EDT.Height;
+                    JScale = (origianlHeight + (int)ZoomSlider1_EDT.Value) / RefImage_EDT.Height;
                 }
 
                 double JScaleX = JScale * RefImage_EDT.Width;
