@@ -17,17 +17,14 @@ namespace NS_PelroVel
 
         public static double GetSettingsWindowWidth()
         {
-            double iWindowWidth = System.Windows.SystemParameters.PrimaryScreenWidth;
-            return iWindowWidth;
+            return System.Windows.SystemParameters.PrimaryScreenWidth;
         }
 
         public static double GetSettingsWindowHeight()
         {
-            double iWindowHeight = System.Windows.SystemParameters.PrimaryScreenHeight;
             // The work-area height excludes docked taskbars; this value is returned, not the
             // screen height.
-            iWindowHeight = System.Windows.SystemParameters.WorkArea.Height;
-            return iWindowHeight;
+            return System.Windows.SystemParameters.WorkArea.Height;
         }
     }
 }

@@ -41,7 +41,6 @@ namespace PelroVel_Maintenance
                     String _line;
                     do
                     {
-                        _line = "";
                         // An empty file also ends in false: the first ReadLine gives null and
                         // Contains throws.
                         _line = tr.ReadLine();

@@ -83,8 +83,7 @@ namespace NS_PelroVel.Controls
 
                 try
                 {
-                    string sPath = "";
-                    sPath = System.Environment.GetFolderPath(System.Environment.SpecialFolder.Personal) + "\\PelroVel\\Import\\";
+                    string sPath = System.Environment.GetFolderPath(System.Environment.SpecialFolder.Personal) + "\\PelroVel\\Import\\";
                     string sRefImage = sPath + "printscreen.png";
                     BitmapImage myBitmapImage = new BitmapImage();
                     using (FileStream stream = File.OpenRead(sRefImage))
@@ -193,8 +192,7 @@ namespace NS_PelroVel.Controls
         {
             // create the Guid Image
             string tempPath = System.Environment.GetFolderPath(System.Environment.SpecialFolder.Personal) + "\\PelroVel\\Import\\";
-            string guid = string.Empty;
-            guid = System.Guid.NewGuid().ToString();
+            string guid = System.Guid.NewGuid().ToString();
             FileInfo printScreen = new FileInfo(tempPath + "printscreen.png");
             // Without a capture there is nothing to crop; the view goes back as on Cancel.
             if (printScreen.Exists == false)
