@@ -30,7 +30,7 @@ namespace NS_PelroVel
                 foreach (FileInfo fi in o_fileInfo_Thumbs)
                 {
                     // dont delete default image
-                    if (fi.Name != "Fav-LinksDefault.png")
+                    if (fi.Name != Model_Global.DEF_IMAGE_NAME)
                         fi.Delete();
                 }
             }

@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Xml;
+using NS_PelroVel;
 using PelroVel_DAL;
 
 namespace PelroVel_Maintenance
@@ -116,7 +117,7 @@ namespace PelroVel_Maintenance
                             c_Link o_link = new c_Link();
                             // Fav-LinksDefault.png marks a link without its own thumbnail until
                             // Download_Default_Image replaces it.
-                            o_link.o_img = "Fav-LinksDefault.png";
+                            o_link.o_img = Model_Global.DEF_IMAGE_NAME;
                             o_link.o_category = 0;
                             o_link.o_href = _href;
                             o_link.o_text = _title;
@@ -173,7 +174,7 @@ namespace PelroVel_Maintenance
                 {
                     #region Create Category
                     c_Category o_category = new c_Category();
-                    o_category.o_img = "Fav-LinksDefault.png";
+                    o_category.o_img = Model_Global.DEF_IMAGE_NAME;
                     o_category.o_name = o_node.InnerText;
                     o_category.o_dateCreated = DateTime.Now;
                     // AddNewCategory returns the new id that the links in the following DL are
@@ -219,7 +220,7 @@ namespace PelroVel_Maintenance
 
                             // Insert The Link
                             c_Link o_link = new c_Link();
-                            o_link.o_img = "Fav-LinksDefault.png";
+                            o_link.o_img = Model_Global.DEF_IMAGE_NAME;
                             o_link.o_category = o_curr_catID;
                             o_link.o_href = _href;
                             o_link.o_text = _title;

@@ -467,7 +467,7 @@ namespace PelroVel_Maintenance
             {
                 // Fav-LinksDefault.png is never copied; it marks items without their own
                 // thumbnail.
-                if (o_category.o_img != "Fav-LinksDefault.png")
+                if (o_category.o_img != Model_Global.DEF_IMAGE_NAME)
                 {
                     // set source and target paths
                     String _sourcePath = Environment.GetFolderPath(Environment.SpecialFolder.Personal) + @"\PelroVel\Import\";
@@ -484,7 +484,7 @@ namespace PelroVel_Maintenance
             List<c_Link> o_linksList = o_linkManager.Get_AllLinksList("NewToOld");
             foreach (c_Link o_link in o_linksList)
             {
-                if (o_link.o_img != "Fav-LinksDefault.png")
+                if (o_link.o_img != Model_Global.DEF_IMAGE_NAME)
                 {
                     // set source and target paths
                     String _sourcePath = Environment.GetFolderPath(Environment.SpecialFolder.Personal) + @"\PelroVel\Import\";
