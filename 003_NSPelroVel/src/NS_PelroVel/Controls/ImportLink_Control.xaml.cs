@@ -35,7 +35,7 @@ namespace NS_PelroVel.Controls
         /// gives an image 426 wide, or 306 high.
         /// </summary>
         int originalWidth = 396;
-        int origianlHeight = 276;
+        int originalHeight = 276;
 
         public ImportLink_Control()
         {
@@ -68,7 +68,7 @@ namespace NS_PelroVel.Controls
             }
         }
 
-        private void CleanupConrol()
+        private void CleanupControl()
         {
             // Matches the slider's default in the XAML.
             ZoomSlider1_EDT.Value = 30;
@@ -79,7 +79,7 @@ namespace NS_PelroVel.Controls
         {
             try
             {
-                CleanupConrol();
+                CleanupControl();
 
                 try
                 {
@@ -115,7 +115,7 @@ namespace NS_PelroVel.Controls
                     RefImage_EDT.Width = fScaleX;
                     RefImage_EDT.Height = fScaleY;
 
-                    // Attached after CleanupConrol resets the slider, so on the first call that
+                    // Attached after CleanupControl resets the slider, so on the first call that
                     // reset does not trigger a zoom.
                     ZoomSlider1_EDT.ValueChanged += new RoutedPropertyChangedEventHandler<double>(ZoomSlider_ValueChanged);
 
@@ -319,7 +319,7 @@ namespace NS_PelroVel.Controls
                 }
                 else
                 {
-                    JScale = (origianlHeight + (int)ZoomSlider1_EDT.Value) / RefImage_EDT.Height;
+                    JScale = (originalHeight + (int)ZoomSlider1_EDT.Value) / RefImage_EDT.Height;
                 }
 
                 double JScaleX = JScale * RefImage_EDT.Width;
