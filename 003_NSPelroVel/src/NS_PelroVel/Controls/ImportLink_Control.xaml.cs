@@ -20,15 +20,15 @@ namespace NS_PelroVel.Controls
 
 
         /// <summary>
-        /// Drag state. Control_Top holds the image's left margin and Control_Left its top margin at
-        /// drag start, and MouseMove uses them in that order.
+        /// Drag state. Control_Left holds the image's left margin and Control_Top its top margin at
+        /// drag start.
         /// </summary>
         bool move_flag = false;
         double Control_X;
         double Control_Y;
 
-        double Control_Top;
         double Control_Left;
+        double Control_Top;
 
         /// <summary>
         /// Base sizes for the long side, to which the slider value (0–400) is added. Slider 30
@@ -240,8 +240,8 @@ namespace NS_PelroVel.Controls
         private void RefImage_MouseDown(object sender, MouseButtonEventArgs e)
         {
             move_flag = true;
-            Control_Top = RefImage_EDT.Margin.Left;
-            Control_Left = RefImage_EDT.Margin.Top;
+            Control_Left = RefImage_EDT.Margin.Left;
+            Control_Top = RefImage_EDT.Margin.Top;
             Control_X = (int)e.GetPosition(border2_EDT).X;
             Control_Y = (int)e.GetPosition(border2_EDT).Y;
         }
@@ -261,7 +261,7 @@ namespace NS_PelroVel.Controls
 
                 x = e.GetPosition(border2_EDT).X - Control_X;
                 y = e.GetPosition(border2_EDT).Y - Control_Y;
-                RefImage_EDT.Margin = new Thickness(Control_Top + x, Control_Left + y, 0, 0);
+                RefImage_EDT.Margin = new Thickness(Control_Left + x, Control_Top + y, 0, 0);
             }
         }
 
