@@ -310,25 +310,25 @@ namespace NS_PelroVel.Controls
                 double orgX = RefImage_EDT.Width;
                 double orgY = RefImage_EDT.Height;
 
-                double JScale = 1;
+                double fScale = 1;
                 // Scales so the long side becomes the base size plus the slider value. Equal sides
                 // use the height base.
                 if (RefImage_EDT.Width > RefImage_EDT.Height)
                 {
-                    JScale = (originalWidth + (int)ZoomSlider1_EDT.Value) / RefImage_EDT.Width;
+                    fScale = (originalWidth + (int)ZoomSlider1_EDT.Value) / RefImage_EDT.Width;
                 }
                 else
                 {
-                    JScale = (originalHeight + (int)ZoomSlider1_EDT.Value) / RefImage_EDT.Height;
+                    fScale = (originalHeight + (int)ZoomSlider1_EDT.Value) / RefImage_EDT.Height;
                 }
 
-                double JScaleX = JScale * RefImage_EDT.Width;
-                double JScaleY = JScale * RefImage_EDT.Height;
+                double fScaleX = fScale * RefImage_EDT.Width;
+                double fScaleY = fScale * RefImage_EDT.Height;
 
 
 
-                RefImage_EDT.Width = JScaleX;
-                RefImage_EDT.Height = JScaleY;
+                RefImage_EDT.Width = fScaleX;
+                RefImage_EDT.Height = fScaleY;
 
 
                 // Shifts by half the growth to keep the centre fixed. Width 400 growing to 426
