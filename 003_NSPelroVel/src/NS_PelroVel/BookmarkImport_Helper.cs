@@ -73,13 +73,13 @@ namespace NS_PelroVel
                         // scrape host for logo/favicon if no logo
                         String _url = @"http://bookmarks.example/Acct/Interface/GetDefaultThumbnail.aspx?DomainName=" + Uri.EscapeDataString(_urlHost);
 
-                        WebRequest request2 = WebRequest.CreateDefault(new Uri(_url));
-                        using (WebResponse response2 = request2.GetResponse())
-                        using (StreamReader reader2 = new StreamReader(response2.GetResponseStream(), true))
+                        WebRequest request = WebRequest.CreateDefault(new Uri(_url));
+                        using (WebResponse response = request.GetResponse())
+                        using (StreamReader reader = new StreamReader(response.GetResponseStream(), true))
                         {
                             // The service answers with the image path as text; an empty answer
                             // means no thumbnail is fetched for this host.
-                            _scrapedSrc = reader2.ReadToEnd();
+                            _scrapedSrc = reader.ReadToEnd();
                         }
                     }
                 }
