@@ -471,10 +471,10 @@ namespace PelroVel_Maintenance
                 {
                     // set source and target paths
                     String _sourcePath = Environment.GetFolderPath(Environment.SpecialFolder.Personal) + @"\PelroVel\Import\";
-                    FileInfo o_FileInfo_Step1 = new FileInfo(_sourcePath + @"imgs\" + o_category.o_img);
-                    if (o_FileInfo_Step1.Exists == true)
+                    FileInfo o_FileInfo_Source = new FileInfo(_sourcePath + @"imgs\" + o_category.o_img);
+                    if (o_FileInfo_Source.Exists == true)
                     {
-                        o_FileInfo_Step1.CopyTo(Environment.GetFolderPath(Environment.SpecialFolder.Personal) + @"\PelroVel\imgs\" + o_category.o_img, true);
+                        o_FileInfo_Source.CopyTo(Environment.GetFolderPath(Environment.SpecialFolder.Personal) + @"\PelroVel\imgs\" + o_category.o_img, true);
                     }
                 }
             }
@@ -488,10 +488,10 @@ namespace PelroVel_Maintenance
                 {
                     // set source and target paths
                     String _sourcePath = Environment.GetFolderPath(Environment.SpecialFolder.Personal) + @"\PelroVel\Import\";
-                    FileInfo o_FileInfo_Step1 = new FileInfo(_sourcePath + @"imgs\" + o_link.o_img);
-                    if (o_FileInfo_Step1.Exists == true)
+                    FileInfo o_FileInfo_Source = new FileInfo(_sourcePath + @"imgs\" + o_link.o_img);
+                    if (o_FileInfo_Source.Exists == true)
                     {
-                        o_FileInfo_Step1.CopyTo(Environment.GetFolderPath(Environment.SpecialFolder.Personal) + @"\PelroVel\imgs\" + o_link.o_img, true);
+                        o_FileInfo_Source.CopyTo(Environment.GetFolderPath(Environment.SpecialFolder.Personal) + @"\PelroVel\imgs\" + o_link.o_img, true);
                     }
                 }
             }
