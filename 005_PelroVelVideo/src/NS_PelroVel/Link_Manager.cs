@@ -101,7 +101,7 @@ namespace NS_PelroVel
             }
             catch (Exception ex)
             {
-                ErrorWriter.WriteError("Link_Manager:AddNewLink", ex.Message.ToString(),"");
+                ErrorWriter.WriteError("Link_Manager:AddNewLink", ex.Message,"");
             }
 
             return RV;
@@ -153,7 +153,7 @@ namespace NS_PelroVel
             }
             catch (Exception ex)
             {
-                ErrorWriter.WriteError("Link_Manager:UpdateLink", ex.Message.ToString(),"");
+                ErrorWriter.WriteError("Link_Manager:UpdateLink", ex.Message,"");
                 RV = false;
             }
 
@@ -244,7 +244,7 @@ namespace NS_PelroVel
             }
             catch (Exception ex)
             {
-                ErrorWriter.WriteError("Link_Manager:UpdateLink", ex.Message.ToString(), "");
+                ErrorWriter.WriteError("Link_Manager:UpdateLink", ex.Message, "");
                 RV = false;
             }
 
@@ -301,7 +301,7 @@ namespace NS_PelroVel
             }
             catch (Exception ex)
             {
-                ErrorWriter.WriteError("Link_Manager:UpdateLink", ex.Message.ToString(), "");
+                ErrorWriter.WriteError("Link_Manager:UpdateLink", ex.Message, "");
                 RV = false;
             }
 
@@ -348,7 +348,7 @@ namespace NS_PelroVel
             }
             catch (Exception ex)
             {
-                ErrorWriter.WriteError("Link_Manager:RemoveLink", ex.Message.ToString(), "");
+                ErrorWriter.WriteError("Link_Manager:RemoveLink", ex.Message, "");
                 RV = false;
             }
 
@@ -383,7 +383,7 @@ namespace NS_PelroVel
             }
             catch (Exception ex)
             {
-                ErrorWriter.WriteError("Link_Manager:LinkRankPlusOne", ex.Message.ToString(),"");
+                ErrorWriter.WriteError("Link_Manager:LinkRankPlusOne", ex.Message,"");
                 RV = false;
             }
 
@@ -415,7 +415,7 @@ namespace NS_PelroVel
             }
             catch (Exception ex)
             {
-                ErrorWriter.WriteError("Link_Manager:UpdateLink", ex.Message.ToString(), "");
+                ErrorWriter.WriteError("Link_Manager:UpdateLink", ex.Message, "");
             }
         }
 
@@ -488,7 +488,7 @@ namespace NS_PelroVel
             }
             catch (Exception ex)
             {
-                ErrorWriter.WriteError("Link_Manager:UpdateLinksProfile", ex.Message.ToString(), "");
+                ErrorWriter.WriteError("Link_Manager:UpdateLinksProfile", ex.Message, "");
             }
         }
 
@@ -532,7 +532,7 @@ namespace NS_PelroVel
             }
             catch (Exception ex)
             {
-                ErrorWriter.WriteError("Link_Manager:GetNextID", ex.Message.ToString(), "");
+                ErrorWriter.WriteError("Link_Manager:GetNextID", ex.Message, "");
             }
 
 
@@ -813,7 +813,7 @@ namespace NS_PelroVel
             }
             catch (Exception ex)
             {
-                ErrorWriter.WriteError("Link_Manager:GetLinksList", ex.Message.ToString(), "");
+                ErrorWriter.WriteError("Link_Manager:GetLinksList", ex.Message, "");
             }
 
 
@@ -850,7 +850,7 @@ namespace NS_PelroVel
             }
             catch (Exception ex)
             {
-                ErrorWriter.WriteError("Link_Manager:GetLinksList", ex.Message.ToString(), "");
+                ErrorWriter.WriteError("Link_Manager:GetLinksList", ex.Message, "");
             }
 
 
@@ -884,7 +884,7 @@ namespace NS_PelroVel
             }
             catch (Exception ex)
             {
-                ErrorWriter.WriteError("Link_Manager:GetLinksListByCategory", ex.Message.ToString(), "");
+                ErrorWriter.WriteError("Link_Manager:GetLinksListByCategory", ex.Message, "");
             }
 
             return o_myLinks;
@@ -927,7 +927,7 @@ namespace NS_PelroVel
             }
             catch (Exception ex)
             {
-                ErrorWriter.WriteError("Link_Manager:GetLinksListBySearchString", ex.Message.ToString());
+                ErrorWriter.WriteError("Link_Manager:GetLinksListBySearchString", ex.Message);
             }
 
             return o_myLinks;
@@ -963,7 +963,7 @@ namespace NS_PelroVel
             }
             catch (Exception ex)
             {
-                ErrorWriter.WriteError("Link_Manager:GetLinkListByID", ex.Message.ToString());
+                ErrorWriter.WriteError("Link_Manager:GetLinkListByID", ex.Message);
             }
 
             return o_link;
@@ -991,7 +991,7 @@ namespace NS_PelroVel
             }
             catch (Exception ex)
             {
-                NS_PelroVel.ErrorWriter.WriteError("RefillCache", ex.Message.ToString());
+                NS_PelroVel.ErrorWriter.WriteError("RefillCache", ex.Message);
             }
         }
 
@@ -1028,7 +1028,7 @@ namespace NS_PelroVel
             }
             catch (Exception ex)
             {
-                NS_PelroVel.ErrorWriter.WriteError("RefillCache", ex.Message.ToString());
+                NS_PelroVel.ErrorWriter.WriteError("RefillCache", ex.Message);
             }
             return RV;
         }

@@ -59,7 +59,7 @@ namespace PelroVel_Video
             }
             catch (Exception ex)
             {
-                ErrorWriter.WriteError("MainWindow:Window_Loaded", ex.Message.ToString(), o_link_id.ToString());
+                ErrorWriter.WriteError("MainWindow:Window_Loaded", ex.Message, o_link_id.ToString());
             }
         }
 
@@ -77,7 +77,7 @@ namespace PelroVel_Video
             }
             catch (Exception ex)
             {
-                ErrorWriter.WriteError("MainWindow:webBrowser_LoadCompleted", ex.Message.ToString(), o_link_id.ToString());
+                ErrorWriter.WriteError("MainWindow:webBrowser_LoadCompleted", ex.Message, o_link_id.ToString());
             }
         }
 

@@ -105,7 +105,7 @@ namespace PelroVel_Video
             {
                 b_RV = false;
                 // Failures are logged and reported through the false return, not thrown.
-                NS_PelroVel.ErrorWriter.WriteError("UserSettings_Manager:SavePlayerSettings", ex.Message.ToString(),"");
+                NS_PelroVel.ErrorWriter.WriteError("UserSettings_Manager:SavePlayerSettings", ex.Message,"");
             }
             finally
             {
