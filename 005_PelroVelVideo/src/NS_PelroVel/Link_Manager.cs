@@ -178,12 +178,11 @@ namespace NS_PelroVel
                 #region "Update Links Range Order"
 
                 bool b_updateOrder = false;
-                List<c_Link> l_links = new List<c_Link>();
 
                 // The order list comes from the cached document while the edits go to the freshly
                 // loaded one, matched up by id. Archived links are not in this list, so their
                 // order is left alone.
-                l_links = GetLinksList("CustomOrder", "0");
+                List<c_Link> l_links = GetLinksList("CustomOrder", "0");
 
                 foreach (c_Link _elem in l_links)
                 {
@@ -267,9 +266,7 @@ namespace NS_PelroVel
 
                 #region "Cleanup Order List"
 
-                List<c_Link> l_links = new List<c_Link>();
-
-                l_links = GetLinksList("CustomOrder", "0");
+                List<c_Link> l_links = GetLinksList("CustomOrder", "0");
 
                 int start = 1;
 
@@ -428,8 +425,7 @@ namespace NS_PelroVel
         {
             try
             {
-                XmlDocument doc = new XmlDocument();
-                doc = Get_LinksDocument();
+                XmlDocument doc = Get_LinksDocument();
 
                 XmlNodeList nlinks = doc.SelectNodes("//LINKS/link[@category='" + p_categoryID.ToString() + "']");
 
@@ -502,8 +498,7 @@ namespace NS_PelroVel
             Int32 RV = 0;
             try
             {
-                XmlDocument doc = new XmlDocument();
-                doc = Get_LinksDocument();
+                XmlDocument doc = Get_LinksDocument();
 
                 // Link ID
 
@@ -792,17 +787,13 @@ namespace NS_PelroVel
             try
             {
 
-                XmlDocument doc = new XmlDocument();
-
-                doc = Get_LinksDocument();
+                XmlDocument doc = Get_LinksDocument();
 
                 XmlNodeList nlinks = doc.SelectNodes("/LINKS/link");
 
                 foreach (XmlElement elem in nlinks)
                 {
-                    c_Link l_link = new c_Link();
-
-                    l_link = Get_Data(elem, p_profile);
+                    c_Link l_link = Get_Data(elem, p_profile);
 
                     if (l_link != null)
                         o_myLinks.Add(l_link);
@@ -829,17 +820,13 @@ namespace NS_PelroVel
 
             try
             {
-                XmlDocument doc = new XmlDocument();
-
-                doc = Get_LinksDocument();
+                XmlDocument doc = Get_LinksDocument();
 
                 XmlNodeList nlinks = doc.SelectNodes("/LINKS/link");
 
                 foreach (XmlElement elem in nlinks)
                 {
-                    c_Link l_link = new c_Link();
-
-                    l_link = Get_Data(elem, "0");
+                    c_Link l_link = Get_Data(elem, "0");
 
                     if (l_link != null)
                         o_myLinks.Add(l_link);
@@ -864,17 +851,13 @@ namespace NS_PelroVel
             try
             {
 
-                XmlDocument doc = new XmlDocument();
-
-                doc = Get_LinksDocument();
+                XmlDocument doc = Get_LinksDocument();
 
                 XmlNodeList nlinks = doc.SelectNodes("/LINKS/link[@category='" + p_categoryID + "']");
 
                 foreach (XmlElement elem in nlinks)
                 {
-                    c_Link l_link = new c_Link();
-
-                    l_link = Get_Data(elem, "0");
+                    c_Link l_link = Get_Data(elem, "0");
 
                     if (l_link != null)
                         o_myLinks.Add(l_link);
@@ -897,9 +880,7 @@ namespace NS_PelroVel
             try
             {
 
-                XmlDocument doc = new XmlDocument();
-
-                doc = Get_LinksDocument();
+                XmlDocument doc = Get_LinksDocument();
 
                 XmlNodeList nlinks = doc.SelectNodes("/LINKS/link");
 
@@ -913,9 +894,7 @@ namespace NS_PelroVel
                     // log an error and return an empty list.
                     if (str_title.ToLower().Contains(p_searchString) || str_url.ToLower().Contains(p_searchString))
                     {
-                        c_Link l_link = new c_Link();
-
-                        l_link = Get_Data(elem, "0");
+                        c_Link l_link = Get_Data(elem, "0");
 
                         if (l_link != null)
                             o_myLinks.Add(l_link);
@@ -943,17 +922,13 @@ namespace NS_PelroVel
 
             try
             {
-                XmlDocument doc = new XmlDocument();
-                doc = Get_LinksDocument();
+                XmlDocument doc = Get_LinksDocument();
 
                 XmlElement elem = doc.SelectSingleNode("//LINKS/link[@id='" + p_linkID.ToString() + "']") as XmlElement;
 
                 if (elem != null)
                 {
-                    c_Link l_link = new c_Link();
-
-
-                    l_link = Get_Data_SingleObj(elem);
+                    c_Link l_link = Get_Data_SingleObj(elem);
 
                     if (l_link != null)
                         o_link = l_link;
