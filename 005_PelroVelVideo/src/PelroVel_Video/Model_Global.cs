@@ -12,14 +12,12 @@ namespace PelroVel_Video
 
         public static double GetSettingsWindowWidth()
         {
-            double iWindowWidth = System.Windows.SystemParameters.PrimaryScreenWidth;
-            return iWindowWidth;
+            return System.Windows.SystemParameters.PrimaryScreenWidth;
         }
 
         public static double GetSettingsWindowHeight()
         {
-            double iWindowHeight = System.Windows.SystemParameters.PrimaryScreenHeight;
-            return iWindowHeight;
+            return System.Windows.SystemParameters.PrimaryScreenHeight;
         }
     }
 }
