@@ -76,10 +76,10 @@ namespace PelroVel_Video
             {
                 case "MOVE_UP":
                     o_parentWindow.o_browserTop += 1;
-                    mshtml.IHTMLDocument2 up_doc_up = o_parentWindow.webBrowser.Document as mshtml.IHTMLDocument2;
+                    mshtml.IHTMLDocument2 up_doc = o_parentWindow.webBrowser.Document as mshtml.IHTMLDocument2;
                     // Both coordinates are sent on every step, so scrolling one axis keeps the
                     // stored position of the other.
-                    up_doc_up.parentWindow.execScript("window.scrollTo(" + o_parentWindow.o_browserLeft + "," + o_parentWindow.o_browserTop + ");", "JScript");
+                    up_doc.parentWindow.execScript("window.scrollTo(" + o_parentWindow.o_browserLeft + "," + o_parentWindow.o_browserTop + ");", "JScript");
                     break;
 
                 case "MOVE_DOWN":
@@ -88,16 +88,16 @@ namespace PelroVel_Video
                     if (o_parentWindow.o_browserTop >= 0)
                     {
                         o_parentWindow.o_browserTop -= 1;
-                        mshtml.IHTMLDocument2 down_doc_up = o_parentWindow.webBrowser.Document as mshtml.IHTMLDocument2;
-                        down_doc_up.parentWindow.execScript("window.scrollTo(" + o_parentWindow.o_browserLeft + "," + o_parentWindow.o_browserTop + ");", "JScript");
+                        mshtml.IHTMLDocument2 down_doc = o_parentWindow.webBrowser.Document as mshtml.IHTMLDocument2;
+                        down_doc.parentWindow.execScript("window.scrollTo(" + o_parentWindow.o_browserLeft + "," + o_parentWindow.o_browserTop + ");", "JScript");
                     }
                     
                     break;
 
                 case "MOVE_LEFT":
                     o_parentWindow.o_browserLeft += 1;
-                    mshtml.IHTMLDocument2 left_doc_up = o_parentWindow.webBrowser.Document as mshtml.IHTMLDocument2;
-                    left_doc_up.parentWindow.execScript("window.scrollTo(" + o_parentWindow.o_browserLeft + "," + o_parentWindow.o_browserTop + ");", "JScript");
+                    mshtml.IHTMLDocument2 left_doc = o_parentWindow.webBrowser.Document as mshtml.IHTMLDocument2;
+                    left_doc.parentWindow.execScript("window.scrollTo(" + o_parentWindow.o_browserLeft + "," + o_parentWindow.o_browserTop + ");", "JScript");
                     
                     break;
 
@@ -107,8 +107,8 @@ namespace PelroVel_Video
                     if (o_parentWindow.o_browserLeft >= 0)
                     {
                         o_parentWindow.o_browserLeft -= 1;
-                        mshtml.IHTMLDocument2 right_doc_up = o_parentWindow.webBrowser.Document as mshtml.IHTMLDocument2;
-                        right_doc_up.parentWindow.execScript("window.scrollTo(" + o_parentWindow.o_browserLeft + "," + o_parentWindow.o_browserTop + ");", "JScript");
+                        mshtml.IHTMLDocument2 right_doc = o_parentWindow.webBrowser.Document as mshtml.IHTMLDocument2;
+                        right_doc.parentWindow.execScript("window.scrollTo(" + o_parentWindow.o_browserLeft + "," + o_parentWindow.o_browserTop + ");", "JScript");
                     }
                     
                     break;
@@ -121,10 +121,10 @@ namespace PelroVel_Video
                         // held. Because the check runs before the add, the zoom can end near
                         // 2.005.
                         o_parentWindow.o_currentZoom += 0.005;
-                        mshtml.IHTMLDocument2 zoom_doc_up = o_parentWindow.webBrowser.Document as mshtml.IHTMLDocument2;
+                        mshtml.IHTMLDocument2 zoom_doc_in = o_parentWindow.webBrowser.Document as mshtml.IHTMLDocument2;
                         // ToString uses the current culture, which may write a comma as the
                         // decimal separator. JScript needs a dot, as in 1.005 rather than 1,005.
-                        zoom_doc_up.parentWindow.execScript("document.body.style.zoom=" + o_parentWindow.o_currentZoom.ToString().Replace(",", ".") + ";", "JScript");
+                        zoom_doc_in.parentWindow.execScript("document.body.style.zoom=" + o_parentWindow.o_currentZoom.ToString().Replace(",", ".") + ";", "JScript");
                     }
                     break;
 
@@ -250,8 +250,8 @@ namespace PelroVel_Video
         {
             o_parentWindow.o_currentZoom = 1;
             
-            mshtml.IHTMLDocument2 zoom_doc_up2 = o_parentWindow.webBrowser.Document as mshtml.IHTMLDocument2;
-            zoom_doc_up2.parentWindow.execScript("document.body.style.zoom=" + o_parentWindow.o_currentZoom.ToString().Replace(",", ".") + ";", "JScript");
+            mshtml.IHTMLDocument2 zoom_doc_reset = o_parentWindow.webBrowser.Document as mshtml.IHTMLDocument2;
+            zoom_doc_reset.parentWindow.execScript("document.body.style.zoom=" + o_parentWindow.o_currentZoom.ToString().Replace(",", ".") + ";", "JScript");
             
         }
 
