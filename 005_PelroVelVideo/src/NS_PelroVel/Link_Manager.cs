@@ -330,8 +330,8 @@ namespace NS_PelroVel
 
                 // decrease NOE
                 int i_noe = 0;
-                string o_noe = root.GetAttribute("NOE");
-                int.TryParse(o_noe, out i_noe);
+                string str_noe = root.GetAttribute("NOE");
+                int.TryParse(str_noe, out i_noe);
                 i_noe = i_noe - 1;
                 root.SetAttribute("NOE", i_noe.ToString());
 
@@ -506,16 +506,16 @@ namespace NS_PelroVel
                 XmlElement root = doc.SelectSingleNode("//LINKS") as XmlElement;
 
                 int i_linkID = 0;
-                string l_linkID = root.GetAttribute("LID");
-                int.TryParse(l_linkID, out i_linkID);
+                string str_linkID = root.GetAttribute("LID");
+                int.TryParse(str_linkID, out i_linkID);
                 i_linkID = i_linkID + 1;
                 RV = i_linkID;
                 root.SetAttribute("LID", i_linkID.ToString());
 
                 // No. Of Links
                 int i_noe = 0;
-                string o_noe = root.GetAttribute("NOE");
-                int.TryParse(o_noe, out i_noe);
+                string str_noe = root.GetAttribute("NOE");
+                int.TryParse(str_noe, out i_noe);
                 i_noe = i_noe + 1;
                 root.SetAttribute("NOE", i_noe.ToString());
 
