@@ -26,9 +26,9 @@ namespace PelroVel_Video
             try
             {
                 string url = "http://sync-service.example/Acct/Interface/Interface.aspx?GUID=" + HttpUtility.UrlEncode(p_GUID);
-                WebRequest requestObjPost = WebRequest.Create(url);
+                WebRequest requestObjGet = WebRequest.Create(url);
 
-                WebResponse responseObjGet = requestObjPost.GetResponse();
+                WebResponse responseObjGet = requestObjGet.GetResponse();
                 System.IO.Stream stream1 = responseObjGet.GetResponseStream();
                 System.IO.StreamReader sr = new System.IO.StreamReader(stream1);
                 output = sr.ReadToEnd();
@@ -49,9 +49,9 @@ namespace PelroVel_Video
             try
             {
                 string url = "http://sync-service.example/Acct/Interface/Exception.aspx?EXC=" + HttpUtility.UrlEncode(p_exception);
-                WebRequest requestObjPost = WebRequest.Create(url);
+                WebRequest requestObjGet = WebRequest.Create(url);
 
-                WebResponse responseObjGet = requestObjPost.GetResponse();
+                WebResponse responseObjGet = requestObjGet.GetResponse();
                 System.IO.Stream stream1 = responseObjGet.GetResponseStream();
                 System.IO.StreamReader sr = new System.IO.StreamReader(stream1);
                 output = sr.ReadToEnd();
