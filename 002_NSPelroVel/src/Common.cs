@@ -38,19 +38,18 @@ namespace NS_PelroVel
             try
             {
 
-                Bitmap p = new Bitmap(System.Windows.Forms.Screen.PrimaryScreen.Bounds.Width, System.Windows.Forms.Screen.PrimaryScreen.Bounds.Height);
-                p = new Bitmap(System.Windows.Forms.Screen.PrimaryScreen.Bounds.Width, System.Windows.Forms.Screen.PrimaryScreen.Bounds.Height);
-                Graphics g = Graphics.FromImage(p);
+                Bitmap screenshot = new Bitmap(System.Windows.Forms.Screen.PrimaryScreen.Bounds.Width, System.Windows.Forms.Screen.PrimaryScreen.Bounds.Height);
+                Graphics graphics = Graphics.FromImage(screenshot);
                 // This copies from the top-left of the primary screen at the bitmap's size, so
                 // other monitors are not captured.
-                g.CopyFromScreen(0, 0, 0, 0, p.Size);
-                g.Dispose();
+                graphics.CopyFromScreen(0, 0, 0, 0, screenshot.Size);
+                graphics.Dispose();
 
                 // The file goes to Documents\PelroVel\imgs and is overwritten on each call. If
                 // the folder does not exist, Save throws and the error is logged below.
                 string location_str = System.Environment.GetFolderPath(System.Environment.SpecialFolder.Personal) + "\\PelroVel\\imgs\\";
-                p.Save(location_str + "printscreen.png", System.Drawing.Imaging.ImageFormat.Png);
-                p.Dispose();
+                screenshot.Save(location_str + "printscreen.png", System.Drawing.Imaging.ImageFormat.Png);
+                screenshot.Dispose();
             }
             catch (Exception eH)
             {
