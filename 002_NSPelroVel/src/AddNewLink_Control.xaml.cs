@@ -808,10 +808,8 @@ namespace NS_PelroVel
         private void RefImage_MouseDown(object sender, MouseButtonEventArgs e)
         {
             this.move_flag = true;
-            // Control_Top stores the left margin and Control_Left the top margin. The MouseMove
-            // handler pairs them the same way.
-            this.Control_Top = RefImage.Margin.Left;
-            this.Control_Left = RefImage.Margin.Top;
+            this.Control_Left = RefImage.Margin.Left;
+            this.Control_Top = RefImage.Margin.Top;
 
             // Positions are taken relative to border2, not the moving image, so the drag delta
             // isn't affected by the image moving under the cursor.
@@ -839,7 +837,7 @@ namespace NS_PelroVel
                 double dif_left = pos.X - this.Control_X;
                 double dif_top = e.GetPosition(border2).Y - this.Control_Y;
 
-                RefImage.Margin = new Thickness(this.Control_Top + dif_left, this.Control_Left + dif_top, 0, 0);
+                RefImage.Margin = new Thickness(this.Control_Left + dif_left, this.Control_Top + dif_top, 0, 0);
 
             }
         }

@@ -385,10 +385,8 @@ namespace NS_PelroVel
         private void RefImage_MouseDown(object sender, MouseButtonEventArgs e)
         {
             move_flag = true;
-            // Control_Top stores the left margin and Control_Left the top one. RefImage_MouseMove
-            // reads them in that same pairing, so keep the two together.
-            Control_Top = RefImage.Margin.Left;
-            Control_Left = RefImage.Margin.Top;
+            Control_Left = RefImage.Margin.Left;
+            Control_Top = RefImage.Margin.Top;
             // The pointer is measured against border2, not the image. The image moves under the
             // pointer while dragging, so positions taken from it would drift.
             Control_X = (int)e.GetPosition(border2).X;
@@ -411,7 +409,7 @@ namespace NS_PelroVel
                 CooY = e.GetPosition(this.border2).Y - Control_Y;
                 // New margin = margin at press + pointer travel. Starting at -50 and moving 30
                 // right gives -20. Bounds are only enforced on release or leave.
-                this.RefImage.Margin = new System.Windows.Thickness(Control_Top + CooX, Control_Left + CooY, 0, 0);
+                this.RefImage.Margin = new System.Windows.Thickness(Control_Left + CooX, Control_Top + CooY, 0, 0);
             }
         }
 
@@ -462,10 +460,8 @@ namespace NS_PelroVel
         {
             try
             {
-                // currentHeight holds the old width and currentWidth the old height. They are read
-                // back in that same pairing below.
-                double currentHeight = this.RefImage.Width;
-                double currentWidth = this.RefImage.Height;
+                double currentWidth = this.RefImage.Width;
+                double currentHeight = this.RefImage.Height;
 
                 double scaleFactor = 1;
 
@@ -490,10 +486,10 @@ namespace NS_PelroVel
 
                 // Shifts the margin by half the growth so the zoom stays centred. Growing from
                 // 1446 to 1546 wide moves the left margin by -50.
-                double realatriveScaleXX = (RefImage.Width - currentHeight) / 2;
-                double realatriveScaleYY = (RefImage.Height - currentWidth) / 2;
+                double shiftX = (RefImage.Width - currentWidth) / 2;
+                double shiftY = (RefImage.Height - currentHeight) / 2;
 
-                RefImage.Margin = new System.Windows.Thickness(RefImage.Margin.Left - realatriveScaleXX, RefImage.Margin.Top - realatriveScaleYY, 0, 0);
+                RefImage.Margin = new System.Windows.Thickness(RefImage.Margin.Left - shiftX, RefImage.Margin.Top - shiftY, 0, 0);
 
                 CheckBounds();
             }
