@@ -218,8 +218,7 @@ namespace NS_PelroVel
                 // image ref
                 try
                 {
-                    string app_path = "";
-                    app_path = Environment.GetFolderPath(Environment.SpecialFolder.Personal);
+                    string app_path = Environment.GetFolderPath(Environment.SpecialFolder.Personal);
 
                     string object_str = app_path + @"\PelroVel\imgs\" + "printscreen.png";
 
@@ -458,8 +457,7 @@ namespace NS_PelroVel
 
 
                 //copy temp file name to new
-                string app_path = "";
-                app_path = Environment.GetFolderPath(Environment.SpecialFolder.Personal);
+                string app_path = Environment.GetFolderPath(Environment.SpecialFolder.Personal);
 
                 // printscreen.png is used up here. The link gets its own copy under a new GUID
                 // name, and the temporary file is deleted.
@@ -486,11 +484,10 @@ namespace NS_PelroVel
                 }
 
                 //resize - image
-                bool r_resize = false;
                 // First resize the file to its on-screen size, so the offsets and the 360x200 crop
                 // line up with what the user framed. For example, 526x296 at margin (-83,-48) is
                 // cropped at (83,48), then shrunk to 180x100.
-                r_resize = er.Resize_Image(app_path + @"\PelroVel\imgs\" + filename + ".png", (int)this.RefImage.Width, (int)this.RefImage.Height, System.Drawing.Imaging.ImageFormat.Png);
+                bool r_resize = er.Resize_Image(app_path + @"\PelroVel\imgs\" + filename + ".png", (int)this.RefImage.Width, (int)this.RefImage.Height, System.Drawing.Imaging.ImageFormat.Png);
 
 
                 //crop top image - image
@@ -527,9 +524,8 @@ namespace NS_PelroVel
                  * */
 
                 c_Category linkCat = new c_Category();
-                ComboBoxItem selectedItem = new ComboBoxItem();
 
-                selectedItem = (ComboBoxItem)this.comboBox1.SelectedItem;
+                ComboBoxItem selectedItem = (ComboBoxItem)this.comboBox1.SelectedItem;
                 if (selectedItem != null)
                 {
 
@@ -614,9 +610,8 @@ namespace NS_PelroVel
                 // value for link
                 //  - check for teh expiration
                 DateTime expire_time = new DateTime(1900, 1, 1);
-                ComboBoxItem selectedItem_exp = new ComboBoxItem();
 
-                selectedItem_exp = (ComboBoxItem)this.expCont.SelectedItem;
+                ComboBoxItem selectedItem_exp = (ComboBoxItem)this.expCont.SelectedItem;
                 if (selectedItem_exp != null)
                 {
                     if ((int)selectedItem_exp.Tag > 0)
@@ -653,8 +648,7 @@ namespace NS_PelroVel
 
                 foreach (object objected in KeywordsGrid.Children)
                 {
-                    Label tmpLbl = new Label();
-                    tmpLbl = (Label)objected;
+                    Label tmpLbl = (Label)objected;
 
                     // Only labels with the #2E2E2E background are saved. Title words start
                     // transparent and are toggled by keyword_Click. Keywords added by hand start
@@ -761,9 +755,8 @@ namespace NS_PelroVel
         {
             try
             {
-                ComboBoxItem selectedItem = new ComboBoxItem();
 
-                selectedItem = (ComboBoxItem)this.comboBox1.SelectedItem;
+                ComboBoxItem selectedItem = (ComboBoxItem)this.comboBox1.SelectedItem;
                 if (selectedItem != null)
                 {
                     if ((int)selectedItem.Tag == -1)
@@ -1122,8 +1115,7 @@ namespace NS_PelroVel
 
         protected void keyword_Click(object sender, EventArgs e)
         {
-            Label tmp = new Label();
-            tmp = (Label)sender;
+            Label tmp = (Label)sender;
 
             // This test reads the brush's text form, the same way the save loop does. Both sides
             // have to agree on "#00FFFFFF" and "#FF2E2E2E".

@@ -97,8 +97,7 @@ namespace NS_PelroVel
 
                 try
                 {
-                    string epath = "";
-                    epath = Environment.GetFolderPath(Environment.SpecialFolder.Personal);
+                    string epath = Environment.GetFolderPath(Environment.SpecialFolder.Personal);
                     string TMP_img_name = epath + "\\PelroVel\\imgs\\printscreen.png";
 
                     BitmapImage logo = new BitmapImage();
@@ -184,9 +183,6 @@ namespace NS_PelroVel
                 Image_Resize_Manager o_ManagerDAL = new Image_Resize_Manager();
                 this.MainGrid1.Children.Remove(RefImage);
 
-                string epath = "";
-                epath = Environment.GetFolderPath(Environment.SpecialFolder.Personal);
-
 
                 //GET NEW SLIDE ID
                 Guid newlink_GUID = Guid.NewGuid();
@@ -234,8 +230,7 @@ namespace NS_PelroVel
                 o_ManagerDAL.Crop_Image(System.Environment.GetFolderPath(Environment.SpecialFolder.Personal) + "\\PelroVel\\slides\\" + slideDirPath.ToString() + "\\" + newslideGUID.ToString() + ".png", (int)(this.border2.Width), (int)(this.border2.Height), ImageFormat.Png, Cropx, CropY);
 
                 SlidePage_Management o_SlidePageMgr = new SlidePage_Management();
-                c_SlidePage currentslidepage = new c_SlidePage();
-                currentslidepage = o_SlidePageMgr.GetSlidePageBy_PageID(1);
+                c_SlidePage currentslidepage = o_SlidePageMgr.GetSlidePageBy_PageID(1);
                 // If slide page 1 has no GUID yet, it is created before the slide is added to it.
                 if (currentslidepage.o_pageGuid == "")
                 {
@@ -266,8 +261,7 @@ namespace NS_PelroVel
 
                 foreach (object obk in KeywordsGrid.Children)
                 {
-                    Label lblKtemp = new Label();
-                    lblKtemp = (Label)obk;
+                    Label lblKtemp = (Label)obk;
                     // A keyword label counts as selected only when its background prints as
                     // #FF292929. New labels start with that background, and keyword_Click toggles
                     // it, so unselected labels are skipped here.
@@ -812,8 +806,7 @@ namespace NS_PelroVel
 
         protected void keyword_Click(object sender, EventArgs e)
         {
-            Label addkw_lbl = new Label();
-            addkw_lbl = (Label)sender;
+            Label addkw_lbl = (Label)sender;
 
             // Toggles between transparent (unselected) and #FF292929 (selected), the value
             // AddnewSlide_Click checks.

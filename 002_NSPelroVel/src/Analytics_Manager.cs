@@ -95,8 +95,7 @@ namespace NS_PelroVel
             int n = 0;
             try
             {
-                XmlDocument document = new XmlDocument();
-                document = Get_LinksDocument();
+                XmlDocument document = Get_LinksDocument();
                 
                 XmlElement xelem_Links = document.SelectSingleNode("//ANALYTICS") as XmlElement;
 
@@ -172,9 +171,8 @@ namespace NS_PelroVel
         public List<c_Link> top_20_most_used_links()
         {
             List<c_Link> v_Top20_Links = new List<c_Link>();
-            List<c_Link> v_AllLinks = new List<c_Link>();
 
-            v_AllLinks = o_linkManager.Get_AllLinksList("TopVisited");
+            List<c_Link> v_AllLinks = o_linkManager.Get_AllLinksList("TopVisited");
 
             int maxCount = 20;
 
@@ -193,8 +191,7 @@ namespace NS_PelroVel
 
         public List<c_Category> top_20_most_used_cats()
         {
-            List<c_Category> v_Top20_Categorys = new List<c_Category>();
-            v_Top20_Categorys = o_catsManager.Get_Top20_CategoriesList("TopVisited", "0");
+            List<c_Category> v_Top20_Categorys = o_catsManager.Get_Top20_CategoriesList("TopVisited", "0");
 
             return v_Top20_Categorys;
         }
@@ -212,14 +209,12 @@ namespace NS_PelroVel
             
             try
             {
-                XmlDocument document = new XmlDocument();
-                document = Get_LinksDocument();
+                XmlDocument document = Get_LinksDocument();
                 XmlNodeList NodeList = document.SelectNodes("/ANALYTICS/record");
 
                 foreach (XmlElement elem in NodeList)
                 {
-                    c_Analytics analyticsObj = new c_Analytics();
-                    analyticsObj = Get_Data_SingleObj(elem);
+                    c_Analytics analyticsObj = Get_Data_SingleObj(elem);
 
                     if (analyticsObj != null)
                     {

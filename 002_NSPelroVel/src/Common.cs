@@ -82,10 +82,9 @@ namespace NS_PelroVel
             {
                 //1. Get the Categories list
                 Category_Manager cat_man = new Category_Manager();
-                List<c_Category> allCategories = new List<c_Category>();
                 // Categories come in the user's chosen order, and that order is kept inside each
                 // profile block.
-                allCategories = cat_man.GetCategoriesList(Model_Global.o_currUserSetting.o_Order, "0");
+                List<c_Category> allCategories = cat_man.GetCategoriesList(Model_Global.o_currUserSetting.o_Order, "0");
 
                 //2. Get the Profiles List
                 Profile_Management prof_Man = new Profile_Management();
@@ -237,8 +236,7 @@ namespace NS_PelroVel
             {
                 //1. Get the Categories list
                 Category_Manager cat_man = new Category_Manager();
-                List<c_Category> allCategories = new List<c_Category>();
-                allCategories = cat_man.GetCategoriesList(Model_Global.o_currUserSetting.o_Order, "0");
+                List<c_Category> allCategories = cat_man.GetCategoriesList(Model_Global.o_currUserSetting.o_Order, "0");
 
 
                 //2. Get the Profiles List
@@ -422,8 +420,7 @@ namespace NS_PelroVel
             {
                 //1. Get the Categories list
                 Category_Manager cat_man = new Category_Manager();
-                List<c_Category> allCategories = new List<c_Category>();
-                allCategories = cat_man.GetCategoriesList(Model_Global.o_currUserSetting.o_Order, "0");
+                List<c_Category> allCategories = cat_man.GetCategoriesList(Model_Global.o_currUserSetting.o_Order, "0");
 
 
                 //2. Get the Profiles List

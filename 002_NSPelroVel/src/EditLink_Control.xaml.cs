@@ -105,8 +105,7 @@ namespace NS_PelroVel
                     }
 
                     Keyword_Management o_KeywordManager = new Keyword_Management();
-                    List<c_LinkKeyword> o_linkKeywords = new List<c_LinkKeyword>();
-                    o_linkKeywords = o_KeywordManager.getLinkKeywords(o_link_ID);
+                    List<c_LinkKeyword> o_linkKeywords = o_KeywordManager.getLinkKeywords(o_link_ID);
 
                     KeywordEllipse.Visibility = Visibility.Visible;
                     // Setup_EditLink runs again after a keyword is added, so old labels are
@@ -287,8 +286,7 @@ namespace NS_PelroVel
             {
                 c_Category o_NewCat = new c_Category();
 
-                ComboBoxItem selItem = new ComboBoxItem();
-                selItem = (ComboBoxItem)comboBox1.SelectedItem;
+                ComboBoxItem selItem = (ComboBoxItem)comboBox1.SelectedItem;
 
                 if (selItem != null)
                 {
@@ -353,8 +351,7 @@ namespace NS_PelroVel
                 {
                     Category_Manager o_CatManage = new Category_Manager();
 
-                    c_Category o_catTemp = new c_Category();
-                    o_catTemp = o_CatManage.GetCategoryByID(o_currLink.o_category);
+                    c_Category o_catTemp = o_CatManage.GetCategoryByID(o_currLink.o_category);
 
                     // Fav-LinksDefault.png is shared and never deleted. Any other old cover file
                     // is removed before the category gets a new GUID name.
@@ -427,8 +424,7 @@ namespace NS_PelroVel
                 }
                 DateTime dt = new DateTime(1900, 1, 1);
                 
-                ComboBoxItem selExp = new ComboBoxItem();
-                selExp = (ComboBoxItem)expCont.SelectedItem;
+                ComboBoxItem selExp = (ComboBoxItem)expCont.SelectedItem;
 
                 // An empty selection (an expiry already past, or 30 or more days away) keeps the
                 // stored expiry; "Never" stores the 1900 marker.
@@ -490,8 +486,7 @@ namespace NS_PelroVel
         {
             try
             {
-                ComboBoxItem selItem = new ComboBoxItem();
-                selItem = (ComboBoxItem)comboBox1.SelectedItem;
+                ComboBoxItem selItem = (ComboBoxItem)comboBox1.SelectedItem;
 
                 if (selItem != null)
                 {
@@ -534,8 +529,7 @@ namespace NS_PelroVel
         {
             try
             {
-                ComboBoxItem selItem = new ComboBoxItem();
-                selItem = (ComboBoxItem)comboBox1.SelectedItem;
+                ComboBoxItem selItem = (ComboBoxItem)comboBox1.SelectedItem;
 
                 if (selItem != null)
                 {
@@ -731,8 +725,7 @@ namespace NS_PelroVel
 
         protected void keyword_Click(Object sender, EventArgs e)
         {
-            Label temp_OriginalKeyLabel = new Label();
-            temp_OriginalKeyLabel = (Label)sender;
+            Label temp_OriginalKeyLabel = (Label)sender;
             Keyword_Management o_KeywordManager = new Keyword_Management();
             // Substring(4) strips the "Key_" prefix. If parsing fails, the id stays 0.
             String temp_KeyId = temp_OriginalKeyLabel.Name.Substring(4, temp_OriginalKeyLabel.Name.Length - 4);
@@ -776,8 +769,7 @@ namespace NS_PelroVel
 
         protected void keyword_MouseEnter(Object sender, MouseEventArgs e)
         {
-            Label temp_OriginalKeyLabel = new Label();
-            temp_OriginalKeyLabel = (Label)sender;
+            Label temp_OriginalKeyLabel = (Label)sender;
 
             // A label already waiting for delete confirmation gets no "x".
             if (temp_OriginalKeyLabel.Content.ToString().Contains(" - DELETE?")) { return; }
@@ -797,8 +789,7 @@ namespace NS_PelroVel
 
         protected void keyword_MouseLeave(Object sender, MouseEventArgs e)
         {
-            Label temp_OriginalKeyLabel = new Label();
-            temp_OriginalKeyLabel = (Label)sender;
+            Label temp_OriginalKeyLabel = (Label)sender;
 
             if (temp_OriginalKeyLabel.Content.ToString().Contains(" - DELETE?"))
             {

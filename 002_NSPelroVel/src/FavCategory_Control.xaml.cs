@@ -343,7 +343,6 @@ namespace NS_PelroVel
                 // never take part in a swap.
                 foreach (System.Windows.Controls.Control con in Model_Global.o_MainWindow.o_CategoriesView.MainCategoriesHolder.Children)
                 {
-                    o_catControl = new FavCategory_Control();
                     if (con is FavCategory_Control)
                     {
                         o_catControl = (FavCategory_Control)con;
@@ -484,8 +483,7 @@ namespace NS_PelroVel
                 o_category.o_name = CatesTextBox.Text;
 
                 // Assign category to profile:
-                ComboBoxItem itm = new ComboBoxItem();
-                itm = (ComboBoxItem)cb_Profile.SelectedItem;
+                ComboBoxItem itm = (ComboBoxItem)cb_Profile.SelectedItem;
                 // With nothing selected the category keeps its current profile id.
                 if (itm != null)
                 {
@@ -540,8 +538,7 @@ namespace NS_PelroVel
             try
             {
                 Profile_Management o_profMan = new Profile_Management();
-                List<c_Profile> o_profs = new List<c_Profile>();
-                o_profs = o_profMan.GetProfilesList(Model_Global.o_currUserSetting.o_Order);
+                List<c_Profile> o_profs = o_profMan.GetProfilesList(Model_Global.o_currUserSetting.o_Order);
 
                 // Cleared first so repeated right-clicks do not stack duplicate entries.
                 cb_Profile.Items.Clear();

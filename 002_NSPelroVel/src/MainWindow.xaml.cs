@@ -240,8 +240,7 @@ namespace NS_PelroVel
                 _addnew_Timer.Enabled = false;
                 if (Clipboard.GetText() != null)
                 {
-                    string clipboardText = "";
-                    clipboardText = Clipboard.GetText();
+                    string clipboardText = Clipboard.GetText();
                     if (clipboardText.Contains("http://") || clipboardText.Contains("https://"))
                     {
                         AddNewLink(clipboardText);
@@ -304,8 +303,7 @@ namespace NS_PelroVel
         {
             try
             {
-                string linkText = "";
-                linkText = p_dropCont;
+                string linkText = p_dropCont;
                 // The screen is captured before OpenWindowFullScreen below, while the window still
                 // has its current size. Once isAddNewActive is set, this method and the
                 // print-screen tick skip the capture.

@@ -285,7 +285,7 @@ namespace NS_PelroVel.Controls
             // If User clicked within the windows
             foreach (Control c in Model_Global.o_MainWindow.o_LinksView.LinksHolder.Children)
             {
-                FavLink_Control oLinkControl = new FavLink_Control();
+                FavLink_Control oLinkControl;
                 if (c is FavLink_Control)
                 {
                     oLinkControl = (FavLink_Control)c;

@@ -198,8 +198,7 @@ namespace NS_PelroVel.View
         {
             try
             {
-                List<c_Category> catsList = new List<c_Category>();
-                catsList = o_categoryManager.Get_AllCategoriesList(Model_Global.o_currUserSetting.o_Order);
+                List<c_Category> catsList = o_categoryManager.Get_AllCategoriesList(Model_Global.o_currUserSetting.o_Order);
                 // The button count comes from all categories, while the grid is filled from the
                 // current profile's list. Place_Categories_on_Grid hides any buttons beyond the
                 // profile's page count.
@@ -243,8 +242,7 @@ namespace NS_PelroVel.View
         {
             try
             {
-                List<c_Category> catsList = new List<c_Category>();
-                catsList = o_categoryManager.Get_AllCategoriesList(Model_Global.o_currUserSetting.o_Order);
+                List<c_Category> catsList = o_categoryManager.Get_AllCategoriesList(Model_Global.o_currUserSetting.o_Order);
                 int pages = o_objectsScreenManager.GetNumberOfPages(catsList.Count, col_Num, row_Num);
 
                 // The last child is taken as the highest-numbered button. With no buttons the
@@ -253,8 +251,7 @@ namespace NS_PelroVel.View
 
                 if (xx is Button)
                 {
-                    Button lowest = new Button();
-                    lowest = (Button)xx;
+                    Button lowest = (Button)xx;
 
                     int low_val = 1;
                     // Content that is not a number is treated as page 1.
@@ -299,8 +296,7 @@ namespace NS_PelroVel.View
         {
             try
             {
-                List<c_Category> catsList = new List<c_Category>();
-                catsList = o_categoryManager.GetCategoriesList(Model_Global.o_currUserSetting.o_Order, Model_Global.o_currUserSetting.o_CurrentProfile.ToString());
+                List<c_Category> catsList = o_categoryManager.GetCategoriesList(Model_Global.o_currUserSetting.o_Order, Model_Global.o_currUserSetting.o_CurrentProfile.ToString());
 
                 Place_Categories_on_Grid(catsList);
             }
@@ -330,8 +326,7 @@ namespace NS_PelroVel.View
                     {
                         if (set_cur < p_catsList.Count)
                         {
-                            FavCategory_Control favCatCtrl = new FavCategory_Control();
-                            favCatCtrl = (FavCategory_Control)z;
+                            FavCategory_Control favCatCtrl = (FavCategory_Control)z;
                             favCatCtrl.o_category = p_catsList[set_cur];
                             favCatCtrl.Visibility = Visibility.Visible;
                             favCatCtrl.Load_UserControl();
@@ -339,8 +334,7 @@ namespace NS_PelroVel.View
                         }
                         else
                         {
-                            FavCategory_Control favCatCtrl = new FavCategory_Control();
-                            favCatCtrl = (FavCategory_Control)z;
+                            FavCategory_Control favCatCtrl = (FavCategory_Control)z;
                             favCatCtrl.Visibility = Visibility.Hidden;
                         }
                     }
@@ -354,7 +348,7 @@ namespace NS_PelroVel.View
                 // number of visible buttons.
                 foreach (Control z in InnerPagingHolder.Children)
                 {
-                    Button b = new Button();
+                    Button b;
                     if (z is Button)
                     {
                         b = (Button)z;
@@ -378,10 +372,9 @@ namespace NS_PelroVel.View
                 /* Mark Correct Button based on CurrentPage */
                 foreach (Control x in InnerPagingHolder.Children)
                 {
-                    Button c = new Button();
                     // Every child of InnerPagingHolder is cast to Button. The selected one is
                     // found by comparing its text with CURR_PAGE.
-                    c = (Button)x;
+                    Button c = (Button)x;
 
                     c.Background = Brush_Manager.BRUSH_Paging_NormalButton();
 
@@ -425,8 +418,7 @@ namespace NS_PelroVel.View
         {
             try
             {
-                Button b = new Button();
-                b = (Button)sender;
+                Button b = (Button)sender;
 
                 int infoPage = 1;
                 // If parsing fails, TryParse sets infoPage to 0, not 1.
@@ -456,16 +448,14 @@ namespace NS_PelroVel.View
         {
             try
             {
-                FavCategory_Control fcc = new FavCategory_Control();
-                fcc = (FavCategory_Control)sender;
+                FavCategory_Control fcc = (FavCategory_Control)sender;
                 // The category is stored before the links view is filled, because
                 // FillOutList_Category reads selectedCategory.o_id.
                 _selectedCategory = fcc.o_category;
 
                 //get current Profile
                 Profile_Management pm = new Profile_Management();
-                c_Profile currPr = new c_Profile();
-                currPr = pm.GetProfileByID(Model_Global.o_currUserSetting.o_CurrentProfile);
+                c_Profile currPr = pm.GetProfileByID(Model_Global.o_currUserSetting.o_CurrentProfile);
 
                 // The links view restarts at page 1 for the newly chosen category.
                 Model_Global.o_MainWindow.o_LinksView.CURR_PAGE = 1;
@@ -492,8 +482,7 @@ namespace NS_PelroVel.View
 
                 //get current Profile
                 Profile_Management pm = new Profile_Management();
-                c_Profile currPr = new c_Profile();
-                currPr = pm.GetProfileByID(Model_Global.o_currUserSetting.o_CurrentProfile);
+                c_Profile currPr = pm.GetProfileByID(Model_Global.o_currUserSetting.o_CurrentProfile);
 
                 Model_Global.o_MainWindow.o_LinksView.CURR_PAGE = 1;
                 Model_Global.o_MainWindow.o_LinksView.FillOutList_Category(selectedCategory.o_id);

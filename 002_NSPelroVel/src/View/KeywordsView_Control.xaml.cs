@@ -107,8 +107,7 @@ namespace NS_PelroVel.View
             
             // Refill number 1 loop
             Keyword_Management o_keywordManager = new Keyword_Management();
-            List<c_Keyword> keywordList = new List<c_Keyword>();
-            keywordList = o_keywordManager.getTopKeywords();
+            List<c_Keyword> keywordList = o_keywordManager.getTopKeywords();
 
             int countInRow = 0;
             KeywordsGrid.Children.Clear();
@@ -160,8 +159,7 @@ namespace NS_PelroVel.View
 
         protected void keyword_MouseEnter(object sender, System.Windows.Input.MouseEventArgs e)
         {
-            Label selectedKeyword = new Label();
-            selectedKeyword = (Label)sender;
+            Label selectedKeyword = (Label)sender;
             
             // A tag already marked for deletion does not move the deleter, so the confirming click
             // lands on the tag.
@@ -183,8 +181,7 @@ namespace NS_PelroVel.View
         }
 
         protected void keyword_MouseLeave(object sender, System.Windows.Input.MouseEventArgs e) {
-            Label selectedKeyword = new Label();
-            selectedKeyword = (Label)sender;
+            Label selectedKeyword = (Label)sender;
             
             // Leaving the tag cancels the pending delete by removing the mark and resetting
             // isEdit.
@@ -197,8 +194,7 @@ namespace NS_PelroVel.View
         
         protected void keyword_MouseLeftButtonUp(object sender, System.Windows.Input.MouseButtonEventArgs e)
         {
-            Label selectedKeyword = new Label();
-            selectedKeyword = (Label)sender;
+            Label selectedKeyword = (Label)sender;
             
             Keyword_Management o_keywordManager = new Keyword_Management();
 
@@ -289,8 +285,7 @@ namespace NS_PelroVel.View
            
             // Refill number 1 loop
             Keyword_Management o_keywordManager = new Keyword_Management();
-            List<c_Keyword> keywordList = new List<c_Keyword>();
-            keywordList = o_keywordManager.getSearchKeywords(SearchString);
+            List<c_Keyword> keywordList = o_keywordManager.getSearchKeywords(SearchString);
 
             int countInRow = 0;
             KeywordsGrid.Children.Clear();
@@ -343,8 +338,7 @@ namespace NS_PelroVel.View
             
             // Refill number 1 loop
             Keyword_Management o_keywordManager = new Keyword_Management();
-            List<c_Keyword> keywordList = new List<c_Keyword>();
-            keywordList = o_keywordManager.getTopKeywords();
+            List<c_Keyword> keywordList = o_keywordManager.getTopKeywords();
 
             int countInRow = 0;
             KeywordsGrid.Children.Clear();

@@ -55,8 +55,7 @@ namespace NS_PelroVel.View
         private void UserControl_Loaded(object sender, RoutedEventArgs e)
         {
             Profile_Management o_management = new Profile_Management();
-            c_Profile o_currProfile = new c_Profile();
-            o_currProfile = o_management.GetProfileByID(Model_Global.o_currUserSetting.o_CurrentProfile);
+            c_Profile o_currProfile = o_management.GetProfileByID(Model_Global.o_currUserSetting.o_CurrentProfile);
         }
 
         public void Initialize_LinksView()
@@ -190,7 +189,7 @@ namespace NS_PelroVel.View
 
                 foreach (Control _control in LinksHolder.Children)
                 {
-                    FavLink_Control o_link = new FavLink_Control();
+                    FavLink_Control o_link;
 
                     if (_control is FavLink_Control)
                     {
@@ -228,8 +227,7 @@ namespace NS_PelroVel.View
             try
             {
                 //setting up navigator buttons
-                List<c_Link> o_linkList = new List<c_Link>();
-                o_linkList = o_linkManager.Get_AllLinksList(Model_Global.o_currUserSetting.o_Order);
+                List<c_Link> o_linkList = o_linkManager.Get_AllLinksList(Model_Global.o_currUserSetting.o_Order);
                 // The page count comes from all links, not the current filter. Place_Links_on_Grid
                 // later hides the buttons beyond the filtered page count.
                 int num_of_pages = o_objectsScreenManager.GetNumberOfPages(o_linkList.Count, col_Num, row_Num);
@@ -273,8 +271,7 @@ namespace NS_PelroVel.View
             try
             {
                 //setting up navigator buttons
-                List<c_Link> o_linkList = new List<c_Link>();
-                o_linkList = o_linkManager.Get_AllLinksList(Model_Global.o_currUserSetting.o_Order);
+                List<c_Link> o_linkList = o_linkManager.Get_AllLinksList(Model_Global.o_currUserSetting.o_Order);
                 int num_of_pages = o_objectsScreenManager.GetNumberOfPages(o_linkList.Count, col_Num, row_Num);
 
                 // Throws when InnerPagingHolder has no children, since the index is -1; the catch
@@ -283,8 +280,7 @@ namespace NS_PelroVel.View
                 Control o_lastBtn = (Control)InnerPagingHolder.Children[InnerPagingHolder.Children.Count - 1];
                 if (o_lastBtn is Button)
                 {
-                    Button o_confBtn = new Button();
-                    o_confBtn = (Button)o_lastBtn;
+                    Button o_confBtn = (Button)o_lastBtn;
 
                     int btnNum = 1;
                     if (!int.TryParse(o_confBtn.Content.ToString(), out btnNum))
@@ -426,8 +422,7 @@ namespace NS_PelroVel.View
                                 double.TryParse(splitter[0], out CURR_RANGE_FROM);
                                 double.TryParse(splitter[1], out CURR_RANGE_TO);
 
-                                List<c_Link> o_linkList = new List<c_Link>();
-                                o_linkList = o_linkManager.GetLinksListByRangeSS(CURR_STATE_searchString, CURR_RANGE_FROM, CURR_RANGE_TO, Model_Global.o_currUserSetting.o_Order);
+                                List<c_Link> o_linkList = o_linkManager.GetLinksListByRangeSS(CURR_STATE_searchString, CURR_RANGE_FROM, CURR_RANGE_TO, Model_Global.o_currUserSetting.o_Order);
                                 Place_Links_on_Grid(o_linkList);
 
                                 //return so that no search for string happens
@@ -452,8 +447,7 @@ namespace NS_PelroVel.View
                         double.TryParse(splitter[0], out CURR_RANGE_FROM);
                         double.TryParse(splitter[1], out CURR_RANGE_TO);
 
-                        List<c_Link> o_linkList = new List<c_Link>();
-                        o_linkList = o_linkManager.GetLinksListByRange(CURR_RANGE_FROM, CURR_RANGE_TO, Model_Global.o_currUserSetting.o_Order);
+                        List<c_Link> o_linkList = o_linkManager.GetLinksListByRange(CURR_RANGE_FROM, CURR_RANGE_TO, Model_Global.o_currUserSetting.o_Order);
                         Place_Links_on_Grid(o_linkList);
 
                         //return so that no search for string happens
@@ -468,8 +462,7 @@ namespace NS_PelroVel.View
                 CURR_RANGE_FROM = -1;
                 CURR_RANGE_TO = -1;
 
-                List<c_Link> o_linkListBySearchCriteria = new List<c_Link>();
-                o_linkListBySearchCriteria = o_linkManager.GetLinksListBySearchString(p_searchString, Model_Global.o_currUserSetting.o_Order);
+                List<c_Link> o_linkListBySearchCriteria = o_linkManager.GetLinksListBySearchString(p_searchString, Model_Global.o_currUserSetting.o_Order);
                 Place_Links_on_Grid(o_linkListBySearchCriteria);
             }
             catch (Exception ex)
@@ -488,8 +481,7 @@ namespace NS_PelroVel.View
                 CURR_RANGE_FROM = -1;
                 CURR_RANGE_TO = -1;
 
-                List<c_Link> o_linkList = new List<c_Link>();
-                o_linkList = o_linkManager.GetAllLinksByKeyword(keyword_id);
+                List<c_Link> o_linkList = o_linkManager.GetAllLinksByKeyword(keyword_id);
 
                 Place_Links_on_Grid(o_linkList);
             }
@@ -512,8 +504,7 @@ namespace NS_PelroVel.View
         {
             try
             {
-                Button o_sender = new Button();
-                o_sender = (Button)sender;
+                Button o_sender = (Button)sender;
                 int currPage = 1;
                 // The page number is read back from the button caption, so captions must stay
                 // plain numbers.
@@ -562,7 +553,7 @@ namespace NS_PelroVel.View
                 //adding links
                 foreach (Control _control in LinksHolder.Children)
                 {
-                    FavLink_Control o_link = new FavLink_Control();
+                    FavLink_Control o_link;
 
                     if (_control is FavLink_Control)
                     {
@@ -594,7 +585,7 @@ namespace NS_PelroVel.View
                 int numPages = o_objectsScreenManager.GetNumberOfPages(p_linksList.Count, col_Num, row_Num);
                 foreach (Control _control in InnerPagingHolder.Children)
                 {
-                    Button o_pageBtn = new Button();
+                    Button o_pageBtn;
 
                     if (_control is Button)
                     {
@@ -617,8 +608,7 @@ namespace NS_PelroVel.View
                 // InnerPagingHolder. The page number is compared as caption text.
                 foreach (Control _control in InnerPagingHolder.Children)
                 {
-                    Button o_pageBtn = new Button();
-                    o_pageBtn = (Button)_control;
+                    Button o_pageBtn = (Button)_control;
 
                     o_pageBtn.Background = Brush_Manager.BRUSH_Paging_NormalButton();
 

@@ -130,9 +130,8 @@ namespace NS_PelroVel.View
                 // GetAllSettingsForSaving replaces Model_Global.o_currUserSetting with a freshly
                 // loaded object, and the comparison below then shows whether the option changed.
                 string WindowPositionTopMost = Model_Global.o_currUserSetting.o_WindowPositionTopMost;
-                bool update = true;
 
-                update = GetAllSettingsForSaving();
+                bool update = GetAllSettingsForSaving();
 
                 // False means a page returned a message or storing failed. The view then stays
                 // open and nothing is applied or reloaded.
@@ -186,10 +185,9 @@ namespace NS_PelroVel.View
             {
                 UserSettings_Manager userSetting_mng = new UserSettings_Manager();
 
-                c_UserSettings UserSetting_class = new c_UserSettings();                
-                // The new c_UserSettings is replaced at once, so every page below writes by ref
-                // into the variable holding Model_Global.o_currUserSetting.
-                UserSetting_class = Model_Global.o_currUserSetting;                
+                // Every page below writes by ref into the variable holding
+                // Model_Global.o_currUserSetting.
+                c_UserSettings UserSetting_class = Model_Global.o_currUserSetting;                
                                 
                 save_msg = Step0.GetForSave(ref UserSetting_class);                
                 if (save_msg != "")

@@ -260,8 +260,7 @@ namespace NS_PelroVel.View
         {
             try
             {
-                Button btnPressed = new Button();
-                btnPressed = (Button)sender;
+                Button btnPressed = (Button)sender;
 
                 int parsedPage = 1;
                 // Page button content is always the number written in Initialize_PagingButtons, so
@@ -287,16 +286,14 @@ namespace NS_PelroVel.View
                 // first step.
                 if (ADD_NEW_PAGE_OPEN == false)
                 {
-                    Button btnPressed = new Button();
-                    btnPressed = (Button)sender;
+                    Button btnPressed = (Button)sender;
                     btnPressed.Width = 90;
                     btnPressed.Content = "Add New Page";
                     ADD_NEW_PAGE_OPEN = true;
                 }
                 else
                 {
-                    Button btnPressed = new Button();
-                    btnPressed = (Button)sender;
+                    Button btnPressed = (Button)sender;
 
                     int parsedPage = 1;
 
@@ -325,8 +322,7 @@ namespace NS_PelroVel.View
         {
             if (ADD_NEW_PAGE_OPEN == true)
             {
-                Button btnPressed = new Button();
-                btnPressed = (Button)sender;
+                Button btnPressed = (Button)sender;
                 btnPressed.Width = 40;
                 btnPressed.Content = ">>";
                 ADD_NEW_PAGE_OPEN = false;
@@ -335,8 +331,7 @@ namespace NS_PelroVel.View
 
         private void GetPageLinkBtn_Click(object sender, System.Windows.RoutedEventArgs e)
         {
-            c_SlidePage slidePage_sync = new c_SlidePage();
-            slidePage_sync = o_slidePageManager.GetSlidePageBy_PageID(CURR_PAGE);
+            c_SlidePage slidePage_sync = o_slidePageManager.GetSlidePageBy_PageID(CURR_PAGE);
 
             // The stored link is opened before any sync, so a link refreshed by SyncPage below is
             // not opened by this click. Sync runs when the link is empty or does not contain the

@@ -25,9 +25,8 @@ namespace NS_PelroVel.application_run_sequence
         {
             if (Root_Settings.o_currUserSetting.o_SubmitExceptions == "1")
             {
-                string ver = "";
                 // Major and Minor are joined with no separator, so version 2.5 is sent as "25".
-                ver = System.Reflection.Assembly.GetExecutingAssembly().GetName().Version.Major.ToString()
+                string ver = System.Reflection.Assembly.GetExecutingAssembly().GetName().Version.Major.ToString()
                         + System.Reflection.Assembly.GetExecutingAssembly().GetName().Version.Minor.ToString();
 
                 check_thread = new Thread(GetLastestAppVersion);

@@ -30,9 +30,8 @@ namespace NS_PelroVel.application_run_sequence
         public static void Setup()
         {
             #region Setup folders----------------------------------------------------------
-                String _FileNameWithPath = "";
 
-                _FileNameWithPath = Environment.GetFolderPath(System.Environment.SpecialFolder.Personal);
+                String _FileNameWithPath = Environment.GetFolderPath(System.Environment.SpecialFolder.Personal);
 
                 try
                 {
@@ -81,8 +80,7 @@ namespace NS_PelroVel.application_run_sequence
             
                 #region Check for file
                     //Start Opperation 
-                    String _FileNameDataFile = "";
-                    _FileNameDataFile = Environment.GetFolderPath(System.Environment.SpecialFolder.Personal) + "\\PelroVel\\data\\pelrovel.sdf";
+                    String _FileNameDataFile = Environment.GetFolderPath(System.Environment.SpecialFolder.Personal) + "\\PelroVel\\data\\pelrovel.sdf";
             
                     // MessageBox.Show blocks until it is dismissed. Shutdown then only requests
                     // the exit: Setup still returns normally and its caller keeps running until

@@ -26,8 +26,7 @@ namespace NS_PelroVel.Controls.Other
         private void UserControl_Loaded(object sender, RoutedEventArgs e)
         {
             Profile_Management objProfile = new Profile_Management();
-            List<c_Profile> profileList = new List<c_Profile>();
-            profileList = objProfile.GetProfilesList("NewToOld");
+            List<c_Profile> profileList = objProfile.GetProfilesList("NewToOld");
 
             int countInRow = 0;
             Label lbl;

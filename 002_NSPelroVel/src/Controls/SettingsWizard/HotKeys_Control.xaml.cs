@@ -70,8 +70,7 @@ namespace NS_PelroVel.Controls.SettingsWizard
             // Returns "" on success and "Error" on failure. On failure p_settingsFotSave is left
             // unchanged.
             string result = "";
-            bool isValid = true;
-            isValid = CheckUserRequest();
+            bool isValid = CheckUserRequest();
             if (isValid)
             {
                 // CheckUserRequest has already required both keys, so this yields "key1+key2",

@@ -137,10 +137,9 @@ namespace NS_PelroVel.Controls.SettingsWizard
 
                     if (_user_name != "" && _user_pass != "")
                     {
-                        String mashupString = "";
                         // Only the string combined by EncryptString is put into the settings. The
                         // password itself is not written here.
-                        mashupString = EncryptionManager.EncryptString(_user_name, _user_pass);
+                        String mashupString = EncryptionManager.EncryptString(_user_name, _user_pass);
                         p_settingsFotSave.o_User_GUID = mashupString;
 
                         this.LoginGrid.Visibility = Visibility.Hidden;
@@ -202,8 +201,7 @@ namespace NS_PelroVel.Controls.SettingsWizard
                     String _user_name = this.txt_user_Name.Text;
                     String _user_pass = this.txt_user_Pass.Password;
 
-                    String mashupString = "";
-                    mashupString = EncryptionManager.EncryptString(_user_name, _user_pass);
+                    String mashupString = EncryptionManager.EncryptString(_user_name, _user_pass);
 
                     SyncManager o_syncManager = new SyncManager();
                     // The test runs synchronously on the UI thread, so the window does not respond

@@ -120,8 +120,7 @@ namespace NS_PelroVel.Controls.Categories.Childs
         private void startSearch(string p_SearchString)
         {
             this.SearchString = p_SearchString;
-            ComboBoxItem item = new ComboBoxItem();
-            item = (ComboBoxItem)(this.cb_Search_For.SelectedItem);
+            ComboBoxItem item = (ComboBoxItem)(this.cb_Search_For.SelectedItem);
             int itemID_Int = Convert.ToInt32(item.Tag);
 
             switch (itemID_Int)
@@ -135,8 +134,7 @@ namespace NS_PelroVel.Controls.Categories.Childs
                 case 2:
 
                     Keyword_Management keyManager = new Keyword_Management();
-                    List<c_Keyword> keyList = new List<c_Keyword>();
-                    keyList = keyManager.getSearchKeywordsByName(this.SearchString);
+                    List<c_Keyword> keyList = keyManager.getSearchKeywordsByName(this.SearchString);
 
                     // When no keyword matches, the filter fields keep their previous values and
                     // the view reloads with them.
@@ -191,8 +189,7 @@ namespace NS_PelroVel.Controls.Categories.Childs
             this.tb_SearchString.Text = "";
             btn_ClearFilter.Visibility = System.Windows.Visibility.Hidden;
 
-            ComboBoxItem item = new ComboBoxItem();
-            item = (ComboBoxItem)(this.cb_Search_For.SelectedItem);
+            ComboBoxItem item = (ComboBoxItem)(this.cb_Search_For.SelectedItem);
             int itemID_Int = Convert.ToInt32(item.Tag);
 
             // Each view is reset only when it has an active filter, so views without one are not

@@ -42,8 +42,7 @@ namespace NS_PelroVel.Controls.Categories.Childs
         {
             PelroVel_DAL.Profile_Management prem = new PelroVel_DAL.Profile_Management();
 
-            List<PelroVel_DAL.c_Profile> list = new List<PelroVel_DAL.c_Profile>();
-            list = prem.GetProfilesList("NewToOld");
+            List<PelroVel_DAL.c_Profile> list = prem.GetProfilesList("NewToOld");
 
             // Detach the handler while the list is rebuilt, so that clearing the items and setting
             // SelectedIndex don't save settings and reload both views. It is attached again once
@@ -109,8 +108,7 @@ namespace NS_PelroVel.Controls.Categories.Childs
        
         private void cb_Profile_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
-            ComboBoxItem itm = new ComboBoxItem();
-            itm = (ComboBoxItem)(cb_Profile.SelectedItem);
+            ComboBoxItem itm = (ComboBoxItem)(cb_Profile.SelectedItem);
 
             if (itm == null) return;
 
@@ -190,8 +188,7 @@ namespace NS_PelroVel.Controls.Categories.Childs
             {
                 //==edit
 
-                PelroVel_DAL.c_Profile newProfile = new PelroVel_DAL.c_Profile();
-                newProfile = prem.GetProfileByID((int)edit_cb_itm.Tag);
+                PelroVel_DAL.c_Profile newProfile = prem.GetProfileByID((int)edit_cb_itm.Tag);
                 newProfile.o_Profile_Name = tb_ProfileTxt.Text;
 
                 prem.UpdateProfile(newProfile);
@@ -278,8 +275,7 @@ namespace NS_PelroVel.Controls.Categories.Childs
 
             ProfilesHolder.Visibility = Visibility.Visible;
 
-            ComboBoxItem itm = new ComboBoxItem();
-            itm = (ComboBoxItem)(cb_Profile.SelectedItem);
+            ComboBoxItem itm = (ComboBoxItem)(cb_Profile.SelectedItem);
 
             // Restore the current profile from the combo selection, then reload categories and
             // links for it. With no row selected the current profile stays.
