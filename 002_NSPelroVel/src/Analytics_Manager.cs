@@ -95,7 +95,7 @@ namespace NS_PelroVel
             int n = 0;
             try
             {
-                XmlDocument document = Get_LinksDocument();
+                XmlDocument document = Get_AnalyticsDocument();
                 
                 XmlElement xelem_Links = document.SelectSingleNode("//ANALYTICS") as XmlElement;
 
@@ -209,7 +209,7 @@ namespace NS_PelroVel
             
             try
             {
-                XmlDocument document = Get_LinksDocument();
+                XmlDocument document = Get_AnalyticsDocument();
                 XmlNodeList NodeList = document.SelectNodes("/ANALYTICS/record");
 
                 foreach (XmlElement elem in NodeList)
@@ -261,7 +261,7 @@ namespace NS_PelroVel
 
         }
 
-        private XmlDocument Get_LinksDocument()
+        private XmlDocument Get_AnalyticsDocument()
         {
             XmlDocument document = new XmlDocument();
             try

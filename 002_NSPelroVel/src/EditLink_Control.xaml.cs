@@ -357,8 +357,8 @@ namespace NS_PelroVel
                     // is removed before the category gets a new GUID name.
                     if (o_catTemp.o_img != "Fav-LinksDefault.png")
                     {
-                        String p_Path = Environment.GetFolderPath(Environment.SpecialFolder.Personal);
-                        FileInfo fInfo = new FileInfo(p_Path + "\\PelroVel\\imgs\\" + o_catTemp.o_img);
+                        String docsPath = Environment.GetFolderPath(Environment.SpecialFolder.Personal);
+                        FileInfo fInfo = new FileInfo(docsPath + "\\PelroVel\\imgs\\" + o_catTemp.o_img);
 
                         if (fInfo.Exists == true)fInfo.Delete();
 
@@ -368,12 +368,12 @@ namespace NS_PelroVel
 
                     if (o_currLink.o_img != "Fav-LinksDefault.png")
                     {
-                        String p_Path = Environment.GetFolderPath(Environment.SpecialFolder.Personal);
-                        FileInfo fInfo = new FileInfo(p_Path + "\\PelroVel\\imgs\\" + o_currLink.o_img);
+                        String docsPath = Environment.GetFolderPath(Environment.SpecialFolder.Personal);
+                        FileInfo fInfo = new FileInfo(docsPath + "\\PelroVel\\imgs\\" + o_currLink.o_img);
 
                         // The image is copied, not moved, so the link keeps its own image file.
                         if (fInfo.Exists)
-                            fInfo.CopyTo(p_Path + "\\PelroVel\\imgs\\" + o_catTemp.o_img);
+                            fInfo.CopyTo(docsPath + "\\PelroVel\\imgs\\" + o_catTemp.o_img);
                         else
                             o_catTemp.o_img = "Fav-LinksDefault.png";
                     }
@@ -562,8 +562,8 @@ namespace NS_PelroVel
             //deleteImg
             if (o_currLink.o_img != "Fav-LinksDefault.png")
             {
-                String p_Path = System.Environment.GetFolderPath(System.Environment.SpecialFolder.Personal);
-                FileInfo fInfo = new FileInfo(p_Path + "\\PelroVel\\imgs\\" + o_currLink.o_img);
+                String docsPath = System.Environment.GetFolderPath(System.Environment.SpecialFolder.Personal);
+                FileInfo fInfo = new FileInfo(docsPath + "\\PelroVel\\imgs\\" + o_currLink.o_img);
 
                 if (fInfo.Exists == true)fInfo.Delete();
             }

@@ -33,10 +33,10 @@ namespace NS_PelroVel.Controls
             //SHOW IMAGE FROM LOCAL USER DOCUMENTS FOLDER
             try
             {
-                String href = Environment.GetFolderPath(Environment.SpecialFolder.Personal) + "\\PelroVel" + @"\imgs" + '\u005c' + this.o_link.o_img;
+                String imgPath = Environment.GetFolderPath(Environment.SpecialFolder.Personal) + "\\PelroVel" + @"\imgs" + '\u005c' + this.o_link.o_img;
 
                 var o_bitMap = new BitmapImage();
-                using (var stream = File.OpenRead(href))
+                using (var stream = File.OpenRead(imgPath))
                 {
                     o_bitMap.BeginInit();
                     o_bitMap.StreamSource = stream;

@@ -247,19 +247,19 @@ namespace NS_PelroVel.View
 
                 // The last child is taken as the highest-numbered button. With no buttons the
                 // index is -1, and the exception goes to the error log.
-                Control xx = (Control)InnerPagingHolder.Children[InnerPagingHolder.Children.Count - 1];
+                Control lastChild = (Control)InnerPagingHolder.Children[InnerPagingHolder.Children.Count - 1];
 
-                if (xx is Button)
+                if (lastChild is Button)
                 {
-                    Button lowest = (Button)xx;
+                    Button lastBtn = (Button)lastChild;
 
-                    int low_val = 1;
+                    int lastNum = 1;
                     // Content that is not a number is treated as page 1.
-                    if (!int.TryParse(lowest.Content.ToString(), out low_val))
-                        low_val = 1;
+                    if (!int.TryParse(lastBtn.Content.ToString(), out lastNum))
+                        lastNum = 1;
 
                     // At most one button is added per call, numbered one above the last.
-                    if (low_val < pages)
+                    if (lastNum < pages)
                     {
                         Button pag_Button = new Button();
                         pag_Button.VerticalAlignment = System.Windows.VerticalAlignment.Bottom;
@@ -273,7 +273,7 @@ namespace NS_PelroVel.View
                         pag_Button.Foreground = Brush_Manager.BRUSH_Paging_WhiteFont();
                         pag_Button.Click += Paging_Click_UserChangedPage;
                         pag_Button.Cursor = Cursors.Hand;
-                        pag_Button.Content = (low_val + 1).ToString();
+                        pag_Button.Content = (lastNum + 1).ToString();
                         InnerPagingHolder.Children.Add(pag_Button);
 
                         InnerPagingHolder.Width = InnerPagingHolder.Width + 47;

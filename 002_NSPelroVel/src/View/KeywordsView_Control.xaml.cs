@@ -198,10 +198,10 @@ namespace NS_PelroVel.View
             
             Keyword_Management o_keywordManager = new Keyword_Management();
 
-            string keyward_id_str = selectedKeyword.Name.Substring(4, selectedKeyword.Name.Length - 4);
+            string keyword_id_str = selectedKeyword.Name.Substring(4, selectedKeyword.Name.Length - 4);
             int keyword_id = 0;
             // A name that does not parse leaves keyword_id at 0.
-            Int32.TryParse(keyward_id_str, out keyword_id);
+            Int32.TryParse(keyword_id_str, out keyword_id);
 
             // This handler runs before the mouse-up bubbles to the holder, which is where isMoving
             // is cleared. So a drag released over a tag is still ignored here.
@@ -245,12 +245,12 @@ namespace NS_PelroVel.View
         }
 
         protected void DeleterBtn_Click(object sender, System.Windows.RoutedEventArgs e) {
-            string lbl_catId = LinkDeleter.Name.Replace("DEL_", "");
+            string lbl_keywordName = LinkDeleter.Name.Replace("DEL_", "");
 
             // Every child is cast to Label, and separators are Labels too. The mark is added only
             // once, even on repeated clicks.
             foreach (Label currKeyword in KeywordsGrid.Children) {
-                if (currKeyword.Name == lbl_catId && !currKeyword.Content.ToString().Contains(" - DELETE?")) {
+                if (currKeyword.Name == lbl_keywordName && !currKeyword.Content.ToString().Contains(" - DELETE?")) {
                     currKeyword.Content = currKeyword.Content + " - DELETE?";
                     isEdit = true;
                 }

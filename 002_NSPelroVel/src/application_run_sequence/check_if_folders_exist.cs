@@ -31,29 +31,29 @@ namespace NS_PelroVel.application_run_sequence
         {
             #region Setup folders----------------------------------------------------------
 
-                String _FileNameWithPath = Environment.GetFolderPath(System.Environment.SpecialFolder.Personal);
+                String _DocumentsPath = Environment.GetFolderPath(System.Environment.SpecialFolder.Personal);
 
                 try
                 {
                     #region Create files and directories-------------------------------------
                         // Each folder is created only when absent, so repeated start-ups keep
                         // existing content.
-                        DirectoryInfo o_WorkingFolder = new DirectoryInfo(_FileNameWithPath + "\\PelroVel");
+                        DirectoryInfo o_WorkingFolder = new DirectoryInfo(_DocumentsPath + "\\PelroVel");
                         if (!o_WorkingFolder.Exists)
                             o_WorkingFolder.Create();
 
 
-                        DirectoryInfo o_dataFolder = new DirectoryInfo(_FileNameWithPath + "\\PelroVel\\data");
+                        DirectoryInfo o_dataFolder = new DirectoryInfo(_DocumentsPath + "\\PelroVel\\data");
                         if (!o_dataFolder.Exists)
                             o_dataFolder.Create();
 
 
-                        DirectoryInfo o_imgFolder = new DirectoryInfo(_FileNameWithPath + "\\PelroVel\\imgs");
+                        DirectoryInfo o_imgFolder = new DirectoryInfo(_DocumentsPath + "\\PelroVel\\imgs");
                         if (!o_imgFolder.Exists)
                             o_imgFolder.Create();
 
 
-                        DirectoryInfo o_slidesFolder = new DirectoryInfo(_FileNameWithPath + "\\PelroVel\\slides");
+                        DirectoryInfo o_slidesFolder = new DirectoryInfo(_DocumentsPath + "\\PelroVel\\slides");
                         if (!o_slidesFolder.Exists)
                             o_slidesFolder.Create();
                     #endregion-------------------------------------
@@ -62,7 +62,7 @@ namespace NS_PelroVel.application_run_sequence
                     #region Check for templates and create them-------------------------------------
                         
                     //Check for Default Image 
-                    FileInfo defaultImage = new FileInfo(_FileNameWithPath + "\\PelroVel\\imgs\\Fav-LinksDefault.png");
+                    FileInfo defaultImage = new FileInfo(_DocumentsPath + "\\PelroVel\\imgs\\Fav-LinksDefault.png");
 
                     //Check if default image exist
                     if (!defaultImage.Exists)
@@ -73,7 +73,7 @@ namespace NS_PelroVel.application_run_sequence
                         // is absent, nothing is copied and no error is raised.
                         FileInfo sourceImage = new FileInfo(_currentDir + "\\imgs\\Fav-LinksDefault.png");
                         if (sourceImage.Exists)
-                            sourceImage.CopyTo(_FileNameWithPath + "\\PelroVel\\imgs\\Fav-LinksDefault.png",true);
+                            sourceImage.CopyTo(_DocumentsPath + "\\PelroVel\\imgs\\Fav-LinksDefault.png",true);
                     }
                     #endregion------------------------------------
 

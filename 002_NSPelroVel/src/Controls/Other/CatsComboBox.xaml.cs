@@ -28,7 +28,7 @@ namespace NS_PelroVel.Controls.Other
             Profile_Management objProfile = new Profile_Management();
             List<c_Profile> profileList = objProfile.GetProfilesList("NewToOld");
 
-            int countInRow = 0;
+            int labelTop = 0;
             Label lbl;
 
             foreach (c_Profile currProfile in profileList)
@@ -37,13 +37,13 @@ namespace NS_PelroVel.Controls.Other
                 lbl.Width = 200;
                 lbl.VerticalAlignment = System.Windows.VerticalAlignment.Top;
                 lbl.HorizontalAlignment = System.Windows.HorizontalAlignment.Left;
-                lbl.Margin = new System.Windows.Thickness(0, countInRow, 0, 0); 
+                lbl.Margin = new System.Windows.Thickness(0, labelTop, 0, 0); 
                 lbl.Content = currProfile.o_Profile_Name;
                 lbl.Foreground = Brush_Manager.BRUSH_Paging_WhiteFont(); ;
                 ListItems.Children.Add(lbl);
 
                 // Each label's top margin grows by 25 per item.
-                countInRow += 25;
+                labelTop += 25;
             }
         }
 

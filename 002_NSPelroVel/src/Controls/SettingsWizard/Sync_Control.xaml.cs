@@ -259,9 +259,9 @@ namespace NS_PelroVel.Controls.SettingsWizard
                 System.Collections.Generic.List<c_Link> o_linkResult = o_linkManager.GetLinksList(Model_Global.o_currUserSetting.o_Order,"0");
                 System.Collections.Generic.List<c_Link> o_linkResultArch = o_linkManager.GetLinksList(Model_Global.o_currUserSetting.o_Order, "-1");
 
-                foreach (c_Link customer in o_linkResultArch)
+                foreach (c_Link archivedLink in o_linkResultArch)
                 {
-                    o_linkResult.Add(customer);
+                    o_linkResult.Add(archivedLink);
                 }
 
                 // The global settings are checked first and this control's settings second. If
