@@ -438,7 +438,7 @@ namespace NS_PelroVel
         {
             try
             {
-                Image_Resize_Manager er = new Image_Resize_Manager();
+                Image_Resize_Manager imageResizer = new Image_Resize_Manager();
                 this.MainGrid1.Children.Remove(RefImage);
 
                 // update link order
@@ -487,15 +487,15 @@ namespace NS_PelroVel
                 // First resize the file to its on-screen size, so the offsets and the 360x200 crop
                 // line up with what the user framed. For example, 526x296 at margin (-83,-48) is
                 // cropped at (83,48), then shrunk to 180x100.
-                bool r_resize = er.Resize_Image(app_path + @"\PelroVel\imgs\" + filename + ".png", (int)this.RefImage.Width, (int)this.RefImage.Height, System.Drawing.Imaging.ImageFormat.Png);
+                bool r_resize = imageResizer.Resize_Image(app_path + @"\PelroVel\imgs\" + filename + ".png", (int)this.RefImage.Width, (int)this.RefImage.Height, System.Drawing.Imaging.ImageFormat.Png);
 
 
                 //crop top image - image
-                r_resize = er.Crop_Image(app_path + @"\PelroVel\imgs\" + filename + ".png", 360, 200, System.Drawing.Imaging.ImageFormat.Png, left_diff, top_diff);
+                r_resize = imageResizer.Crop_Image(app_path + @"\PelroVel\imgs\" + filename + ".png", 360, 200, System.Drawing.Imaging.ImageFormat.Png, left_diff, top_diff);
 
 
                 //resize final - for performance
-                r_resize = er.Resize_Image(app_path + @"\PelroVel\imgs\" + filename + ".png", 180, 100, System.Drawing.Imaging.ImageFormat.Png);
+                r_resize = imageResizer.Resize_Image(app_path + @"\PelroVel\imgs\" + filename + ".png", 180, 100, System.Drawing.Imaging.ImageFormat.Png);
 
 
 
@@ -646,9 +646,9 @@ namespace NS_PelroVel
 
                 Keyword_Management keyMan = new Keyword_Management();
 
-                foreach (object objected in KeywordsGrid.Children)
+                foreach (object child in KeywordsGrid.Children)
                 {
-                    Label tmpLbl = (Label)objected;
+                    Label tmpLbl = (Label)child;
 
                     // Only labels with the #2E2E2E background are saved. Title words start
                     // transparent and are toggled by keyword_Click. Keywords added by hand start

@@ -100,25 +100,25 @@ namespace NS_PelroVel
                     string epath = Environment.GetFolderPath(Environment.SpecialFolder.Personal);
                     string TMP_img_name = epath + "\\PelroVel\\imgs\\printscreen.png";
 
-                    BitmapImage logo = new BitmapImage();
+                    BitmapImage screenshot = new BitmapImage();
 
                     using (System.IO.FileStream stream = System.IO.File.OpenRead(TMP_img_name))
                     {
-                        logo.BeginInit();
-                        logo.StreamSource = stream;
+                        screenshot.BeginInit();
+                        screenshot.StreamSource = stream;
                         // OnLoad decodes the whole bitmap before the using block disposes the
                         // stream. Without it the image would read from a closed stream, and the
                         // file would stay open and block the Delete in AddnewSlide_Click.
-                        logo.CacheOption = BitmapCacheOption.OnLoad;
-                        logo.EndInit();
+                        screenshot.CacheOption = BitmapCacheOption.OnLoad;
+                        screenshot.EndInit();
                     }
 
-                    this.RefImage.Source = logo;
+                    this.RefImage.Source = screenshot;
 
-                    this.RefImage.Width = logo.Width;
+                    this.RefImage.Width = screenshot.Width;
                     // The image starts at the bitmap's size in device-independent units.
                     // ZoomFromSlider rescales it from there.
-                    this.RefImage.Height = logo.Height;
+                    this.RefImage.Height = screenshot.Height;
 
                     this.ZoomSlider1.Height = border2.Height;
 
@@ -257,7 +257,7 @@ namespace NS_PelroVel
                 //*****************
 
 
-                Keyword_Management kk = new Keyword_Management();
+                Keyword_Management keywordManager = new Keyword_Management();
 
                 foreach (object obk in KeywordsGrid.Children)
                 {
@@ -269,7 +269,7 @@ namespace NS_PelroVel
                     {
                         c_Keyword keyword = new c_Keyword();
                         keyword.keyword_name = lblKtemp.Content.ToString();
-                        int keyword_id = kk.AddNewKeyword(keyword);
+                        int keyword_id = keywordManager.AddNewKeyword(keyword);
                         // Only keywords that come back with an id above 0 are linked to the slide
                         // and added to its list.
                         if (keyword_id > 0)
@@ -278,7 +278,7 @@ namespace NS_PelroVel
                             newslidekeyword.keyword_id = keyword_id;
                             newslidekeyword.slide_id = newslide.o_id;
                             newslidekeyword.keyword_name = keyword.keyword_name;
-                            kk.AddNewSlideKeyword(newslidekeyword);
+                            keywordManager.AddNewSlideKeyword(newslidekeyword);
 
                             newslide.o_keywords_list.Add(newslidekeyword);
                         }
@@ -500,7 +500,7 @@ namespace NS_PelroVel
             CheckBounds();
         }
 
-        private void SmallSlideBtn_Click(object sneder, RoutedEventArgs e)
+        private void SmallSlideBtn_Click(object sender, RoutedEventArgs e)
         {
             // The Small preset matches the 320 x 220 floor the hold-to-resize buttons stop at.
             this.slide_W = 320;
@@ -519,7 +519,7 @@ namespace NS_PelroVel
 
         }
 
-        private void MediumSlideBtn_Click(object sneder, RoutedEventArgs e)
+        private void MediumSlideBtn_Click(object sender, RoutedEventArgs e)
         {
             this.slide_W = 640;
             this.slide_H = 480;
@@ -537,7 +537,7 @@ namespace NS_PelroVel
 
         }
 
-        private void LargeSlideBtn_Click(object sneder, RoutedEventArgs e)
+        private void LargeSlideBtn_Click(object sender, RoutedEventArgs e)
         {
             this.slide_W = (int)(Model_Global.GetSettingsWindowWidth() - Model_Global.GetSettingsWindowWidth() / 4);
             this.slide_H = (int)(Model_Global.GetSettingsWindowHeight() - Model_Global.GetSettingsWindowHeight() / 4);

@@ -36,38 +36,38 @@ namespace NS_PelroVel.Controls.Analytics.AddComp
             
             DateTime dt_today = DateTime.Now;
             // Hour offset from now: -23 for the first column, up to 0 for the current hour.
-            int dc = -23;
+            int hourOffset = -23;
            
 
             for (int i = 0; i < 24; i++)
             {
-                Line andLine = new Line();
-                andLine.Stroke = System.Windows.Media.Brushes.LightSteelBlue;
-                andLine.X1 = 0;
-                andLine.Y1 = 0;
-                andLine.X2 = 150;
-                andLine.Y2 = 0;
-                andLine.HorizontalAlignment = System.Windows.HorizontalAlignment.Left;
-                andLine.VerticalAlignment = System.Windows.VerticalAlignment.Bottom;
-                andLine.StrokeThickness = 3;
+                Line hourLine = new Line();
+                hourLine.Stroke = System.Windows.Media.Brushes.LightSteelBlue;
+                hourLine.X1 = 0;
+                hourLine.Y1 = 0;
+                hourLine.X2 = 150;
+                hourLine.Y2 = 0;
+                hourLine.HorizontalAlignment = System.Windows.HorizontalAlignment.Left;
+                hourLine.VerticalAlignment = System.Windows.VerticalAlignment.Bottom;
+                hourLine.StrokeThickness = 3;
                 // A 150 px segment inside a 152 px step leaves a 2 px gap between hours.
-                andLine.Margin = new Thickness(line_X, 0, 0, 24);
-                this.ReportCont1.Children.Add(andLine);
+                hourLine.Margin = new Thickness(line_X, 0, 0, 24);
+                this.ReportCont1.Children.Add(hourLine);
 
 
-                Ellipse e1 = new Ellipse();
-                e1.Width = 8;
-                e1.Height = 8;
-                e1.StrokeThickness = 5;
-                e1.HorizontalAlignment = System.Windows.HorizontalAlignment.Left;
-                e1.VerticalAlignment = System.Windows.VerticalAlignment.Bottom;
-                e1.Stroke = System.Windows.Media.Brushes.LightSteelBlue;
+                Ellipse hourDot = new Ellipse();
+                hourDot.Width = 8;
+                hourDot.Height = 8;
+                hourDot.StrokeThickness = 5;
+                hourDot.HorizontalAlignment = System.Windows.HorizontalAlignment.Left;
+                hourDot.VerticalAlignment = System.Windows.VerticalAlignment.Bottom;
+                hourDot.Stroke = System.Windows.Media.Brushes.LightSteelBlue;
                 // Shifted by half its 8 px width so the dot is centred on the column start.
-                e1.Margin = new Thickness(line_X - 4, 0, 0, 22);
-                this.ReportCont1.Children.Add(e1);
+                hourDot.Margin = new Thickness(line_X - 4, 0, 0, 22);
+                this.ReportCont1.Children.Add(hourDot);
 
                 Label label = new Label();
-                label.Content = dt_today.AddHours(dc).Hour.ToString() + ":00";
+                label.Content = dt_today.AddHours(hourOffset).Hour.ToString() + ":00";
                 label.Foreground = Brush_Manager.BRUSH_Gray_EDEDED();
                 label.HorizontalAlignment = System.Windows.HorizontalAlignment.Left;
                 label.VerticalAlignment = System.Windows.VerticalAlignment.Bottom;
@@ -81,7 +81,7 @@ namespace NS_PelroVel.Controls.Analytics.AddComp
                     
                     // Only the hour of day is compared, so visits from the same clock hour on
                     // different days share a column.
-                    if (dt_today.AddHours(dc).Hour == row.o_visitTime.Hour)
+                    if (dt_today.AddHours(hourOffset).Hour == row.o_visitTime.Hour)
                     {
                         AnalyticsLink_Control link_ifo = new AnalyticsLink_Control();
                         link_ifo.o_link = link_management.GetLinkByID(row.o_Link_ID);
@@ -110,7 +110,7 @@ namespace NS_PelroVel.Controls.Analytics.AddComp
 
                 switcher = switcher * -1;
 
-                dc++;
+                hourOffset++;
             }
 
             // After the loop line_X is 24 × 152 = 3648, so the negated left margin W − 3648 puts

@@ -40,9 +40,9 @@ namespace NS_PelroVel.Controls.Categories.Childs
 
         private void InitializeProfiles()
         {
-            PelroVel_DAL.Profile_Management prem = new PelroVel_DAL.Profile_Management();
+            PelroVel_DAL.Profile_Management profileManager = new PelroVel_DAL.Profile_Management();
 
-            List<PelroVel_DAL.c_Profile> list = prem.GetProfilesList("NewToOld");
+            List<PelroVel_DAL.c_Profile> list = profileManager.GetProfilesList("NewToOld");
 
             // Detach the handler while the list is rebuilt, so that clearing the items and setting
             // SelectedIndex don't save settings and reload both views. It is attached again once
@@ -172,7 +172,7 @@ namespace NS_PelroVel.Controls.Categories.Childs
 
         private void btn_AddNewProfile_Click(object sender, RoutedEventArgs e)
         {
-            PelroVel_DAL.Profile_Management prem = new PelroVel_DAL.Profile_Management();
+            PelroVel_DAL.Profile_Management profileManager = new PelroVel_DAL.Profile_Management();
 
             // isEditing is set only by a right-click on a row. It chooses between creating a
             // profile and renaming edit_cb_itm.
@@ -182,16 +182,16 @@ namespace NS_PelroVel.Controls.Categories.Childs
                 newProfile.o_Profile_Name = tb_ProfileTxt.Text;
                 newProfile.o_Date_Created = DateTime.Now;
 
-                prem.AddNewProfile(newProfile);
+                profileManager.AddNewProfile(newProfile);
             }
             else
             {
                 //==edit
 
-                PelroVel_DAL.c_Profile newProfile = prem.GetProfileByID((int)edit_cb_itm.Tag);
+                PelroVel_DAL.c_Profile newProfile = profileManager.GetProfileByID((int)edit_cb_itm.Tag);
                 newProfile.o_Profile_Name = tb_ProfileTxt.Text;
 
-                prem.UpdateProfile(newProfile);
+                profileManager.UpdateProfile(newProfile);
             }
 
             InitializeProfiles();
@@ -209,15 +209,15 @@ namespace NS_PelroVel.Controls.Categories.Childs
 
         private void btn_DeleteProfile_Click(object sender, RoutedEventArgs e)
         {
-            PelroVel_DAL.Profile_Management prem = new PelroVel_DAL.Profile_Management();
+            PelroVel_DAL.Profile_Management profileManager = new PelroVel_DAL.Profile_Management();
             PelroVel_DAL.c_Profile itm = new PelroVel_DAL.c_Profile();
 
             // edit_cb_itm starts as a new ComboBoxItem with a null Tag, so nothing is removed
             // until a row has been right-clicked.
             if (edit_cb_itm.Tag != null)
             {
-                itm = prem.GetProfileByID((int)edit_cb_itm.Tag);
-                prem.RemoveProfile(itm.o_Profile_ID);
+                itm = profileManager.GetProfileByID((int)edit_cb_itm.Tag);
+                profileManager.RemoveProfile(itm.o_Profile_ID);
             }
 
             InitializeProfiles();

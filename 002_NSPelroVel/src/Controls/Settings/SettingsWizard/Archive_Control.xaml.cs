@@ -90,9 +90,9 @@ namespace NS_PelroVel.Controls.Settings.SettingsWizard
                 // The default image is shared by many links, so it is never deleted.
                 if (oLink.o_img != "Fav-LinksDefault.png")
                 {
-                    string vPing = Environment.GetFolderPath(Environment.SpecialFolder.Personal);
+                    string docsPath = Environment.GetFolderPath(Environment.SpecialFolder.Personal);
                     // The image is removed after its record. A file already gone is skipped.
-                    FileInfo fi = new FileInfo(vPing + "\\PelroVel\\imgs\\" + oLink.o_img);
+                    FileInfo fi = new FileInfo(docsPath + "\\PelroVel\\imgs\\" + oLink.o_img);
                     if (fi.Exists)
                     {
                         fi.Delete();
