@@ -562,7 +562,7 @@ namespace NS_PelroVel
                             string filename_cat_copy = Guid.NewGuid().ToString();
                             // The category thumbnail is a copy of whatever image file the link
                             // ended up with, either the cropped GUID file or the default name.
-                            FileInfo fileInfo_cat = new FileInfo(app_path + @"\PelroVel\imgs\" + linkToAdd.o_img.ToString());
+                            FileInfo fileInfo_cat = new FileInfo(app_path + @"\PelroVel\imgs\" + linkToAdd.o_img);
                             fileInfo_cat.CopyTo(app_path + @"\PelroVel\imgs\" + filename_cat_copy + ".png");
                             
                             //creat cat obj

@@ -193,7 +193,7 @@ namespace NS_PelroVel
                 
                 //SAVE FOLDER
 
-                DirectoryInfo dir = new DirectoryInfo(System.Environment.GetFolderPath(Environment.SpecialFolder.Personal) + "\\PelroVel\\slides\\" + slideDirPath.ToString());
+                DirectoryInfo dir = new DirectoryInfo(System.Environment.GetFolderPath(Environment.SpecialFolder.Personal) + "\\PelroVel\\slides\\" + slideDirPath);
                 if (dir.Exists == false)
                 {
                     dir.Create();
@@ -204,7 +204,7 @@ namespace NS_PelroVel
                 // The screenshot is copied into the month_year folder under a GUID name, and the
                 // source is then deleted. The next Setup_AddLink therefore needs a new
                 // printscreen.png.
-                finfo1.CopyTo(System.Environment.GetFolderPath(Environment.SpecialFolder.Personal) + "\\PelroVel\\slides\\" + slideDirPath.ToString() + "\\" + newslideGUID.ToString() + ".png");
+                finfo1.CopyTo(System.Environment.GetFolderPath(Environment.SpecialFolder.Personal) + "\\PelroVel\\slides\\" + slideDirPath + "\\" + newslideGUID + ".png");
                 finfo1.Delete();
 
                 int Cropx = 0, CropY = 0;
@@ -226,8 +226,8 @@ namespace NS_PelroVel
                 // Resize to the on-screen size first, so the crop offsets and frame size below,
                 // which are in displayed units, line up with the saved pixels. Cropping before
                 // resizing would cut the wrong region.
-                o_ManagerDAL.Resize_Image(System.Environment.GetFolderPath(Environment.SpecialFolder.Personal) + "\\PelroVel\\slides\\" + slideDirPath.ToString() + "\\" + newslideGUID.ToString() + ".png", (int)this.RefImage.Width, (int)this.RefImage.Height, ImageFormat.Png);
-                o_ManagerDAL.Crop_Image(System.Environment.GetFolderPath(Environment.SpecialFolder.Personal) + "\\PelroVel\\slides\\" + slideDirPath.ToString() + "\\" + newslideGUID.ToString() + ".png", (int)(this.border2.Width), (int)(this.border2.Height), ImageFormat.Png, Cropx, CropY);
+                o_ManagerDAL.Resize_Image(System.Environment.GetFolderPath(Environment.SpecialFolder.Personal) + "\\PelroVel\\slides\\" + slideDirPath + "\\" + newslideGUID + ".png", (int)this.RefImage.Width, (int)this.RefImage.Height, ImageFormat.Png);
+                o_ManagerDAL.Crop_Image(System.Environment.GetFolderPath(Environment.SpecialFolder.Personal) + "\\PelroVel\\slides\\" + slideDirPath + "\\" + newslideGUID + ".png", (int)(this.border2.Width), (int)(this.border2.Height), ImageFormat.Png, Cropx, CropY);
 
                 SlidePage_Management o_SlidePageMgr = new SlidePage_Management();
                 c_SlidePage currentslidepage = o_SlidePageMgr.GetSlidePageBy_PageID(1);
@@ -245,7 +245,7 @@ namespace NS_PelroVel
                 // New slides always go on page 1 at position (20, 40).
                 newslide.o_page = 1;
                 newslide.o_text = "slide";
-                newslide.o_img = newslideGUID.ToString() + ".png";
+                newslide.o_img = newslideGUID + ".png";
                 newslide.o_href = "http://homepage.example/";
                 newslide.o_dateCreated = DateTime.Now;
                 newslide.o_X = 20;

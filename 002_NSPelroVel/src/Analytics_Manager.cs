@@ -22,7 +22,7 @@ namespace NS_PelroVel
 
             if (v_file.Exists==false)
             {
-                StreamWriter sw = new StreamWriter(APP_PATH); ;
+                StreamWriter sw = new StreamWriter(APP_PATH);
                 try
                 {
                     sw.WriteLine("<?xml version=\"1.0\" encoding=\"utf-8\"?>");
@@ -32,7 +32,7 @@ namespace NS_PelroVel
                 finally
                 {
                     if (sw != null)
-                        ((IDisposable)sw).Dispose();
+                        sw.Dispose();
                 }                
             }
 	    }

@@ -302,7 +302,7 @@ namespace NS_PelroVel
                             // outer catch ends the save before anything is stored.
                             String finPath = Environment.GetFolderPath(Environment.SpecialFolder.Personal);
                             String imgName = Guid.NewGuid().ToString();
-                            FileInfo fInfo = new FileInfo(finPath + "\\PelroVel\\imgs\\" + o_currLink.o_img.ToString());
+                            FileInfo fInfo = new FileInfo(finPath + "\\PelroVel\\imgs\\" + o_currLink.o_img);
                             fInfo.CopyTo(finPath + "\\PelroVel\\imgs\\" + imgName + ".png");
                             
                             o_NewCat.o_img = imgName + ".png";
@@ -843,7 +843,7 @@ namespace NS_PelroVel
             if (AddNewKeyword_txt.Text == "" || AddNewKeyword_txt.Text == " ") { return; }
 
             c_Keyword NewKey = new c_Keyword();
-            NewKey.keyword_name = AddNewKeyword_txt.Text.ToString();
+            NewKey.keyword_name = AddNewKeyword_txt.Text;
 
             int insert_Key_Id = myKeyManager.AddNewKeyword(NewKey);
 

@@ -105,7 +105,7 @@ namespace NS_PelroVel.View
                 this.Width = Model_Global.GetSettingsWindowWidth();
                 this.Height = Model_Global.GetSettingsWindowHeight() ;
                 mainBack.Width = Model_Global.GetSettingsWindowWidth();
-                MainCategoriesHolder.Margin = new Thickness(0, (int)GRIDVIEW_TOP_MARGIN, 0, 0);
+                MainCategoriesHolder.Margin = new Thickness(0, GRIDVIEW_TOP_MARGIN, 0, 0);
 
                 // Tiles are built only while the holder is empty. Later calls keep the first
                 // tiles, and col_Num and row_Num keep the values from that build.

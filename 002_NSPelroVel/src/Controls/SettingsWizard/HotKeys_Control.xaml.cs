@@ -26,11 +26,11 @@ namespace NS_PelroVel.Controls.SettingsWizard
             string[] keys = _currUserSetting.o_KeysCombination.Split(new char[] { '+' });
             if (keys.Length > 0)
             {
-                key1.Text = keys[0].ToString();
+                key1.Text = keys[0];
             }
             if (keys.Length > 1)
             {
-                key2.Text = keys[1].ToString();
+                key2.Text = keys[1];
             }
             key1.SelectAll();
             key1.Focus();
