@@ -261,7 +261,7 @@ namespace NS_PelroVel
                 }
                 catch (Exception ex)
                 {
-                    ErrorWriter.WriteError("AddNewLink_Control:Load Image Exception", ex.Message.ToString(), "");
+                    ErrorWriter.WriteError("AddNewLink_Control:Load Image Exception", ex.Message, "");
                 }
 
 
@@ -290,7 +290,7 @@ namespace NS_PelroVel
             }
             catch (Exception ex)
             {
-                ErrorWriter.WriteError("AddNewLink_Control:UserControl_Loaded", ex.Message.ToString(), "");
+                ErrorWriter.WriteError("AddNewLink_Control:UserControl_Loaded", ex.Message, "");
             }
 
            
@@ -737,7 +737,7 @@ namespace NS_PelroVel
             }
             catch (Exception ex)
             {
-                ErrorWriter.WriteError("AddNewLink_Control:AddnewLink_Click", ex.Message.ToString(), "");
+                ErrorWriter.WriteError("AddNewLink_Control:AddnewLink_Click", ex.Message, "");
 
                 // The link was not saved: the wait state is lifted so the user can try again.
                 this.AddnewLinkBtn.Content = "Add new Link";
@@ -778,7 +778,7 @@ namespace NS_PelroVel
             }
             catch (Exception ex)
             {
-                ErrorWriter.WriteError("AddNewLink_Control:comboBox1_SelectionChanged", ex.Message.ToString(), "");
+                ErrorWriter.WriteError("AddNewLink_Control:comboBox1_SelectionChanged", ex.Message, "");
             }
         }
 
@@ -930,7 +930,7 @@ namespace NS_PelroVel
             }
             catch (Exception ex)
             {
-                ErrorWriter.WriteError("AddNewLink_Control:ZoomFromSlider", ex.Message.ToString(), "");
+                ErrorWriter.WriteError("AddNewLink_Control:ZoomFromSlider", ex.Message, "");
             }
         }
 
@@ -960,7 +960,7 @@ namespace NS_PelroVel
             }
             catch(Exception ex)
             {
-                ErrorWriter.WriteError("AddNewLink_Control:ShowContent()", ex.Message.ToString(), "");
+                ErrorWriter.WriteError("AddNewLink_Control:ShowContent()", ex.Message, "");
             }
             
         }
@@ -980,7 +980,7 @@ namespace NS_PelroVel
             }
             catch(Exception ex)
             {
-                ErrorWriter.WriteError("AddNewLink_Control:HideContent()", ex.Message.ToString(), "");
+                ErrorWriter.WriteError("AddNewLink_Control:HideContent()", ex.Message, "");
             }
             
         }

@@ -149,12 +149,12 @@ namespace NS_PelroVel
                 }
                 catch (Exception ex)
                 {
-                    ErrorWriter.WriteError("AddNewLink_Control:Load Image Exception", ex.Message.ToString(), "");
+                    ErrorWriter.WriteError("AddNewLink_Control:Load Image Exception", ex.Message, "");
                 }
             }
             catch (Exception resizeException)
             {
-                ErrorWriter.WriteError("AddNewLink_Control:UserControl_Loaded", resizeException.Message.ToString(), "");
+                ErrorWriter.WriteError("AddNewLink_Control:UserControl_Loaded", resizeException.Message, "");
             }
         }
 
@@ -331,7 +331,7 @@ namespace NS_PelroVel
             }
             catch (Exception ex)
             {
-                ErrorWriter.WriteError("AddNewLink_Control:AddnewLink_Click", ex.Message.ToString(), "");
+                ErrorWriter.WriteError("AddNewLink_Control:AddnewLink_Click", ex.Message, "");
             }
         }
         #endregion
@@ -350,7 +350,7 @@ namespace NS_PelroVel
             }
             catch (Exception ex)
             {
-                ErrorWriter.WriteError("AddNewLink_Control:ShowContent()", ex.Message.ToString(), "");
+                ErrorWriter.WriteError("AddNewLink_Control:ShowContent()", ex.Message, "");
             }
         }
 
@@ -366,7 +366,7 @@ namespace NS_PelroVel
             }
             catch (Exception ex)
             {
-                ErrorWriter.WriteError("AddNewLink_Control:HideContent()", ex.Message.ToString(), "");
+                ErrorWriter.WriteError("AddNewLink_Control:HideContent()", ex.Message, "");
             }
         }
 
@@ -489,7 +489,7 @@ namespace NS_PelroVel
             }
             catch (Exception ex)
             {
-                ErrorWriter.WriteError("AddNewLink_Control:ZoomFromSlider", ex.Message.ToString(), "");
+                ErrorWriter.WriteError("AddNewLink_Control:ZoomFromSlider", ex.Message, "");
             }
 
         }

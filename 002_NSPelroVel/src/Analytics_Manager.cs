@@ -80,7 +80,7 @@ namespace NS_PelroVel
             }
             catch (Exception ex)
             {
-                ErrorWriter.WriteError("Link_Manager:AddNewCategory", ex.Message.ToString(), "");
+                ErrorWriter.WriteError("Link_Manager:AddNewCategory", ex.Message, "");
                 b = false;
             }
             return b;
@@ -117,7 +117,7 @@ namespace NS_PelroVel
             }
             catch (Exception ex)
             {
-                ErrorWriter.WriteError("Analytics_Manager:GetNextID", ex.Message.ToString(), "");
+                ErrorWriter.WriteError("Analytics_Manager:GetNextID", ex.Message, "");
             }
             return n;
         }
@@ -228,7 +228,7 @@ namespace NS_PelroVel
             }
             catch (Exception ex)
             {
-                ErrorWriter.WriteError("Analytics_Manager:links_usage_for_last_24_hours", ex.Message.ToString(), "");
+                ErrorWriter.WriteError("Analytics_Manager:links_usage_for_last_24_hours", ex.Message, "");
             }
 
             return v_last24HoursLinks;
@@ -256,7 +256,7 @@ namespace NS_PelroVel
             }
             catch (Exception ex)
             {
-                ErrorWriter.WriteError("Analytics_Manager:RefillCache", ex.Message.ToString(), "");
+                ErrorWriter.WriteError("Analytics_Manager:RefillCache", ex.Message, "");
             }
 
         }
@@ -289,7 +289,7 @@ namespace NS_PelroVel
                 }
                 catch (Exception) { }
                 
-                ErrorWriter.WriteError("Analytics_Manager:RefillCache", ex.Message.ToString(), "");
+                ErrorWriter.WriteError("Analytics_Manager:RefillCache", ex.Message, "");
             }
             
             return document;

@@ -10,7 +10,7 @@ namespace NS_PelroVel
     {
         void Application_DispatcherUnhandledException(object sender, DispatcherUnhandledExceptionEventArgs e)
         {
-            ErrorWriter.WriteError("App Unhandled Error", e.Exception.Message.ToString(), "");
+            ErrorWriter.WriteError("App Unhandled Error", e.Exception.Message, "");
             // Marking the exception handled keeps the application running after any UI-thread
             // exception; it is only logged.
             e.Handled = true;

@@ -55,7 +55,7 @@ namespace NS_PelroVel
             {
                 // Failures are logged and not rethrown, so callers get no signal that no image was
                 // written.
-                ErrorWriter.WriteError("Common:Capture_Screen", (eH.Message).ToString(), "");
+                ErrorWriter.WriteError("Common:Capture_Screen", eH.Message, "");
             }
 
 
@@ -217,7 +217,7 @@ namespace NS_PelroVel
             {
                 // If an exception occurs midway, the combo box keeps whatever items were added
                 // before it.
-                ErrorWriter.WriteError("FavLink_Control:AssignCategories", (eX1.Message).ToString(), "");
+                ErrorWriter.WriteError("FavLink_Control:AssignCategories", eX1.Message, "");
             }
 
 
@@ -398,7 +398,7 @@ namespace NS_PelroVel
             }
             catch (Exception eX1)
             {
-                ErrorWriter.WriteError("FavLink_Control:AssignCategories", (eX1.Message).ToString(), "");
+                ErrorWriter.WriteError("FavLink_Control:AssignCategories", eX1.Message, "");
             }
 
 
@@ -585,7 +585,7 @@ namespace NS_PelroVel
             }
             catch (Exception eX1)
             {
-                ErrorWriter.WriteError("FavLink_Control:AssignCategories", (eX1.Message).ToString(), "");
+                ErrorWriter.WriteError("FavLink_Control:AssignCategories", eX1.Message, "");
             }
 
 

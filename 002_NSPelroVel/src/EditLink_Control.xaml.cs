@@ -101,7 +101,7 @@ namespace NS_PelroVel
 
                     catch (Exception ex)
                     {
-                        ErrorWriter.WriteError("EditLink_Control:Load Image Exception", ex.Message.ToString(), "");
+                        ErrorWriter.WriteError("EditLink_Control:Load Image Exception", ex.Message, "");
                     }
 
                     Keyword_Management o_KeywordManager = new Keyword_Management();
@@ -240,7 +240,7 @@ namespace NS_PelroVel
             }
             catch (Exception Exc)
             {
-                ErrorWriter.WriteError("EditLink_Control:UserControl_Loaded", Exc.Message.ToString(), "");
+                ErrorWriter.WriteError("EditLink_Control:UserControl_Loaded", Exc.Message, "");
             }
         }
 
@@ -508,7 +508,7 @@ namespace NS_PelroVel
             }
             catch (Exception Exc)
             {
-                ErrorWriter.WriteError("EditLink_Control:comboBox1_SelectionChanged", Exc.Message.ToString(), "");
+                ErrorWriter.WriteError("EditLink_Control:comboBox1_SelectionChanged", Exc.Message, "");
             }
         }
 
@@ -552,7 +552,7 @@ namespace NS_PelroVel
             }
             catch (Exception Exc)
             {
-                ErrorWriter.WriteError("EditLink_Control:CheckIfNeedToShow_MakeCatCover", Exc.Message.ToString(), "");
+                ErrorWriter.WriteError("EditLink_Control:CheckIfNeedToShow_MakeCatCover", Exc.Message, "");
             }
         }
 
@@ -587,7 +587,7 @@ namespace NS_PelroVel
             }
             catch (Exception Exc)
             {
-                ErrorWriter.WriteError("AddNewLink_Control:ShowContent()", Exc.Message.ToString(), "");
+                ErrorWriter.WriteError("AddNewLink_Control:ShowContent()", Exc.Message, "");
             }
         }
 
@@ -601,7 +601,7 @@ namespace NS_PelroVel
             }
             catch (Exception Exc)
             {
-                ErrorWriter.WriteError("AddNewLink_Control:HideContent()", Exc.Message.ToString(), "");
+                ErrorWriter.WriteError("AddNewLink_Control:HideContent()", Exc.Message, "");
             }
         }
 

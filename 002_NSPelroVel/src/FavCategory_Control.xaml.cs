@@ -204,7 +204,7 @@ namespace NS_PelroVel
             }
             catch (Exception ex)
             {
-                ErrorWriter.WriteError("CategoriesView:MoveCategories_MouseDown()", ex.Message.ToString(), "");
+                ErrorWriter.WriteError("CategoriesView:MoveCategories_MouseDown()", ex.Message, "");
             }
 
         }
@@ -231,7 +231,7 @@ namespace NS_PelroVel
             }
             catch (Exception ex)
             {
-                ErrorWriter.WriteError("CategoriesView:MoveCategories_MouseMove()", ex.Message.ToString(), "");
+                ErrorWriter.WriteError("CategoriesView:MoveCategories_MouseMove()", ex.Message, "");
             }
         }
 
@@ -275,7 +275,7 @@ namespace NS_PelroVel
             }
             catch (Exception ex)
             {
-                ErrorWriter.WriteError("CategoriesView:MoveCategories_MouseUp()", ex.Message.ToString(), "");
+                ErrorWriter.WriteError("CategoriesView:MoveCategories_MouseUp()", ex.Message, "");
             }
         }
 
@@ -400,7 +400,7 @@ namespace NS_PelroVel
             }
             catch (Exception ex)
             {
-                ErrorWriter.WriteError("CategoriesView:MoveCategories_MouseUp()", ex.Message.ToString(), "");
+                ErrorWriter.WriteError("CategoriesView:MoveCategories_MouseUp()", ex.Message, "");
             }
         }
 
@@ -464,7 +464,7 @@ namespace NS_PelroVel
             }
             catch (Exception ex)
             {
-                ErrorWriter.WriteError("FavCategory_Control:DeleteItem_Click", ex.Message.ToString(), "");
+                ErrorWriter.WriteError("FavCategory_Control:DeleteItem_Click", ex.Message, "");
             }
         }
 
@@ -510,7 +510,7 @@ namespace NS_PelroVel
             }
             catch (Exception ex)
             {
-                ErrorWriter.WriteError("FavCategory_Control:Save_Click", ex.Message.ToString(), "");
+                ErrorWriter.WriteError("FavCategory_Control:Save_Click", ex.Message, "");
             }
         }
 
@@ -568,7 +568,7 @@ namespace NS_PelroVel
             }
             catch (Exception ex)
             {
-                ErrorWriter.WriteError("FavCategory_Control:AssignCategories", ex.Message.ToString(), "");
+                ErrorWriter.WriteError("FavCategory_Control:AssignCategories", ex.Message, "");
             }
 
         }

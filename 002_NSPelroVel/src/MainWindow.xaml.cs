@@ -253,7 +253,7 @@ namespace NS_PelroVel
             }
             catch (Exception ex)
             {
-                PelroVel_DAL.ErrorWriter.WriteError("MainWindow:_addnew_Timer_Tick()", ex.Message.ToString(), "");
+                PelroVel_DAL.ErrorWriter.WriteError("MainWindow:_addnew_Timer_Tick()", ex.Message, "");
             }
         }
 
@@ -268,7 +268,7 @@ namespace NS_PelroVel
             }
             catch (Exception ex)
             {
-                PelroVel_DAL.ErrorWriter.WriteError("MainWindow:_addnew_Drop_Timer_Tick()", ex.Message.ToString(), "");
+                PelroVel_DAL.ErrorWriter.WriteError("MainWindow:_addnew_Drop_Timer_Tick()", ex.Message, "");
             }
         }
 
@@ -295,7 +295,7 @@ namespace NS_PelroVel
             }
             catch (Exception ex)
             {
-                PelroVel_DAL.ErrorWriter.WriteError("MainWindow:_prtsrc_Timer_Tick()", ex.Message.ToString(), "");
+                PelroVel_DAL.ErrorWriter.WriteError("MainWindow:_prtsrc_Timer_Tick()", ex.Message, "");
             }
         }
 
@@ -328,7 +328,7 @@ namespace NS_PelroVel
             }
             catch (Exception ex)
             {
-                PelroVel_DAL.ErrorWriter.WriteError("LinksView:AddNewLink()", ex.Message.ToString(), "");
+                PelroVel_DAL.ErrorWriter.WriteError("LinksView:AddNewLink()", ex.Message, "");
             }
             finally
             {

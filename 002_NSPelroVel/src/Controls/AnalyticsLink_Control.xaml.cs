@@ -77,7 +77,7 @@ namespace NS_PelroVel.Controls
                 }
                 catch (Exception err)
                 {
-                    ErrorWriter.WriteError("Open Link", err.Message.ToString(), "");
+                    ErrorWriter.WriteError("Open Link", err.Message, "");
                 }
 
                 // Written only when analytics is "1", and still written when opening failed, since

@@ -127,7 +127,7 @@ namespace NS_PelroVel.Controls
             }
             catch (Exception ex)
             {
-                ErrorWriter.WriteError("CategoriesView:MoveCategories_MouseDown()", ex.Message.ToString(), "");
+                ErrorWriter.WriteError("CategoriesView:MoveCategories_MouseDown()", ex.Message, "");
             }
         }
         // On Mouse Moving
@@ -149,7 +149,7 @@ namespace NS_PelroVel.Controls
             }
             catch (Exception ex)
             {
-                ErrorWriter.WriteError("CategoriesView:MoveCategories_MouseMove()", ex.Message.ToString(), "");
+                ErrorWriter.WriteError("CategoriesView:MoveCategories_MouseMove()", ex.Message, "");
             }
         }
         // On Left Mouse Up
@@ -183,7 +183,7 @@ namespace NS_PelroVel.Controls
                     }
                     catch (Exception ex)
                     {
-                        ErrorWriter.WriteError("Open Link", ex.Message.ToString(), "");
+                        ErrorWriter.WriteError("Open Link", ex.Message, "");
                     }
 
                     // if Analytics is enabled
@@ -222,7 +222,7 @@ namespace NS_PelroVel.Controls
             }
             catch (Exception ex)
             {
-                ErrorWriter.WriteError("CategoriesView:MoveCategories_MouseUp()", ex.Message.ToString(), "");
+                ErrorWriter.WriteError("CategoriesView:MoveCategories_MouseUp()", ex.Message, "");
             }
         }
         // Check If User Changed The Order Of Links
@@ -339,7 +339,7 @@ namespace NS_PelroVel.Controls
             }
             catch (Exception ex)
             {
-                ErrorWriter.WriteError("CategoriesView:MoveCategories_MouseUp()", ex.Message.ToString(), "");
+                ErrorWriter.WriteError("CategoriesView:MoveCategories_MouseUp()", ex.Message, "");
             }
         }
 

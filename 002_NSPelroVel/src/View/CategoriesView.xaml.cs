@@ -188,7 +188,7 @@ namespace NS_PelroVel.View
             }
             catch (Exception e)
             {
-                ErrorWriter.WriteError("CategoriesView:Initialize_GridView()", e.Message.ToString(), "");
+                ErrorWriter.WriteError("CategoriesView:Initialize_GridView()", e.Message, "");
             }
         }
 
@@ -232,7 +232,7 @@ namespace NS_PelroVel.View
             }
             catch (Exception e)
             {
-                ErrorWriter.WriteError("CategoriesView:Initialize_PagingButtons", e.Message.ToString(), "");
+                ErrorWriter.WriteError("CategoriesView:Initialize_PagingButtons", e.Message, "");
             }
         }
 
@@ -282,7 +282,7 @@ namespace NS_PelroVel.View
             }
             catch (Exception e)
             {
-                ErrorWriter.WriteError("CategoriesView:ReInitialize_PagingButtons", e.Message.ToString(), "");
+                ErrorWriter.WriteError("CategoriesView:ReInitialize_PagingButtons", e.Message, "");
             }
         }
 
@@ -302,7 +302,7 @@ namespace NS_PelroVel.View
             }
             catch (Exception e)
             {
-                ErrorWriter.WriteError("CategoriesView:FillOutCategories_GridView()", e.Message.ToString(), "");
+                ErrorWriter.WriteError("CategoriesView:FillOutCategories_GridView()", e.Message, "");
             }
         }
 
@@ -398,7 +398,7 @@ namespace NS_PelroVel.View
             }
             catch (Exception e)
             {
-                ErrorWriter.WriteError("LinksView:Place_Categories_on_Grid()", e.Message.ToString(), "");
+                ErrorWriter.WriteError("LinksView:Place_Categories_on_Grid()", e.Message, "");
             }
         }
 
@@ -429,7 +429,7 @@ namespace NS_PelroVel.View
             }
             catch (Exception er)
             {
-                ErrorWriter.WriteError("CategoriesView:btn_PagingButton_Click()", er.Message.ToString(), "");
+                ErrorWriter.WriteError("CategoriesView:btn_PagingButton_Click()", er.Message, "");
             }
         }
 
@@ -467,7 +467,7 @@ namespace NS_PelroVel.View
             }
             catch (Exception e)
             {
-                ErrorWriter.WriteError("CategoriesView:ChooseCategory_Click()", e.Message.ToString(), "");
+                ErrorWriter.WriteError("CategoriesView:ChooseCategory_Click()", e.Message, "");
             }
         }
 
@@ -491,7 +491,7 @@ namespace NS_PelroVel.View
             }
             catch (Exception e)
             {
-                ErrorWriter.WriteError("CategoriesView:ChooseCategory_Click()", e.Message.ToString(), "");
+                ErrorWriter.WriteError("CategoriesView:ChooseCategory_Click()", e.Message, "");
             }
         }
 

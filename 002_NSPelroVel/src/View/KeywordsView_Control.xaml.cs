@@ -397,7 +397,7 @@ namespace NS_PelroVel.View
             }
             catch (Exception Exc)
             {
-                ErrorWriter.WriteError("keywordsView:ReportCont_MouseLeftButtonDown()", Exc.Message.ToString(), "");
+                ErrorWriter.WriteError("keywordsView:ReportCont_MouseLeftButtonDown()", Exc.Message, "");
             }
         }
 
@@ -427,7 +427,7 @@ namespace NS_PelroVel.View
             }
             catch (Exception Exc)
             {
-                ErrorWriter.WriteError("keywordsView:ReportCont_MouseMove()", Exc.Message.ToString(), "");
+                ErrorWriter.WriteError("keywordsView:ReportCont_MouseMove()", Exc.Message, "");
             }
         }
 
@@ -443,7 +443,7 @@ namespace NS_PelroVel.View
             }
             catch (Exception Exc)
             {
-                ErrorWriter.WriteError("top_20_most_used_links_Control:MoveCategories_MouseUp()", Exc.Message.ToString(), "");
+                ErrorWriter.WriteError("top_20_most_used_links_Control:MoveCategories_MouseUp()", Exc.Message, "");
             }
         }
 
@@ -462,7 +462,7 @@ namespace NS_PelroVel.View
             }
             catch (Exception Exc)
             {
-                ErrorWriter.WriteError("top_20_most_used_links_Control:MoveCategories_MouseUp()", Exc.Message.ToString(), "");
+                ErrorWriter.WriteError("top_20_most_used_links_Control:MoveCategories_MouseUp()", Exc.Message, "");
             }
         }
 

@@ -151,7 +151,7 @@ namespace NS_PelroVel.View
             }
             catch (Exception ex)
             {
-                ErrorWriter.WriteError("LinksView:Initialize_LinksView()", ex.Message.ToString());
+                ErrorWriter.WriteError("LinksView:Initialize_LinksView()", ex.Message);
             }
         }
 
@@ -218,7 +218,7 @@ namespace NS_PelroVel.View
             }
             catch (Exception ex)
             {
-                ErrorWriter.WriteError("LinksView:ReInitialize_LinksView()", ex.Message.ToString());
+                ErrorWriter.WriteError("LinksView:ReInitialize_LinksView()", ex.Message);
             }
         }
 
@@ -262,7 +262,7 @@ namespace NS_PelroVel.View
             }
             catch (Exception ex)
             {
-                ErrorWriter.WriteError("LinksView:Initialize_PagingButtons()", ex.Message.ToString());
+                ErrorWriter.WriteError("LinksView:Initialize_PagingButtons()", ex.Message);
             }
         }
 
@@ -318,7 +318,7 @@ namespace NS_PelroVel.View
             }
             catch (Exception ex)
             {
-                ErrorWriter.WriteError("LinksView:ReInitialize_PagingButtons()", ex.Message.ToString());
+                ErrorWriter.WriteError("LinksView:ReInitialize_PagingButtons()", ex.Message);
             }
         }
 
@@ -355,7 +355,7 @@ namespace NS_PelroVel.View
             }
             catch (Exception ex)
             {
-                ErrorWriter.WriteError("LinksView:FillOutList_Manager()", ex.Message.ToString());
+                ErrorWriter.WriteError("LinksView:FillOutList_Manager()", ex.Message);
             }
         }
 
@@ -384,7 +384,7 @@ namespace NS_PelroVel.View
             }
             catch (Exception ex)
             {
-                ErrorWriter.WriteError("LinksView:FillOutList()", ex.Message.ToString());
+                ErrorWriter.WriteError("LinksView:FillOutList()", ex.Message);
             }
         }
 
@@ -467,7 +467,7 @@ namespace NS_PelroVel.View
             }
             catch (Exception ex)
             {
-                ErrorWriter.WriteError("LinksView:FillOutList_SearchString()", ex.Message.ToString());
+                ErrorWriter.WriteError("LinksView:FillOutList_SearchString()", ex.Message);
             }
         }
 
@@ -487,7 +487,7 @@ namespace NS_PelroVel.View
             }
             catch (Exception ex)
             {
-                ErrorWriter.WriteError("LinksView:FillOutList_SearchString()", ex.Message.ToString());
+                ErrorWriter.WriteError("LinksView:FillOutList_SearchString()", ex.Message);
             }
         }
 
@@ -514,7 +514,7 @@ namespace NS_PelroVel.View
             }
             catch (Exception ex)
             {
-                ErrorWriter.WriteError("LinksView:btn_Click_NewLinksPage()", ex.Message.ToString());
+                ErrorWriter.WriteError("LinksView:btn_Click_NewLinksPage()", ex.Message);
             }
         }
 
@@ -633,7 +633,7 @@ namespace NS_PelroVel.View
             }
             catch (Exception ex)
             {
-                ErrorWriter.WriteError("LinksView:Place_Links_on_Grid()", ex.Message.ToString());
+                ErrorWriter.WriteError("LinksView:Place_Links_on_Grid()", ex.Message);
             }
         }
 
@@ -765,7 +765,7 @@ namespace NS_PelroVel.View
             }
             catch (Exception ex)
             {
-                ErrorWriter.WriteError("SystemUpdate_NewVersionCheck", ex.Message.ToString());
+                ErrorWriter.WriteError("SystemUpdate_NewVersionCheck", ex.Message);
             }
         }
         #endregion

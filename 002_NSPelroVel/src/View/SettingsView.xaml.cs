@@ -170,7 +170,7 @@ namespace NS_PelroVel.View
             }
             catch (Exception ex)
             {
-                ErrorWriter.WriteError("SettingsView:SaveBTN_Click()", ex.Message.ToString(), "");
+                ErrorWriter.WriteError("SettingsView:SaveBTN_Click()", ex.Message, "");
             }
         }
 
@@ -245,7 +245,7 @@ namespace NS_PelroVel.View
             }
             catch (Exception ex)
             {
-                ErrorWriter.WriteError("SettingsView:GetAllSettingsForSaving()", ex.Message.ToString(), "");
+                ErrorWriter.WriteError("SettingsView:GetAllSettingsForSaving()", ex.Message, "");
                 return false;
             }
 
@@ -301,7 +301,7 @@ namespace NS_PelroVel.View
                 }
             } catch (Exception ex)
             {
-                ErrorWriter.WriteError("SettingsView:Step0_img_btn_MouseUp()", ex.Message.ToString(), "");
+                ErrorWriter.WriteError("SettingsView:Step0_img_btn_MouseUp()", ex.Message, "");
             }
         }
 
@@ -364,7 +364,7 @@ namespace NS_PelroVel.View
                 }
             } catch (Exception ex)
             {
-                ErrorWriter.WriteError("SettingsView:Step1_img_btn_MouseUp()", ex.Message.ToString(), "");
+                ErrorWriter.WriteError("SettingsView:Step1_img_btn_MouseUp()", ex.Message, "");
             }
         }
 
@@ -418,7 +418,7 @@ namespace NS_PelroVel.View
             }
             catch (Exception ex)
             {
-                ErrorWriter.WriteError("SettingsView:Step2_img_btn_MouseUp()", ex.Message.ToString(), "");
+                ErrorWriter.WriteError("SettingsView:Step2_img_btn_MouseUp()", ex.Message, "");
             }
         }
 
@@ -473,7 +473,7 @@ namespace NS_PelroVel.View
             }
             catch (Exception ex)
             {
-                ErrorWriter.WriteError("SettingsView:Step3_img_btn_MouseUp()", ex.Message.ToString(), "");
+                ErrorWriter.WriteError("SettingsView:Step3_img_btn_MouseUp()", ex.Message, "");
             }
         }
 
@@ -530,7 +530,7 @@ namespace NS_PelroVel.View
             }
             catch (Exception ex)
             {
-                ErrorWriter.WriteError("SettingsView:Step4_img_btn_MouseUp()", ex.Message.ToString(), "");
+                ErrorWriter.WriteError("SettingsView:Step4_img_btn_MouseUp()", ex.Message, "");
             }
         }
 
@@ -586,7 +586,7 @@ namespace NS_PelroVel.View
             }
             catch (Exception ex)
             {
-                ErrorWriter.WriteError("SettingsView:Step5_img_btn_MouseUp()", ex.Message.ToString(), "");
+                ErrorWriter.WriteError("SettingsView:Step5_img_btn_MouseUp()", ex.Message, "");
             }
         }
 
@@ -641,7 +641,7 @@ namespace NS_PelroVel.View
             }
             catch (Exception ex)
             {
-                ErrorWriter.WriteError("SettingsView:Step6_img_btn_MouseUp()", ex.Message.ToString(), "");
+                ErrorWriter.WriteError("SettingsView:Step6_img_btn_MouseUp()", ex.Message, "");
             }
         }
 
@@ -696,7 +696,7 @@ namespace NS_PelroVel.View
             }
             catch (Exception ex)
             {
-                ErrorWriter.WriteError("SettingsView:Step7_img_btn_MouseUp()", ex.Message.ToString(), "");
+                ErrorWriter.WriteError("SettingsView:Step7_img_btn_MouseUp()", ex.Message, "");
             }
         }
 
@@ -751,7 +751,7 @@ namespace NS_PelroVel.View
             }
             catch (Exception ex)
             {
-                ErrorWriter.WriteError("SettingsView:Step8_img_btn_MouseUp()", ex.Message.ToString(), "");
+                ErrorWriter.WriteError("SettingsView:Step8_img_btn_MouseUp()", ex.Message, "");
             }
         }
 
@@ -791,7 +791,7 @@ namespace NS_PelroVel.View
                 Process.Start("http://bookmarks.example/BookmarkManager/Download");
             } catch (Exception ex)
             {
-                ErrorWriter.WriteError("SystemUpdate_NewVersionCheck", ex.Message.ToString(), "");
+                ErrorWriter.WriteError("SystemUpdate_NewVersionCheck", ex.Message, "");
             }
         }
     }

@@ -101,7 +101,7 @@ namespace NS_PelroVel.View
             }
             catch (Exception ex)
             {
-                ErrorWriter.WriteError("Slide_Control:MouseLeftButtonDown()", ex.Message.ToString(), "");
+                ErrorWriter.WriteError("Slide_Control:MouseLeftButtonDown()", ex.Message, "");
             }
         }
 
@@ -119,7 +119,7 @@ namespace NS_PelroVel.View
             }
             catch (Exception ex)
             {
-                ErrorWriter.WriteError("Slide_Control:MouseMove()", ex.Message.ToString(), "");
+                ErrorWriter.WriteError("Slide_Control:MouseMove()", ex.Message, "");
             }
         }
 
@@ -149,7 +149,7 @@ namespace NS_PelroVel.View
             }
             catch (Exception ex)
             {
-                ErrorWriter.WriteError("Slide_Control:MouseLeftButtonUp()", ex.Message.ToString(), "");
+                ErrorWriter.WriteError("Slide_Control:MouseLeftButtonUp()", ex.Message, "");
             }
         }
 
@@ -202,7 +202,7 @@ namespace NS_PelroVel.View
                 }
                 catch (Exception ex)
                 {
-                    ErrorWriter.WriteError("Slide_Control:DeleteBtn_Click()", ex.Message.ToString(), "");
+                    ErrorWriter.WriteError("Slide_Control:DeleteBtn_Click()", ex.Message, "");
                 }
                 Model_Global.o_MainWindow.o_SlidesView.o_SlidesHoder1.Children.Remove(this);
                 return;

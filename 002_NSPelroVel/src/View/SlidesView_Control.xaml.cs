@@ -216,7 +216,7 @@ namespace NS_PelroVel.View
             }
             catch (Exception eR)
             {
-                ErrorWriter.WriteError("SlidesView:Initialize_PagingButtons()", eR.Message.ToString(), "");
+                ErrorWriter.WriteError("SlidesView:Initialize_PagingButtons()", eR.Message, "");
             }
         }
 
@@ -272,7 +272,7 @@ namespace NS_PelroVel.View
             }
             catch (Exception eR)
             {
-                ErrorWriter.WriteError("SlidesView:btn_Click_NewLinksPage()", eR.Message.ToString(), "");
+                ErrorWriter.WriteError("SlidesView:btn_Click_NewLinksPage()", eR.Message, "");
             }
         }
 
@@ -314,7 +314,7 @@ namespace NS_PelroVel.View
             }
             catch (Exception eR)
             {
-                ErrorWriter.WriteError("SlidesView:btn_Click_NewLinksPage()", eR.Message.ToString(), "");
+                ErrorWriter.WriteError("SlidesView:btn_Click_NewLinksPage()", eR.Message, "");
             }
         }
 
@@ -520,7 +520,7 @@ namespace NS_PelroVel.View
             }
             catch (Exception eR)
             {
-                ErrorWriter.WriteError("top_20_most_used_links_Control:MoveCategories_MouseDown()", eR.Message.ToString(), "");
+                ErrorWriter.WriteError("top_20_most_used_links_Control:MoveCategories_MouseDown()", eR.Message, "");
             }
         }
 
@@ -543,7 +543,7 @@ namespace NS_PelroVel.View
             }
             catch (Exception eR)
             {
-                ErrorWriter.WriteError("top_20_most_used_links_Control:MoveCategories_MouseMove()", eR.Message.ToString(), "");
+                ErrorWriter.WriteError("top_20_most_used_links_Control:MoveCategories_MouseMove()", eR.Message, "");
             }
 
         }
@@ -560,7 +560,7 @@ namespace NS_PelroVel.View
             }
             catch (Exception eR)
             {
-                ErrorWriter.WriteError("top_20_most_used_links_Control:MoveCategories_MouseUp()", eR.Message.ToString(), "");
+                ErrorWriter.WriteError("top_20_most_used_links_Control:MoveCategories_MouseUp()", eR.Message, "");
             }
         }
 
@@ -578,7 +578,7 @@ namespace NS_PelroVel.View
             }
             catch (Exception eR)
             {
-                ErrorWriter.WriteError("top_20_most_used_links_Control:MoveCategories_MouseUp()", eR.Message.ToString(), "");
+                ErrorWriter.WriteError("top_20_most_used_links_Control:MoveCategories_MouseUp()", eR.Message, "");
             }
         }
 

@@ -25,7 +25,7 @@ namespace NS_PelroVel.application_run_sequence
             }
             catch (Exception ex)
             {
-                ErrorWriter.WriteError("Common:CheckForAlreadyRunApplication", ex.Message.ToString(), "");
+                ErrorWriter.WriteError("Common:CheckForAlreadyRunApplication", ex.Message, "");
             }
             return result;
         }

@@ -70,7 +70,7 @@ namespace NS_PelroVel.application_run_sequence
             {
                 // A failed request is only logged. The thread still ends, so the timer stops on
                 // its next tick.
-                PelroVel_DAL.ErrorWriter.WriteError("check_if_application_update_available:GetLastestAppVersion", ex.Message.ToString(), "");
+                PelroVel_DAL.ErrorWriter.WriteError("check_if_application_update_available:GetLastestAppVersion", ex.Message, "");
             }
         }
 

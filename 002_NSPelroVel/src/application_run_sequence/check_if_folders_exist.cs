@@ -94,7 +94,7 @@ namespace NS_PelroVel.application_run_sequence
                 }
                 catch (Exception _Ex)
                 {
-                    ErrorWriter.WriteError("SetupWorkingFolder()", _Ex.Message.ToString(), "");
+                    ErrorWriter.WriteError("SetupWorkingFolder()", _Ex.Message, "");
                 }
             #endregion----------------------------------------------------------
         }

@@ -148,7 +148,7 @@ namespace NS_PelroVel.Controls.SettingsWizard
             catch (Exception ex)
             {
                 if (p_AutoStartUp_str == "1")
-                    ErrorWriter.WriteError("GeneralSettings_Control:ApplyStartUp_Settings", ex.Message.ToString(), "");
+                    ErrorWriter.WriteError("GeneralSettings_Control:ApplyStartUp_Settings", ex.Message, "");
             }
         }
 

@@ -52,7 +52,7 @@ namespace NS_PelroVel.Controls.SettingsWizard
             }
             catch (Exception error)
             {
-                ErrorWriter.WriteError("Settings:PelroVel_Control", error.Message.ToString(), "");
+                ErrorWriter.WriteError("Settings:PelroVel_Control", error.Message, "");
             }
         }
 
@@ -76,7 +76,7 @@ namespace NS_PelroVel.Controls.SettingsWizard
             }
             catch (Exception E)
             {
-                ErrorWriter.WriteError("Open Link", E.Message.ToString(), "");
+                ErrorWriter.WriteError("Open Link", E.Message, "");
             }
             NS_PelroVel.application_run_sequence.window_size_management.OpenWindowSmallScreen();
         }
@@ -94,7 +94,7 @@ namespace NS_PelroVel.Controls.SettingsWizard
             }
             catch (Exception E)
             {
-                ErrorWriter.WriteError("Open Link", E.Message.ToString(), "");
+                ErrorWriter.WriteError("Open Link", E.Message, "");
             }
             NS_PelroVel.application_run_sequence.window_size_management.OpenWindowSmallScreen();
         }
@@ -111,7 +111,7 @@ namespace NS_PelroVel.Controls.SettingsWizard
             }
             catch (Exception E)
             {
-                ErrorWriter.WriteError("Open Link", E.Message.ToString(), "");
+                ErrorWriter.WriteError("Open Link", E.Message, "");
             }
             NS_PelroVel.application_run_sequence.window_size_management.OpenWindowSmallScreen();
         }

@@ -52,7 +52,7 @@ namespace NS_PelroVel.Controls.SettingsWizard
                 }
                 catch (Exception _Ex)
                 {
-                    ErrorWriter.WriteError("Settings:Sync_Control", _Ex.Message.ToString(), "");
+                    ErrorWriter.WriteError("Settings:Sync_Control", _Ex.Message, "");
                 }
             
 
@@ -92,7 +92,7 @@ namespace NS_PelroVel.Controls.SettingsWizard
             }
             catch (Exception Ex)
             {
-                ErrorWriter.WriteError("Open Link", Ex.Message.ToString(), "");
+                ErrorWriter.WriteError("Open Link", Ex.Message, "");
             }
 
             NS_PelroVel.application_run_sequence.window_size_management.OpenWindowSmallScreen();
@@ -227,7 +227,7 @@ namespace NS_PelroVel.Controls.SettingsWizard
                 }
                 catch (WebException Wex)
                 {
-                    ErrorWriter.WriteError("TestConnection_Click", Wex.Message.ToString(), "");
+                    ErrorWriter.WriteError("TestConnection_Click", Wex.Message, "");
                     this.MessTxt.Content = Wex.Message;
                     this.TestConnection.Content = "Test Connection";
                 }

@@ -152,7 +152,7 @@ namespace NS_PelroVel.Controls.Analytics.AddComp
             }
             catch (Exception error)
             {
-                ErrorWriter.WriteError("top_20_most_used_links_Control:MoveCategories_MouseDown()", error.Message.ToString(), "");
+                ErrorWriter.WriteError("top_20_most_used_links_Control:MoveCategories_MouseDown()", error.Message, "");
             }
         }
 
@@ -175,7 +175,7 @@ namespace NS_PelroVel.Controls.Analytics.AddComp
             }
             catch (Exception error)
             {
-                ErrorWriter.WriteError("top_20_most_used_links_Control:MoveCategories_MouseMove()", error.Message.ToString(), "");
+                ErrorWriter.WriteError("top_20_most_used_links_Control:MoveCategories_MouseMove()", error.Message, "");
             }
         }
 
@@ -191,7 +191,7 @@ namespace NS_PelroVel.Controls.Analytics.AddComp
             }
             catch (Exception error)
             {
-                ErrorWriter.WriteError("top_20_most_used_links_Control:MoveCategories_MouseUp()", error.Message.ToString(), "");
+                ErrorWriter.WriteError("top_20_most_used_links_Control:MoveCategories_MouseUp()", error.Message, "");
             }
         }
 
@@ -211,7 +211,7 @@ namespace NS_PelroVel.Controls.Analytics.AddComp
             }
             catch (Exception error)
             {
-                ErrorWriter.WriteError("top_20_most_used_links_Control:MoveCategories_MouseUp()", error.Message.ToString(), "");
+                ErrorWriter.WriteError("top_20_most_used_links_Control:MoveCategories_MouseUp()", error.Message, "");
             }
         }
 
