@@ -568,7 +568,6 @@ namespace NS_PelroVel
                         if (tmpWidth > 320)
                         {
                             this.slide_W = this.slide_W - 5;
-                            this.slide_H = this.slide_H;
 
                             this.backImage.Width = slide_W;
                             this.backImage.Height = slide_H;
@@ -596,7 +595,6 @@ namespace NS_PelroVel
                         {
 
                             this.slide_W = this.slide_W + 5;
-                            this.slide_H = this.slide_H;
 
                             this.backImage.Width = slide_W;
                             this.backImage.Height = slide_H;
@@ -623,7 +621,6 @@ namespace NS_PelroVel
                         // Height shrinks only while above 220, the Small preset height.
                         if (tmpHeigth > 220)
                         {
-                            this.slide_W = this.slide_W;
                             this.slide_H = this.slide_H - 5;
 
                             this.backImage.Width = slide_W;
@@ -651,7 +648,6 @@ namespace NS_PelroVel
                         if (tmpHeigth < Model_Global.GetSettingsWindowHeight() - Model_Global.GetSettingsWindowHeight()/4)
                         {
 
-                            this.slide_W = this.slide_W;
                             this.slide_H = this.slide_H + 5;
 
                             this.backImage.Width = slide_W;
