@@ -277,7 +277,6 @@ namespace NS_PelroVel.Controls.SettingsWizard
                     // SyncAllFiles receives a single object, so the GUID and the link list are
                     // packed into it in that order.
                     Object[] input = new Object[2] { Model_Global.o_currUserSetting.o_User_GUID, o_linkResult };
-                    Sync_Control o_StandIn = new Sync_Control();
 
                     // A new Thread is a foreground thread by default, so the process stays alive
                     // after the window closes until the sync ends.
@@ -299,7 +298,6 @@ namespace NS_PelroVel.Controls.SettingsWizard
                     SyncManager o_syncManager = new SyncManager();
 
                     Object[] input = new Object[2] { this.o_currUserSetting.o_User_GUID, o_linkResult };
-                    Sync_Control o_StandIn = new Sync_Control();
 
                     this.sync_thread = new Thread(o_syncManager.SyncAllFiles);
                     this.sync_thread.Start(input);
