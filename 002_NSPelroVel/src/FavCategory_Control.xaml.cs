@@ -21,8 +21,6 @@ namespace NS_PelroVel
         private bool isLeftMouseDown = false;
         private bool isMoving = false;
         private int thisZindex;
-        private FavCategoryControlHandler chooseCategoryHandler;
-        private FavCategoryControlHandler deleteCategoryClickHandler;
         private double Control_X;
         private double Control_Y;
         private double Control_Top;
@@ -30,70 +28,8 @@ namespace NS_PelroVel
 
         public Category_Manager o_catsManager = new Category_Manager();
         public c_Category o_category = new c_Category();
-        /// <summary>
-        /// Add and remove swap the delegate lock-free. Each retries until no other thread replaced
-        /// it between the read and the swap, so concurrent subscriptions are never lost.
-        /// </summary>
-        public event FavCategoryControlHandler ChooseCategory
-        {
-            add
-            {
-                FavCategoryControlHandler favCategoryControlHandler = this.chooseCategoryHandler;
-                FavCategoryControlHandler favCategoryControlHandler2;
-
-                FavCategoryControlHandler favCategoryControlHandler3;
-                do
-                {
-                    favCategoryControlHandler2 = favCategoryControlHandler;
-                    favCategoryControlHandler3 = (FavCategoryControlHandler)Delegate.Combine(favCategoryControlHandler2, value);
-                    favCategoryControlHandler = System.Threading.Interlocked.CompareExchange<FavCategoryControlHandler>(ref this.chooseCategoryHandler, favCategoryControlHandler3, favCategoryControlHandler2);
-                } while (favCategoryControlHandler != favCategoryControlHandler2);
-            }
-            remove
-            {
-                FavCategoryControlHandler favCategoryControlHandler = this.chooseCategoryHandler;
-                FavCategoryControlHandler favCategoryControlHandler2;
-                FavCategoryControlHandler favCategoryControlHandler3;
-                do
-                {
-                    favCategoryControlHandler2 = favCategoryControlHandler;
-                    favCategoryControlHandler3 = (FavCategoryControlHandler)Delegate.Remove(favCategoryControlHandler2, value);
-                    favCategoryControlHandler = System.Threading.Interlocked.CompareExchange<FavCategoryControlHandler>(ref this.chooseCategoryHandler, favCategoryControlHandler3, favCategoryControlHandler2);
-                } while (favCategoryControlHandler != favCategoryControlHandler2);
-            }
-        }
-
-        /// <summary>
-        /// Same lock-free add and remove loop as ChooseCategory, on the delete handler.
-        /// </summary>
-        public event FavCategoryControlHandler DeleteCategoryClick
-        {
-            add
-            {
-                FavCategoryControlHandler favCategoryControlHandler = this.deleteCategoryClickHandler;
-                FavCategoryControlHandler favCategoryControlHandler2;
-
-                FavCategoryControlHandler favCategoryControlHandler3;
-                do
-                {
-                    favCategoryControlHandler2 = favCategoryControlHandler;
-                    favCategoryControlHandler3 = (FavCategoryControlHandler)Delegate.Combine(favCategoryControlHandler2, value);
-                    favCategoryControlHandler = System.Threading.Interlocked.CompareExchange<FavCategoryControlHandler>(ref this.deleteCategoryClickHandler, favCategoryControlHandler3, favCategoryControlHandler2);
-                } while (favCategoryControlHandler != favCategoryControlHandler2);
-            }
-            remove
-            {
-                FavCategoryControlHandler favCategoryControlHandler = this.deleteCategoryClickHandler;
-                FavCategoryControlHandler favCategoryControlHandler2;
-                FavCategoryControlHandler favCategoryControlHandler3;
-                do
-                {
-                    favCategoryControlHandler2 = favCategoryControlHandler;
-                    favCategoryControlHandler3 = (FavCategoryControlHandler)Delegate.Remove(favCategoryControlHandler2, value);
-                    favCategoryControlHandler = System.Threading.Interlocked.CompareExchange<FavCategoryControlHandler>(ref this.deleteCategoryClickHandler, favCategoryControlHandler3, favCategoryControlHandler2);
-                } while (favCategoryControlHandler != favCategoryControlHandler2);
-            }
-        }
+        public event FavCategoryControlHandler ChooseCategory;
+        public event FavCategoryControlHandler DeleteCategoryClick;
 
         private System.Windows.Point o_thisOriginalPosition = new System.Windows.Point(0, 0);
         private System.Windows.Forms.Timer _effect_Timer = new System.Windows.Forms.Timer() ;
@@ -247,7 +183,7 @@ namespace NS_PelroVel
                 {
                     o_category.o_rank++;
                     o_catsManager.CategoryRankPlusOne(o_category);
-                    chooseCategoryHandler(this);
+                    ChooseCategory(this);
                     isMoving = false;
                     this.Margin = new Thickness(o_thisOriginalPosition.X, o_thisOriginalPosition.Y, 0, 0);
                     Panel.SetZIndex(this, thisZindex);
