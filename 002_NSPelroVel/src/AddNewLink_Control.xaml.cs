@@ -44,7 +44,7 @@ namespace NS_PelroVel
 
         //zooming variables
         private int originalWidth = 396;
-        private int origianlHeight = 276;
+        private int originalHeight = 276;
 
         //Keywords 
         private List<string> additional_keys_list = new List<string>();
@@ -85,7 +85,7 @@ namespace NS_PelroVel
         /// <summary>
         /// clean up client for now link
         /// </summary>
-        private void CleanupConrol()
+        private void CleanupControl()
         {
             // back to normal if it was in retry state
             AddNewLinkMainCont.Opacity = 1;
@@ -171,7 +171,7 @@ namespace NS_PelroVel
             try
             {
                 //Cleanup Control
-                this.CleanupConrol();
+                this.CleanupControl();
 
 
                 this.AlignContent();
@@ -403,7 +403,7 @@ namespace NS_PelroVel
                 this.HideContent();
 
                 //cleanup
-                this.CleanupConrol();
+                this.CleanupControl();
             }
             catch (Exception)
             {
@@ -902,7 +902,7 @@ namespace NS_PelroVel
                 }
                 else
                 {
-                    ratio_forImg = ((double)this.origianlHeight + (int)ZoomSlider1.Value) / RefImage.Height;
+                    ratio_forImg = ((double)this.originalHeight + (int)ZoomSlider1.Value) / RefImage.Height;
                 }
 
 

@@ -26,7 +26,7 @@ namespace NS_PelroVel
         /// otherwise.
         /// </summary>
         private int originalWidth = 396;
-        private int origianlHeight = 276;
+        private int originalHeight = 276;
 
         private int slide_W = 360;
         private int slide_H = 200;
@@ -64,7 +64,7 @@ namespace NS_PelroVel
             o_effect_Timer.Tick += new System.EventHandler(o_effect_Timer_TICK);
         }
 
-        private void CleanupConrol()
+        private void CleanupControl()
         {
             // 1050 matches the slider's XAML default, so each new slide starts at the same zoom.
             this.ZoomSlider1.Value = 1050;
@@ -75,7 +75,7 @@ namespace NS_PelroVel
         {
             try
             {
-                CleanupConrol();
+                CleanupControl();
 
                 this.mainBack.Width = Model_Global.GetSettingsWindowWidth();
                 this.mainBack.Height = Model_Global.GetSettingsWindowHeight();
@@ -469,7 +469,7 @@ namespace NS_PelroVel
                 }
                 else
                 {
-                    scaleFactor = (this.origianlHeight + (int)ZoomSlider1.Value) / RefImage.Height;
+                    scaleFactor = (this.originalHeight + (int)ZoomSlider1.Value) / RefImage.Height;
                 }
 
                 double newWidth = scaleFactor * RefImage.Width;

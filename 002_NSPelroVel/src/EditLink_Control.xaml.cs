@@ -18,7 +18,7 @@ namespace NS_PelroVel
         /// </summary>
         public int o_link_ID;
         public string CatWindowState = "HIDDEN";
-        Link_Manager o_linkManger = new Link_Manager();
+        Link_Manager o_linkManager = new Link_Manager();
         private int CONTENT_WIDTH = 520;
         private int CONTENT_HEIGHT = 430;
         protected string selected_Browser = "";
@@ -50,7 +50,7 @@ namespace NS_PelroVel
                 // are then filled from whatever o_currLink already holds.
                 if (o_link_ID != 0)
                 {
-                    o_currLink = o_linkManger.GetLinkByID(o_link_ID);
+                    o_currLink = o_linkManager.GetLinkByID(o_link_ID);
                     Common.ComboBox_Assign_LinkCategories(ref comboBox1, o_currLink.o_category);
                     MakeCategoryCover.Visibility = Visibility.Hidden;
 
@@ -244,7 +244,7 @@ namespace NS_PelroVel
             }
         }
 
-        private void CleanupConrol()
+        private void CleanupControl()
         {
             LinkName.Text = "";
             // Setting index 0 raises SelectionChanged, which re-evaluates the cover checkbox.
@@ -270,7 +270,7 @@ namespace NS_PelroVel
         {
             try
             {
-                CleanupConrol();
+                CleanupControl();
                 Model_Global.o_MainWindow.o_LinksView.ShowContent();
                 HideContent();
             }
@@ -474,7 +474,7 @@ namespace NS_PelroVel
                 HideContent();
 
                 Model_Global.o_MainWindow.o_LinksView.FillOutList_Manager();
-                CleanupConrol();
+                CleanupControl();
             }
             catch (Exception Exc)
             {
@@ -558,7 +558,7 @@ namespace NS_PelroVel
 
         private void Delete_Click(object sender, RoutedEventArgs e)
         {
-            o_linkManger.RemoveLink(o_currLink.o_id);
+            o_linkManager.RemoveLink(o_currLink.o_id);
             //deleteImg
             if (o_currLink.o_img != "Fav-LinksDefault.png")
             {
@@ -745,7 +745,7 @@ namespace NS_PelroVel
             else
             {
                 // A plain click filters the links list by this keyword, starting from page 1.
-                this.CleanupConrol();
+                this.CleanupControl();
                 Model_Global.o_MainWindow.o_LinksView.CURR_PAGE = 1;
                 Model_Global.o_MainWindow.o_LinksView.FillOutList_Keyword(i_KeyID);
                 

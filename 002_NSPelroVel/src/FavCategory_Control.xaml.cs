@@ -220,9 +220,9 @@ namespace NS_PelroVel
         /// px of the right edge to the next page, otherwise onto the tile under the pointer. Each
         /// move takes the target's order value, switches to custom order and redraws a page.
         /// </summary>
-        private void Check_If_User_Changed_Order(double p_userCoodr_X, double p_userCoord_Y)
+        private void Check_If_User_Changed_Order(double p_userCoord_X, double p_userCoord_Y)
         {
-            if (p_userCoodr_X < 15)
+            if (p_userCoord_X < 15)
             {
                 if (Model_Global.o_MainWindow.o_CategoriesView.CURR_PAGE > 1)
                 {
@@ -241,7 +241,7 @@ namespace NS_PelroVel
                     Model_Global.o_MainWindow.o_CategoriesView.Paging_ActivatePage(Model_Global.o_MainWindow.o_CategoriesView.CURR_PAGE - 1);
                 }
             }
-            else if (p_userCoodr_X >= Model_Global.GetSettingsWindowWidth() - 15)
+            else if (p_userCoord_X >= Model_Global.GetSettingsWindowWidth() - 15)
             {
                 if (Model_Global.o_MainWindow.o_CategoriesView.CURR_PAGE < Model_Global.o_MainWindow.o_CategoriesView.NUM_OF_ACTIVE_PAGES)
                 {
@@ -282,11 +282,11 @@ namespace NS_PelroVel
                     if (con is FavCategory_Control)
                     {
                         o_catControl = (FavCategory_Control)con;
-                        if (p_userCoodr_X > o_catControl.Margin.Left)
+                        if (p_userCoord_X > o_catControl.Margin.Left)
                         {
                             if (p_userCoord_Y > o_catControl.Margin.Top)
                             {
-                                if (p_userCoodr_X < o_catControl.Margin.Left + o_catControl.Width)
+                                if (p_userCoord_X < o_catControl.Margin.Left + o_catControl.Width)
                                 {
                                     if (p_userCoord_Y < o_catControl.Margin.Top + o_catControl.Height)
                                     {

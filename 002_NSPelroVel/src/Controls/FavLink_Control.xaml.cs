@@ -226,10 +226,10 @@ namespace NS_PelroVel.Controls
             }
         }
         // Check If User Changed The Order Of Links
-        private void Check_If_User_Changed_Order(double p_userCoodr_X, double p_userCoord_Y)
+        private void Check_If_User_Changed_Order(double p_userCoord_X, double p_userCoord_Y)
         {
             // If User clicked on the left arrow
-            if (p_userCoodr_X < 15)
+            if (p_userCoord_X < 15)
             {
                 if (Model_Global.o_MainWindow.o_LinksView.CURR_PAGE > 1)
                 {
@@ -251,7 +251,7 @@ namespace NS_PelroVel.Controls
                 return;
             }
             // If User clicked on the right arrow
-            if (p_userCoodr_X >= Model_Global.GetSettingsWindowWidth() - 15)
+            if (p_userCoord_X >= Model_Global.GetSettingsWindowWidth() - 15)
             {
                 if (Model_Global.o_MainWindow.o_LinksView.CURR_PAGE < Model_Global.o_MainWindow.o_LinksView.NUM_OF_ACTIVE_PAGES)
                 {
@@ -289,11 +289,11 @@ namespace NS_PelroVel.Controls
                 if (c is FavLink_Control)
                 {
                     oLinkControl = (FavLink_Control)c;
-                    if (p_userCoodr_X > oLinkControl.Margin.Left)
+                    if (p_userCoord_X > oLinkControl.Margin.Left)
                     {
                         if (p_userCoord_Y > oLinkControl.Margin.Top)
                         {
-                            if (p_userCoodr_X < (oLinkControl.Margin.Left + oLinkControl.Width))
+                            if (p_userCoord_X < (oLinkControl.Margin.Left + oLinkControl.Width))
                             {
                                 if (p_userCoord_Y < (oLinkControl.Margin.Top + oLinkControl.Height))
                                 {
