@@ -37,24 +37,24 @@ namespace NS_PelroVel.Controls.Categories.Childs
         private void UserControl_Loaded(object sender, RoutedEventArgs e)
         { 
             cb_Search_For.Items.Clear();
-            ComboBoxItem item1 = new ComboBoxItem();
-            item1.Foreground = Brush_Manager.BRUSH_DarkBlue();
-            item1.Content = "Bookmarks";
+            ComboBoxItem bookmarksItem = new ComboBoxItem();
+            bookmarksItem.Foreground = Brush_Manager.BRUSH_DarkBlue();
+            bookmarksItem.Content = "Bookmarks";
             // Tags 1, 2 and 3 select the cases in startSearch and must stay in step with them.
-            item1.Tag = 1;
-            cb_Search_For.Items.Add(item1);
+            bookmarksItem.Tag = 1;
+            cb_Search_For.Items.Add(bookmarksItem);
 
-            ComboBoxItem item11 = new ComboBoxItem();
-            item11.Foreground = Brush_Manager.BRUSH_DarkBlue();
-            item11.Content = "Slides";
-            item11.Tag = 2;
-            cb_Search_For.Items.Add(item11);
+            ComboBoxItem slidesItem = new ComboBoxItem();
+            slidesItem.Foreground = Brush_Manager.BRUSH_DarkBlue();
+            slidesItem.Content = "Slides";
+            slidesItem.Tag = 2;
+            cb_Search_For.Items.Add(slidesItem);
 
-            ComboBoxItem item2 = new ComboBoxItem();
-            item2.Foreground = Brush_Manager.BRUSH_DarkBlue();
-            item2.Content = "Keywords";
-            item2.Tag = 3;
-            cb_Search_For.Items.Add(item2);
+            ComboBoxItem keywordsItem = new ComboBoxItem();
+            keywordsItem.Foreground = Brush_Manager.BRUSH_DarkBlue();
+            keywordsItem.Content = "Keywords";
+            keywordsItem.Tag = 3;
+            cb_Search_For.Items.Add(keywordsItem);
             // Setting SelectedIndex raises SelectionChanged, which runs startSearch("") with the
             // Bookmarks item. Loading the bar therefore also runs an empty bookmark search.
             cb_Search_For.SelectedIndex = 0;
