@@ -90,7 +90,7 @@ namespace NS_PelroVel
             int l_response = 0;
             try
             {
-                XmlDocument l_doc = Get_LinksDocument();
+                XmlDocument l_doc = Get_AnalyticsDocument();
 
                 XmlElement pelroVelParentElem = l_doc.SelectSingleNode("//ANALYTICS") as XmlElement;
 
@@ -182,7 +182,7 @@ namespace NS_PelroVel
             List<c_Analytics> l_response = new List<c_Analytics>();
             try
             {
-                XmlDocument l_doc = Get_LinksDocument();
+                XmlDocument l_doc = Get_AnalyticsDocument();
 
                 // Only the current month's file is read, so early in a month the window misses the
                 // previous month's clicks.
@@ -216,7 +216,7 @@ namespace NS_PelroVel
         /// On a load failure it retries once. If the retry also fails, it returns an empty
         /// document, and callers then find no nodes.
         /// </summary>
-        private XmlDocument Get_LinksDocument()
+        private XmlDocument Get_AnalyticsDocument()
         {
             XmlDocument l_linksDoc = new XmlDocument();
             try

@@ -416,10 +416,10 @@ namespace NS_PelroVel
             int l_id = 0;
             try
             {
-                // If the file cannot be loaded, Get_LinksDocument returns an empty document.
+                // If the file cannot be loaded, Get_CategoriesDocument returns an empty document.
                 // SelectSingleNode then yields null, GetAttribute throws, and the catch below
                 // leaves the returned id at 0.
-                System.Xml.XmlDocument l_doc = Get_LinksDocument();
+                System.Xml.XmlDocument l_doc = Get_CategoriesDocument();
 
                 System.Xml.XmlElement l_elem = l_doc.SelectSingleNode("//CATEGORIES") as System.Xml.XmlElement;
 
@@ -547,7 +547,7 @@ namespace NS_PelroVel
 
             try
             {
-                System.Xml.XmlDocument l_doc = Get_LinksDocument();
+                System.Xml.XmlDocument l_doc = Get_CategoriesDocument();
 
 
                 System.Xml.XmlNodeList l_nodeList = l_doc.SelectNodes("/CATEGORIES/category");
@@ -595,7 +595,7 @@ namespace NS_PelroVel
 
             try
             {
-                System.Xml.XmlDocument l_doc = Get_LinksDocument();
+                System.Xml.XmlDocument l_doc = Get_CategoriesDocument();
 
 
                 System.Xml.XmlNodeList l_nodeList = l_doc.SelectNodes("/CATEGORIES/category");
@@ -637,7 +637,7 @@ namespace NS_PelroVel
 
             try
             {
-                System.Xml.XmlDocument l_doc = Get_LinksDocument();
+                System.Xml.XmlDocument l_doc = Get_CategoriesDocument();
 
                 // When the id is not found or cannot be read, a new empty c_Category is returned
                 // rather than null.
@@ -672,7 +672,7 @@ namespace NS_PelroVel
 
             try
             {
-                System.Xml.XmlDocument l_doc = Get_LinksDocument();
+                System.Xml.XmlDocument l_doc = Get_CategoriesDocument();
 
                 List<c_Category> l_LinksAll = new List<c_Category>();
 
@@ -719,7 +719,7 @@ namespace NS_PelroVel
         /// <summary>
         /// loads the document of categories from the file
         /// </summary>
-        private System.Xml.XmlDocument Get_LinksDocument()
+        private System.Xml.XmlDocument Get_CategoriesDocument()
         {
             // The load is tried a second time when the first attempt fails. If both fail, the
             // caller gets an empty document with no CATEGORIES root, and only the first error is
@@ -744,7 +744,7 @@ namespace NS_PelroVel
                 {
              
                 }
-                NS_PelroVel.ErrorWriter.WriteError("Category_Manager:Get_LinksDocument", l_ex.Message, "");
+                NS_PelroVel.ErrorWriter.WriteError("Category_Manager:Get_CategoriesDocument", l_ex.Message, "");
             }
             return l_returnDoc;
         }

@@ -127,7 +127,7 @@ namespace NS_PelroVel
             int nextID = 0;
             try
             {
-                XmlDocument doc = Get_LinksDocument();
+                XmlDocument doc = Get_ProfilesDocument();
                 XmlElement XmlRoot = doc.SelectSingleNode(@"//PROFILES") as XmlElement;
 
                 int LID = 0;
@@ -202,9 +202,9 @@ namespace NS_PelroVel
             List<c_Profile> profilesList = new List<c_Profile>();
             try
             {
-                // Get_LinksDocument can return an empty document when loading fails, and the
+                // Get_ProfilesDocument can return an empty document when loading fails, and the
                 // SelectNodes call then throws into the catch below.
-                XmlDocument doc = Get_LinksDocument();
+                XmlDocument doc = Get_ProfilesDocument();
 
                 // An absolute path, so only profile elements directly under a PROFILES root are
                 // read.
@@ -240,7 +240,7 @@ namespace NS_PelroVel
             c_Profile profileData = new c_Profile();
             try
             {
-                XmlDocument doc = Get_LinksDocument();
+                XmlDocument doc = Get_ProfilesDocument();
 
                 XmlElement elem = doc.SelectSingleNode("//PROFILES/profile[@id='" + p_linkID.ToString() + "']") as XmlElement;
                 if (elem != null)
@@ -266,7 +266,7 @@ namespace NS_PelroVel
         /// On a load failure it tries once more; if that also fails, the empty document is
         /// returned.
         /// </summary>
-        private XmlDocument Get_LinksDocument()
+        private XmlDocument Get_ProfilesDocument()
         {
             XmlDocument doc = null;
             try
@@ -285,7 +285,7 @@ namespace NS_PelroVel
                 catch (Exception opex)
                 {
                 }
-                NS_PelroVel.ErrorWriter.WriteError("Profile_Manager:Get_LinksDocument", ex.Message, "");
+                NS_PelroVel.ErrorWriter.WriteError("Profile_Manager:Get_ProfilesDocument", ex.Message, "");
             }
             return doc;
         }

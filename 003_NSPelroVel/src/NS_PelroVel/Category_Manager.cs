@@ -86,7 +86,7 @@ namespace NS_PelroVel
 
 
                 XmlDocument xmlDoc = new XmlDocument();
-                xmlDoc = Get_LinksDocument();
+                xmlDoc = Get_CategoriesDocument();
 
                 //<CATEGORIES LID="50005" NOE="15">
 
@@ -191,7 +191,7 @@ namespace NS_PelroVel
             {
 
                 XmlDocument xmlDoc = new XmlDocument();
-                xmlDoc = Get_LinksDocument();
+                xmlDoc = Get_CategoriesDocument();
                 XmlNodeList nodes = xmlDoc.SelectNodes("/CATEGORIES/category");
                 
 
@@ -236,7 +236,7 @@ namespace NS_PelroVel
             {
 
                 XmlDocument xmlDoc = new XmlDocument();
-                xmlDoc = Get_LinksDocument();
+                xmlDoc = Get_CategoriesDocument();
 
                 // The id attribute is compared as text, so it matches only when stored exactly in
                 // the integer's ToString form.
@@ -384,7 +384,7 @@ namespace NS_PelroVel
 
 
         //*** Supporting Functions.
-        private XmlDocument Get_LinksDocument()
+        private XmlDocument Get_CategoriesDocument()
         {
             // On a failed load this returns an empty document rather than null. SelectNodes on it
             // yields no nodes, and SelectSingleNode yields null.
