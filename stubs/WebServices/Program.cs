@@ -8,7 +8,7 @@
 // Sync (bookmark-sync.example): FileUp.aspx, SlideUp.aspx, SlideUpUpd.aspx, SlidePageUp.aspx,
 // Interface.aspx (the account check, which accepts any account), Exception.aspx.
 // Version check (versioncheck.example), install reports (installs.example), default thumbnails and
-// 003's error reports (bookmarks.example, bookmark-service.example).
+// PelroVel_Maintenance's error reports (bookmarks.example, bookmark-service.example).
 using System.Security.Cryptography;
 using System.Text;
 using Microsoft.AspNetCore.WebUtilities;

@@ -14,7 +14,7 @@ namespace PelroVel.Tests
 {
     /// <summary>
     /// The installer's steps, each through onSetupMaint and its own Setup(installer). The old XML
-    /// files are written in the format the old managers in 001 read.
+    /// files are written in the format the old managers in PelroVel_onSetupMaint read.
     /// </summary>
     public class InstallerTests
     {
